@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FunctionRoot_Return
+{
+    
+}

@@ -1,0 +1,6 @@
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+
+public class PathX : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EnumValue
+{
+    public string[] valueArray;
+    public string value;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+public class DUIRayIgnore : MonoBehaviour,ICanvasRaycastFilter
+{
+    public bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
+    {
+        return false;
+    }
+}

@@ -1,0 +1,4 @@
+public class SK_FollowMove : Skill
+{
+
+}

@@ -1,0 +1,5 @@
+[SkillInfo(Name = "冰")]
+public class SK_Ice : Skill
+{
+    
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using Newtonsoft.Json;
+using SLua;
+public class Transinformation
+{
+    [JsonIgnore]
+    public long length;
+    [JsonIgnore]
+    public long currentLength;
+    [JsonIgnore]
+    public long lastLength;
+    public Transinformation()
+    {
+    }
+}
