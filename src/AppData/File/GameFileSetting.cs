@@ -1962,7 +1962,7 @@ public class StarData
             return false;
 
         if (useGold && GameResourceManager.GetResourceData("Gold") != null &&
-            GameResourceManager.GetResourceData("Gold").value > death)
+            GameResourceManager.GetResourceData("Gold").value > gold)
             return false;
 
         if (useCondition && condition != null && !condition.CheckingCondition())

@@ -100,14 +100,14 @@ public class FunctionManager
         {
             return;
         }
-        for (int i = 0; i < sortArray.Length; i++)
+        for (int i = 0, n = 0; i < sortArray.Length; i++)
         {
             for (int j = 0; j < list.Count; j++)
             {
                 if (sortArray[i] == list[j])
                 {
-                    Type temp = list[i];
-                    list[i] = list[j];
+                    Type temp = list[n];
+                    list[n++] = list[j];
                     list[j] = temp;
                     break;
                 }
@@ -687,13 +687,13 @@ public class FunctionManager
     [FunctionInfoAttribute(Name = "游戏胜利", Explain = "让游戏直接胜利")]
     public static void Game_Win()
     {
-        UI_Win.Create();
+        Game.Win();
     }
 
     [FunctionInfoAttribute(Name = "对话框", Explain = "让游戏直接胜利", Text = "创建一个对话框，图片为·，名字为·，内容为·")]
     public static void Game_DialogBox(Sprite sprite, string name, string content)
     {
-        UI_DialogBox.Create(sprite, content, name);
+        UI_DialogBox.Create(sprite, name, content);
     }
 
 

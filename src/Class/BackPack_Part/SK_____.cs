@@ -1,4 +1,4 @@
-using Data;
+using static Data;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -315,7 +315,7 @@ public class UI_ButtonNode : MonoBehaviour , IPointerDownHandler, IPointerClickH
         {
             return null;
         }
-        if (text.text.ToLower().IndexOf(name) >=0)
+        if (text.text.ToLower().IndexOf(name.ToLower()) >=0)
         {
             if (useStartBN)
             {

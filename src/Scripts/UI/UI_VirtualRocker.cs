@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Tools;
 
 public class UI_VirtualRocker : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
     Vector3 initPosition;

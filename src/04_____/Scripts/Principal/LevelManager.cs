@@ -432,7 +432,7 @@ public class LevelManager : MonoBehaviour
         }
         else
         {
-           level.ld.id = Tool.GetID();
+           level.ld = new LevelData() { id = Tool.GetID() };
         }
         GetInstance().SetLevelName(level, levelName);
         GetInstance().levelList.Add(level);

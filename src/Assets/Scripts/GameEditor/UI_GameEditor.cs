@@ -95,7 +95,7 @@ public class UI_GameEditor : MonoBehaviour
     public UI_HelpInfoPanel hip;
 
     //游戏编辑器
-    private GameEditor ge;
+    private GameEditor ge { get { return GameEditor.GetInstance(); } }
 
     public static string CTLevelID = null;
     public static Vector2 CTPos = Data.NullVector2;

@@ -1,12 +1,11 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Data;
+using static Data;
 
 using UnityEngine;
 using UnityEngine.UI;
 
-using JY_String;
 
 [System.Serializable]
 [FunctionClassInfo( Name = "关卡" )]

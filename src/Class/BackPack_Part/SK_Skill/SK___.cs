@@ -1,5 +1,5 @@
 using UnityEngine;
-using Data;
+using static Data;
 
 /// <summary>
 /// 技能_按扭

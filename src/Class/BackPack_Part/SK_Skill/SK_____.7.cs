@@ -1,4 +1,4 @@
-using Data;
+using static Data;
 using UnityEngine;
 [SkillInfo(Name = "碰撞隐藏", AffectTargetType = "Player", TargetType = SkillData.TargetType.PlayerUnit)]
 public class SK_CollisionHide : Skill {

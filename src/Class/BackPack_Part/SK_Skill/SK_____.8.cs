@@ -1,5 +1,5 @@
 using UnityEngine;
-using Data;
+using static Data;
 [SkillInfo(Name = "碰撞交互", AffectTargetType = "Player")]
 public class SK_CollisionInteraction : Skill
 {

@@ -362,7 +362,7 @@ public class UI_LevelAttributePanel : MonoBehaviour
 
     public void SetLevel(UI_SelectFrame sf)
     {
-        Level level = LevelManager.GetLevel(sf.value);
+        Level level = LevelManager.GetLevel_Name(sf.value);
 
         Debug.Log(level.name);
         currentSF         = sf;

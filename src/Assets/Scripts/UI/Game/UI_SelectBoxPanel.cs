@@ -183,7 +183,7 @@ public class UI_SelectBoxPanel : MonoBehaviour {
         if (sb == downButton || sb == upButton) {
             if (sb == downButton) {
                 if (sbLength > list.Count - sbIndex) {
-                    sbIndex = (list.Count - sbIndex);
+                    sbIndex = (list.Count - sbLength);
                 }
                 else {
                     sbIndex = sbIndex + sbLength;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 using System.Collections.Generic;
 using System;
-using Data;
+using static Data;
 
 public class UI_ObjectSelectPanel_New : MonoBehaviour
 {

@@ -125,20 +125,20 @@ public class SK_Flash : Skill
             {
                 if (isHide)
                 {
-                    displayTime_ += UnityEngine.Time.deltaTime;
-                    if (displayTime_ >= displayTime)
+                    hideTime_ += UnityEngine.Time.deltaTime;
+                    if (hideTime_ >= hideTime)
                     {
                         Set();
-                        displayTime_ = 0;
+                        hideTime_ = 0;
                     }
                 }
                 else
                 {
-                    hideTime_ += UnityEngine.Time.deltaTime;
-                    if (hideTime_ >= hideTime)
+                    displayTime_ += UnityEngine.Time.deltaTime;
+                    if (displayTime_ >= displayTime)
                     {
                         Set(true);
-                        hideTime_ = 0;
+                        displayTime_ = 0;
                     }
                 }
             }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Coder;
 using System;
-using Mogo;
 using System.Linq;
 
 /// <summary>
@@ -70,6 +68,7 @@ public class SK_PlayerControl : BehaviorSkill
 		}
 		return Vector2.zero;
 	}
+	public Vector2 GetMoveValue() { return moveValue; }
 	//控件移动
 	public override void AxisMotion (Vector2 axis)
 	{

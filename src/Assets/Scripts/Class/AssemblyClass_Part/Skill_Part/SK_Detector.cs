@@ -1,5 +1,5 @@
 using UnityEngine;
-using Data;
+using static Data;
 using System.Collections.Generic;
 
 public class SK_Detector : Skill

@@ -55,7 +55,7 @@ public class SK_JumpRegion : Skill
                 pc.jumpSpeed2 *= this.pcs.y;
             }
 
-            if (this.ervs != Vector2.zero || this.pcs != Vector2.zero)
+            if (this.ervs != Vector2.zero || this.pcs != Vector2.zero || this.gravityScale != 0)
                 pc.unit.AddValue("SK_CJR", this);
         }
     }

@@ -676,7 +676,7 @@ public class Game : MonoBehaviour
         InitGameArchiveData = null;
         gameTime.SetTime(CacheGameArchiveData.time);
         UnitRECRun();
-        User userInfo = User.GetUserInfo();
+        UserInfo userInfo = User.GetUserInfo();
         
         if(userInfo == null)
             UI_InfoPanel.AddInfo("注意：当前账号未登入！", -1);
@@ -969,7 +969,7 @@ public class Game : MonoBehaviour
     [FunctionInfoAttribute(Name = "计时是停止的",Type = "R")]
     public static bool TimingIsStop()
     {
-        return !GetInstance().gameTime.enabled;
+        return GetInstance().gameTime.isPause;
     }
     private static bool isForcePause = false;
     public static void Pause_Force()

@@ -4,7 +4,7 @@ using System.Net.Sockets;
 using UnityEngine.UI;
 using System;
 using Newtonsoft.Json;
-using Data;
+using static Data;
 public class PlayerInput
 {
     public bool isClose = false;
@@ -415,7 +415,7 @@ public class PlayerInput
         }
         if (!isAxisInput_IC)
         {
-            axis = Vector2.zero;
+            axis_IC = Vector2.zero;
         }
         for (int a = 0; a < keyListenersList.Count; a++)
         {

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Net.Sockets;
 using UnityEngine.UI;
 using System;
-using Data;
+using static Data;
 using Newtonsoft.Json;
 using System.IO;
-using SLua;
 public class PlayerManager
 {
     public List<Player> list = new List<Player>();
@@ -52,7 +51,7 @@ public class PlayerManager
     /// 使用玩家信息整体创建玩家实例
     /// </summary>
     /// <param name="piArray"></param>
-    public static void Create(PlayerInfo[] piArray)
+    public static void Create(PlayerInfo[] piArray = null)
     {
         Clear();
         if (piArray == null)//玩家信息为空时自动生成玩家0

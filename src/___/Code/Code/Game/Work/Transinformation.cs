@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using SLua;
 public class Transinformation
 {
     [JsonIgnore]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tools;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 

@@ -208,7 +208,7 @@ public  class Key
             }
             else
             {
-                s += kcaArray[i].KeyCodeArrayToString() + "&";
+                s += kcaArray[i].KeyCodeArrayToString() + "|";
             }
         }
         return s;
@@ -216,7 +216,7 @@ public  class Key
 
     public static Key StringToKey(string str)
     {
-        string[] kcaString = str.Split('&');
+        string[] kcaString = str.Split('|');
         KeyCodeArray[] keyCodeArray = new KeyCodeArray[kcaString.Length];
 
         for (int i = 0; i < kcaString.Length; i++)

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// 图片管理：内部图片（Resources/Sprite 下，名单见 Resources/sprites.txt）与游戏自己的图片数据
+/// </summary>
+public class SpriteManager
+{
+    private static SpriteManager instance;
+
+    /// <summary>文件夹图标</summary>
+    public Sprite folder;
+
+    /// <summary>内部图片 名字 -> 图片</summary>
+    private Dictionary<string, Sprite> internalDic = new Dictionary<string, Sprite>();
+    private Sprite[] internalSprites;
+
+    /// <summary>查找过的图片</summary>
+    private Dictionary<string, Sprite> cacheDic = new Dictionary<string, Sprite>();
+    private SpriteDataArray cacheSpda;
+
+    public static SpriteManager GetInstance()
+    {
+        if (instance == null)
+        {
+            instance = new SpriteManager();
+            instance.LoadInternalSprite();
+        }
+        return instance;
+    }
+
+    /// <summary>
+    /// 加载内部图片
+    /// </summary>
+    void LoadInternalSprite()
+    {
+        List<Sprite> list = new List<Sprite>();
+        string path = Path.Combine(AppContext.BaseDirectory, "Resources", "sprites.txt");
+        if (File.Exists(path))
+        {
+            foreach (string line in File.ReadAllLines(path))
+            {
+                string name = line.Trim();
+                if (name.Length == 0 || name.StartsWith("#") || internalDic.ContainsKey(name))
+                    continue;
+                Sprite sp = Resources.Load<Sprite>("Sprite/" + name);
+                if (sp == null)
+                    continue;
+                sp.name = name;
+                internalDic.Add(name, sp);
+                list.Add(sp);
+            }
+        }
+        internalSprites = list.ToArray();
+        internalDic.TryGetValue("Folder", out folder);
+    }
+
+    /// <summary>
+    /// 当前游戏的图片数据
+    /// </summary>
+    public static SpriteDataArray Spda
+    {
+        get
+        {
+            return GameData.GetInstance().spda;
+        }
+    }
+
+    /// <summary>
+    /// 所有内部图片
+    /// </summary>
+    public static Sprite[] GetAllSprite()
+    {
+        return GetInstance().internalSprites;
+    }
+
+    /// <summary>
+    /// 当前游戏的所有图片数据
+    /// </summary>
+    public static SpriteData[] GetAllSpriteData()
+    {
+        if (Spda == null)
+            return new SpriteData[0];
+        return Spda.GetAllSpriteData();
+    }
+
+    /// <summary>
+    /// 按ID获取图片：先找游戏的图片数据，再找内部图片；找不到时 useNull 为 true 则返回空图片
+    /// </summary>
+    public static Sprite GetSprite(string id, bool useNull = true)
+    {
+        SpriteManager sm = GetInstance();
+        Sprite sp = null;
+        if (id != null)
+        {
+            if (sm.cacheSpda != Spda)
+            {
+                sm.cacheDic.Clear();
+                sm.cacheSpda = Spda;
+            }
+            if (!sm.cacheDic.TryGetValue(id, out sp) || sp == null)
+            {
+                if (Spda != null)
+                    sp = Spda.GetSprite(id);
+                if (sp == null)
+                    sm.internalDic.TryGetValue(id, out sp);
+                if (sp != null)
+                    sm.cacheDic[id] = sp;
+            }
+        }
+        if (sp == null && useNull)
+        {
+            sp = GetNullSprite();
+        }
+        return sp;
+    }
+
+    /// <summary>
+    /// 图片的ID
+    /// </summary>
+    public static string GetPath(Sprite sp)
+    {
+        if (sp == null)
+            return null;
+        SpriteData[] sds = GetAllSpriteData();
+        for (int i = 0; i < sds.Length; i++)
+        {
+            if (sds[i] != null && sds[i].GetSprite() == sp)
+                return sds[i].id;
+        }
+        return sp.name;
+    }
+
+    /// <summary>
+    /// 空图片
+    /// </summary>
+    public static Sprite GetNullSprite()
+    {
+        Sprite sp;
+        GetInstance().internalDic.TryGetValue("Null", out sp);
+        return sp;
+    }
+
+    /// <summary>
+    /// 贝尔瓦尼斯（对话框默认头像）
+    /// </summary>
+    public static Sprite GetBelvanexSprite()
+    {
+        Sprite sp;
+        GetInstance().internalDic.TryGetValue("Belvanex", out sp);
+        return sp;
+    }
+
+    /// <summary>
+    /// 图片数据改变后（如切割）重新查找图片
+    /// </summary>
+    public static void UpdateSprite()
+    {
+        GetInstance().cacheDic.Clear();
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+/// <summary>
+/// 界面文字：按文字表（Resources/Language.txt，每行 原文=显示文字）替换，表中没有的原样返回
+/// </summary>
+public static class Language
+{
+    private static Dictionary<string, string> dic;
+
+    static Dictionary<string, string> Dic
+    {
+        get
+        {
+            if (dic == null)
+            {
+                dic = new Dictionary<string, string>();
+                string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Language.txt");
+                if (File.Exists(path))
+                {
+                    foreach (string line in File.ReadAllLines(path))
+                    {
+                        int i = line.IndexOf('=');
+                        if (i <= 0 || line.StartsWith("#"))
+                            continue;
+                        dic[line.Substring(0, i).Trim()] = line.Substring(i + 1).Trim();
+                    }
+                }
+            }
+            return dic;
+        }
+    }
+
+    /// <summary>
+    /// 界面文字
+    /// </summary>
+    public static string Get(string text)
+    {
+        string value;
+        if (text != null && Dic.TryGetValue(text.Trim(), out value))
+        {
+            return value;
+        }
+        return text;
+    }
+
+    /// <summary>
+    /// 编辑器中的文字
+    /// </summary>
+    public static string GetEditorValue(string text)
+    {
+        return Get(text);
+    }
+}

@@ -1,0 +1,53 @@
+// Unity 替身 (stand-in): not the real engine.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    /// <summary>曲线：关键帧按时间排序，Evaluate 在相邻关键帧之间线性插值</summary>
+    [Serializable]
+    public class AnimationCurve
+    {
+        List<Keyframe> m_Keys = new List<Keyframe>();
+
+        public AnimationCurve(params Keyframe[] keys) { m_Keys.AddRange(keys); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
+        public Keyframe[] keys { get => m_Keys.ToArray(); set { m_Keys = new List<Keyframe>(value); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); } }
+        public int length => m_Keys.Count;
+        public Keyframe this[int index] => m_Keys[index];
+
+        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
+        public int AddKey(Keyframe key)
+        {
+            if (m_Keys.Exists(k => k.time == key.time)) return -1;
+            int i = 0;
+            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
+            m_Keys.Insert(i, key);
+            return i;
+        }
+        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
+
+        public float Evaluate(float time)
+        {
+            if (m_Keys.Count == 0) return 0f;
+            if (time <= m_Keys[0].time) return m_Keys[0].value;
+            for (int i = 1; i < m_Keys.Count; i++)
+                if (time <= m_Keys[i].time)
+                {
+                    Keyframe a = m_Keys[i - 1], b = m_Keys[i];
+                    return Mathf.Lerp(a.value, b.value, (time - a.time) / (b.time - a.time));
+                }
+            return m_Keys[m_Keys.Count - 1].value;
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+            => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+    }
+}

@@ -1,0 +1,93 @@
+// Unity 替身 (stand-in): not the real engine.
+using System;
+using System.Text;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    /// <summary>输入框：选中即获得焦点，失去焦点（或 DeactivateInputField）时发 onEndEdit</summary>
+    public class InputField : Selectable, IPointerClickHandler
+    {
+        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+
+        string m_Text = "";
+        int m_CaretPosition;
+        SubmitEvent m_OnEndEdit = new SubmitEvent();
+        OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        public Text textComponent { get; set; }
+        public Graphic placeholder { get; set; }
+        public ContentType contentType { get; set; }
+        public LineType lineType { get; set; }
+        public int characterLimit { get; set; }
+        public bool readOnly { get; set; }
+        public bool isFocused { get; private set; }
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        public string text { get { return m_Text; } set { SetText(value, true); } }
+        public void SetTextWithoutNotify(string value) { SetText(value, false); }
+
+        public int caretPosition
+        {
+            get { return m_CaretPosition; }
+            set { m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
+        }
+
+        /// <summary>文字按单字的宽度估算（同 Text）</summary>
+        public float preferredWidth { get { return textComponent != null ? textComponent.preferredWidth : 0; } }
+
+        void SetText(string value, bool sendCallback)
+        {
+            if (m_Text == value) return;
+            value = (value ?? "").Replace("\0", "");
+            if (lineType == LineType.SingleLine) value = value.Replace("\n", "").Replace("\t", "");
+            if (contentType == ContentType.IntegerNumber || contentType == ContentType.DecimalNumber)
+            {
+                var sb = new StringBuilder();
+                foreach (char ch in value)
+                    if (char.IsDigit(ch) || (ch == '-' && sb.Length == 0)
+                        || (ch == '.' && contentType == ContentType.DecimalNumber && sb.ToString().IndexOf('.') < 0))
+                        sb.Append(ch);
+                value = sb.ToString();
+            }
+            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
+            m_Text = value;
+            caretPosition = m_CaretPosition;
+            if (sendCallback) m_OnValueChanged.Invoke(m_Text);
+            UpdateLabel();
+        }
+
+        void UpdateLabel()
+        {
+            if (textComponent != null) textComponent.text = m_Text;
+            if (placeholder != null) placeholder.enabled = m_Text.Length == 0;
+        }
+
+        public void ActivateInputField()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            isFocused = true;
+            m_CaretPosition = m_Text.Length;
+        }
+
+        public void DeactivateInputField()
+        {
+            if (!isFocused) return;
+            isFocused = false;
+            m_OnEndEdit.Invoke(m_Text);
+        }
+
+        public override void OnSelect(BaseEventData eventData) { ActivateInputField(); }
+        public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left) ActivateInputField();
+        }
+    }
+}

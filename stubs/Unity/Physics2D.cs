@@ -1,0 +1,350 @@
+// Unity 替身 (stand-in): not the real engine.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct ContactFilter2D
+    {
+        public bool useTriggers;
+        public bool useLayerMask;
+        public bool useDepth;
+        public LayerMask layerMask;
+        public float minDepth;
+        public float maxDepth;
+
+        public static ContactFilter2D NoFilter() { return new ContactFilter2D { useTriggers = true, layerMask = -1, minDepth = float.NegativeInfinity, maxDepth = float.PositiveInfinity }; }
+        public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
+        public void SetDepth(float min, float max) { minDepth = min; maxDepth = max; useDepth = true; }
+
+        internal bool Accepts(Collider2D c)
+        {
+            if (!useTriggers && c.isTrigger) return false;
+            if (useLayerMask && (layerMask & (1 << c.gameObject.layer)) == 0) return false;
+            float z = c.transform.position.z;
+            return !useDepth || (z >= minDepth && z <= maxDepth);
+        }
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; set; }
+        public Vector2 point { get; set; }
+        public Vector2 normal { get; set; }
+        public Vector2 centroid { get; set; }
+        public float distance { get; set; }
+        public float fraction { get; set; }
+        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+
+        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
+    }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point { get; internal set; }
+        /// <summary>从对方指向自己的法线</summary>
+        public Vector2 normal { get; internal set; }
+        public float separation { get; internal set; }
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+        public Rigidbody2D otherRigidbody { get { return otherCollider != null ? otherCollider.attachedRigidbody : null; } }
+    }
+
+    /// <summary>发给 OnCollision*2D 的碰撞信息：collider 是对方，otherCollider 是收消息的一方</summary>
+    public class Collision2D
+    {
+        internal ContactPoint2D[] m_Contacts;
+
+        public Collider2D collider { get; internal set; }
+        public Collider2D otherCollider { get; internal set; }
+        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+        public Rigidbody2D otherRigidbody { get { return otherCollider != null ? otherCollider.attachedRigidbody : null; } }
+        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public Vector2 relativeVelocity { get; internal set; }
+        public bool enabled { get { return true; } }
+        public ContactPoint2D[] contacts { get { return (ContactPoint2D[])m_Contacts.Clone(); } }
+        public int contactCount { get { return m_Contacts.Length; } }
+        public ContactPoint2D GetContact(int index) { return m_Contacts[index]; }
+        public int GetContacts(ContactPoint2D[] contacts)
+        {
+            int n = Math.Min(contacts.Length, m_Contacts.Length);
+            Array.Copy(m_Contacts, contacts, n);
+            return n;
+        }
+    }
+
+    /// <summary>
+    /// 2D 物理，朴素版：刚体按速度移动；碰撞器是轴对齐包围盒；包围盒开始、保持、停止重叠时发 OnCollision*2D / OnTrigger*2D；
+    /// 查询（射线、盒/圆投射、重叠）在指定层上检测这些包围盒。没有接触解算。
+    /// </summary>
+    public static class Physics2D
+    {
+        public const int DefaultRaycastLayers = -5;
+        public const int AllLayers = -1;
+        public const int IgnoreRaycastLayer = 4;
+
+        public static Vector2 gravity = new Vector2(0, -9.81f);
+        public static bool queriesHitTriggers = true;
+        public static bool autoSimulation = true;
+
+        // 上一步重叠着的碰撞器对（键按实例 id 排序），值：是否触发器接触
+        static Dictionary<(Collider2D, Collider2D), bool> s_Contacts = new Dictionary<(Collider2D, Collider2D), bool>();
+        static readonly HashSet<(int, int)> s_IgnoredLayers = new HashSet<(int, int)>();
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            var key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
+            if (ignore) s_IgnoredLayers.Add(key); else s_IgnoredLayers.Remove(key);
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_IgnoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2))); }
+
+        internal static List<Collider2D> LiveColliders()
+        {
+            var list = new List<Collider2D>();
+            foreach (GameObject go in StandIn.s_Objects.ToArray())
+                if (!go.m_Destroyed && go.activeInHierarchy)
+                    foreach (Component c in go.m_Components)
+                        if (c is Collider2D c2 && c2.IsLive) list.Add(c2);
+            return list;
+        }
+
+        internal static bool Overlaps(Collider2D a, Collider2D b)
+        {
+            Vector2 amin, amax, bmin, bmax;
+            a.GetBox(out amin, out amax);
+            b.GetBox(out bmin, out bmax);
+            return amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y;
+        }
+
+        /// <summary>走一步：移动刚体，再比较碰撞器对的重叠并发消息</summary>
+        public static bool Simulate(float step)
+        {
+            foreach (GameObject go in StandIn.s_Objects.ToArray())
+            {
+                if (go.m_Destroyed || !go.activeInHierarchy) continue;
+                var rb = go.GetComponent<Rigidbody2D>();
+                if (rb != null && rb.simulated) Move(rb, step);
+            }
+
+            // 包围盒和刚体每步只算一次；没有刚体的碰撞器之间不比较
+            List<Collider2D> cols = LiveColliders();
+            int n = cols.Count;
+            var mins = new Vector2[n];
+            var maxs = new Vector2[n];
+            var rbs = new Rigidbody2D[n];
+            for (int i = 0; i < n; i++) { cols[i].GetBox(out mins[i], out maxs[i]); rbs[i] = cols[i].attachedRigidbody; }
+            var now = new Dictionary<(Collider2D, Collider2D), bool>();
+            for (int i = 0; i < n; i++)
+            {
+                if (rbs[i] == null) continue;
+                for (int j = 0; j < n; j++)
+                {
+                    if (j == i || (rbs[j] != null && j < i)) continue;
+                    Collider2D a = cols[i], b = cols[j];
+                    bool trigger;
+                    if (a.gameObject == b.gameObject || !CanTouch(a, b, rbs[i], rbs[j], out trigger)) continue;
+                    if (!(mins[i].x < maxs[j].x && mins[j].x < maxs[i].x && mins[i].y < maxs[j].y && mins[j].y < maxs[i].y)) continue;
+                    now[a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a)] = trigger;
+                }
+            }
+
+            var last = s_Contacts;
+            s_Contacts = now;
+            foreach (var pair in now)
+            {
+                bool was;
+                bool stay = last.TryGetValue(pair.Key, out was) && was == pair.Value;
+                Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, stay ? "Stay" : "Enter");
+            }
+            foreach (var pair in last)
+            {
+                bool isNow;
+                if (!now.TryGetValue(pair.Key, out isNow) || isNow != pair.Value) Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit");
+            }
+            return true;
+        }
+
+        static void Move(Rigidbody2D rb, float step)
+        {
+            if (rb.bodyType == RigidbodyType2D.Static) { rb.m_Force = Vector2.zero; rb.m_MoveTo = null; return; }
+            Vector2 v = rb.velocity;
+            if (rb.bodyType == RigidbodyType2D.Dynamic)
+            {
+                v += (gravity * rb.gravityScale + rb.m_Force / rb.mass) * step;
+                v *= 1f / (1f + rb.drag * step);
+            }
+            rb.m_Force = Vector2.zero;
+            if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
+            if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
+            rb.velocity = v;
+            if (rb.m_MoveTo != null) { rb.position = rb.m_MoveTo.Value; rb.m_MoveTo = null; }
+            else if (v != Vector2.zero) rb.transform.position += new Vector3(v.x * step, v.y * step, 0);
+        }
+
+        /// <summary>Unity 的规则：至少一方有刚体；实体碰撞要有动态刚体（或运动学刚体开了 useFullKinematicContacts）</summary>
+        static bool CanTouch(Collider2D a, Collider2D b, Rigidbody2D ra, Rigidbody2D rb, out bool trigger)
+        {
+            trigger = a.isTrigger || b.isTrigger;
+            if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) return false;
+            if (ra != null && !ra.simulated) return false;
+            if (rb != null && !rb.simulated) return false;
+            if (ra == null && rb == null) return false;
+            if (ra != null && ra == rb) return false;
+            if (trigger) return true;
+            return IsDynamic(ra) || IsDynamic(rb) || IsFullKinematic(ra) || IsFullKinematic(rb);
+        }
+        static bool IsDynamic(Rigidbody2D r) { return r != null && r.bodyType == RigidbodyType2D.Dynamic; }
+        static bool IsFullKinematic(Rigidbody2D r) { return r != null && r.bodyType == RigidbodyType2D.Kinematic && r.useFullKinematicContacts; }
+
+        static void Notify(Collider2D a, Collider2D b, bool trigger, string phase)
+        {
+            if (trigger)
+            {
+                Send(a, "OnTrigger" + phase + "2D", b);
+                Send(b, "OnTrigger" + phase + "2D", a);
+                return;
+            }
+            Send(a, "OnCollision" + phase + "2D", MakeCollision(a, b, phase != "Exit"));
+            Send(b, "OnCollision" + phase + "2D", MakeCollision(b, a, phase != "Exit"));
+        }
+
+        /// <summary>发给碰撞器的物体，刚体在别的物体上时也发给它</summary>
+        static void Send(Collider2D self, string message, object arg)
+        {
+            GameObject go = self.gameObject;
+            if (go == null || go.m_Destroyed) return;
+            go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            Rigidbody2D rb = self.attachedRigidbody;
+            if (rb != null && rb.gameObject != go) rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>给 self 的碰撞信息：一个接触点在重叠区中心，法线沿穿透较浅的轴从对方指向自己</summary>
+        static Collision2D MakeCollision(Collider2D self, Collider2D other, bool withContact)
+        {
+            var col = new Collision2D { collider = other, otherCollider = self, m_Contacts = new ContactPoint2D[0] };
+            Rigidbody2D rs = self.attachedRigidbody, ro = other.attachedRigidbody;
+            col.relativeVelocity = (ro != null ? ro.velocity : Vector2.zero) - (rs != null ? rs.velocity : Vector2.zero);
+            if (!withContact || self.m_Destroyed || other.m_Destroyed) return col;
+            Vector2 amin, amax, bmin, bmax;
+            self.GetBox(out amin, out amax);
+            other.GetBox(out bmin, out bmax);
+            Vector2 lo = Vector2.Max(amin, bmin), hi = Vector2.Min(amax, bmax);
+            float ox = hi.x - lo.x, oy = hi.y - lo.y;
+            Vector2 ca = (amin + amax) * 0.5f, cb = (bmin + bmax) * 0.5f;
+            Vector2 n = ox < oy ? new Vector2(ca.x >= cb.x ? 1 : -1, 0) : new Vector2(0, ca.y >= cb.y ? 1 : -1);
+            col.m_Contacts = new[] { new ContactPoint2D { point = (lo + hi) * 0.5f, normal = n, separation = -Mathf.Min(ox, oy), collider = other, otherCollider = self } };
+            return col;
+        }
+
+        // —— 查询 ——
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return First(Cast(origin, Vector2.zero, direction, distance, layerMask, minDepth, maxDepth));
+        }
+
+        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return Cast(origin, Vector2.zero, direction, distance, layerMask, minDepth, maxDepth);
+        }
+
+        /// <summary>盒投射：不计角度，按轴对齐的盒子算</summary>
+        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return First(Cast(origin, size * 0.5f, direction, distance, layerMask, minDepth, maxDepth));
+        }
+
+        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return Cast(origin, size * 0.5f, direction, distance, layerMask, minDepth, maxDepth);
+        }
+
+        /// <summary>圆投射：按外接正方形算</summary>
+        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return First(Cast(origin, new Vector2(radius, radius), direction, distance, layerMask, minDepth, maxDepth));
+        }
+
+        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return Cast(origin, new Vector2(radius, radius), direction, distance, layerMask, minDepth, maxDepth);
+        }
+
+        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return First(Cast(point, Vector2.zero, Vector2.zero, 0, layerMask, minDepth, maxDepth)).collider;
+        }
+
+        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return First(Cast(point, size * 0.5f, Vector2.zero, 0, layerMask, minDepth, maxDepth)).collider;
+        }
+
+        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return Array.ConvertAll(Cast(point, size * 0.5f, Vector2.zero, 0, layerMask, minDepth, maxDepth), h => h.collider);
+        }
+
+        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return First(Cast(point, new Vector2(radius, radius), Vector2.zero, 0, layerMask, minDepth, maxDepth)).collider;
+        }
+
+        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
+        {
+            return Array.ConvertAll(Cast(point, new Vector2(radius, radius), Vector2.zero, 0, layerMask, minDepth, maxDepth), h => h.collider);
+        }
+
+        static RaycastHit2D First(RaycastHit2D[] hits) { return hits.Length > 0 ? hits[0] : new RaycastHit2D(); }
+
+        /// <summary>
+        /// 把半尺寸为 half 的盒子从 origin 沿 direction 移动至多 distance：每个碰撞器的包围盒按 half 扩大后做射线-盒子求交（slab 法）。
+        /// 起点已经在里面的距离为 0。结果按距离排序。
+        /// </summary>
+        static RaycastHit2D[] Cast(Vector2 origin, Vector2 half, Vector2 direction, float distance, int layerMask, float minDepth, float maxDepth)
+        {
+            Vector2 dir = direction.sqrMagnitude > 0 ? direction.normalized : Vector2.zero;
+            var hits = new List<RaycastHit2D>();
+            foreach (Collider2D c in LiveColliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
+                float z = c.transform.position.z;
+                if (z < minDepth || z > maxDepth) continue;
+                Vector2 min, max;
+                c.GetBox(out min, out max);
+                min -= half;
+                max += half;
+                float enter = 0, exit = distance;
+                Vector2 normal = -dir;
+                bool hit = true;
+                for (int axis = 0; axis < 2 && hit; axis++)
+                {
+                    float o = origin[axis], d = dir[axis], lo = min[axis], hi = max[axis];
+                    if (d == 0) { hit = o >= lo && o <= hi; continue; }
+                    float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                    if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                    if (t1 > enter) { enter = t1; normal = axis == 0 ? new Vector2(-Mathf.Sign(d), 0) : new Vector2(0, -Mathf.Sign(d)); }
+                    exit = Mathf.Min(exit, t2);
+                    hit = enter <= exit;
+                }
+                if (!hit) continue;
+                Vector2 centroid = origin + dir * enter;
+                hits.Add(new RaycastHit2D
+                {
+                    collider = c,
+                    distance = enter,
+                    fraction = float.IsInfinity(distance) || distance == 0 ? 0 : enter / distance,
+                    centroid = centroid,
+                    point = centroid - Vector2.Scale(half, normal),
+                    normal = normal,
+                });
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
+    }
+}

@@ -1,0 +1,100 @@
+// Unity 替身 (stand-in): not the real engine.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>UI 的变换：anchoredPosition 相对于父矩形里由锚点和轴心定出的参考点</summary>
+    public sealed class RectTransform : Transform
+    {
+        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
+        public enum Axis { Horizontal = 0, Vertical = 1 }
+
+        [NonSerialized] internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+        [NonSerialized] internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        [NonSerialized] internal Vector2 m_AnchoredPosition;
+        [NonSerialized] internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        [NonSerialized] internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
+        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
+        public Vector2 anchoredPosition { get => m_AnchoredPosition; set => m_AnchoredPosition = value; }
+        public Vector3 anchoredPosition3D { get => new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_LocalPosition.z); set { m_AnchoredPosition = value; m_LocalPosition.z = value.z; } }
+        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
+        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
+
+        Rect ParentRect() => m_Parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
+
+        /// <summary>最外层的屏幕画布：大小等于屏幕，中心在屏幕中央（UI 的世界坐标就是屏幕像素）</summary>
+        bool IsScreenCanvas => !(m_Parent is RectTransform) && m_GameObject != null && m_GameObject.GetComponent<Canvas>() is Canvas c && c.renderMode != RenderMode.WorldSpace;
+        Vector2 AnchorReference()
+        {
+            Rect pr = ParentRect();
+            Vector2 a = m_AnchorMin + Vector2.Scale(m_AnchorMax - m_AnchorMin, m_Pivot);
+            return pr.min + Vector2.Scale(pr.size, a);
+        }
+        internal override Vector3 GetLocalPosition()
+        {
+            if (IsScreenCanvas) return new Vector3(Screen.width / 2f, Screen.height / 2f, m_LocalPosition.z);
+            Vector2 p = AnchorReference() + m_AnchoredPosition;
+            return new Vector3(p.x, p.y, m_LocalPosition.z);
+        }
+        internal override void SetLocalPosition(Vector3 v)
+        {
+            m_AnchoredPosition = (Vector2)v - AnchorReference();
+            m_LocalPosition.z = v.z;
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = IsScreenCanvas ? new Vector2(Screen.width, Screen.height) : Vector2.Scale(ParentRect().size, m_AnchorMax - m_AnchorMin) + m_SizeDelta;
+                return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
+            }
+        }
+        public Vector2 offsetMin
+        {
+            get => m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot);
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                m_SizeDelta -= offset;
+                m_AnchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
+            }
+        }
+        public Vector2 offsetMax
+        {
+            get => m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot);
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                m_SizeDelta += offset;
+                m_AnchoredPosition += Vector2.Scale(offset, m_Pivot);
+            }
+        }
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            int i = (int)axis;
+            Vector2 sd = m_SizeDelta;
+            sd[i] = size - ParentRect().size[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
+            m_SizeDelta = sd;
+        }
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            Rect r = rect;
+            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
+            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
+            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
+            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+        }
+        public void GetLocalCorners(Vector3[] corners)
+        {
+            Rect r = rect;
+            corners[0] = new Vector3(r.xMin, r.yMin);
+            corners[1] = new Vector3(r.xMin, r.yMax);
+            corners[2] = new Vector3(r.xMax, r.yMax);
+            corners[3] = new Vector3(r.xMax, r.yMin);
+        }
+        public void ForceUpdateRectTransforms() { }
+    }
+}

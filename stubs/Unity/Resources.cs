@@ -1,0 +1,174 @@
+// Unity 替身 (stand-in): not the real engine.
+// 预制体来自 Resources/prefabs.txt（每行 "路径: 根物体上的组件类型, …"）；
+// 图片、声音、字体等是以路径命名的空白占位资源；TextAsset 读 Resources/<路径>.txt 或 .json
+#pragma warning disable SYSLIB0050 // NotSerialized 是 [NonSerialized] 的标记
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        const int MaxFieldDepth = 3;
+        static Dictionary<string, string[]> s_List;
+        static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
+        static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
+
+        internal static void Reset() { s_Cache.Clear(); s_List = null; }
+
+        static Dictionary<string, string[]> List
+        {
+            get
+            {
+                if (s_List != null) return s_List;
+                s_List = new Dictionary<string, string[]>();
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", "prefabs.txt");
+                if (!File.Exists(file)) return s_List;
+                foreach (var raw in File.ReadAllLines(file))
+                {
+                    int hash = raw.IndexOf('#');
+                    string line = (hash >= 0 ? raw.Substring(0, hash) : raw).Trim();
+                    int colon = line.IndexOf(':');
+                    if (colon <= 0) continue;
+                    var types = line.Substring(colon + 1).Split(new[] { ',', ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    s_List[line.Substring(0, colon).Trim()] = types;
+                }
+                return s_List;
+            }
+        }
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path, Type type)
+        {
+            if (s_Cache.TryGetValue((path, type), out var cached) && cached) return cached;
+            Object result = Create(path, type);
+            if (result != null) s_Cache[(path, type)] = result;
+            return result;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object => Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+        public static Object[] LoadAll(string path, Type type)
+        {
+            var list = new List<Object>();
+            string prefix = path.TrimEnd('/') + "/";
+            foreach (var p in List.Keys)
+                if (p.StartsWith(prefix) || p == path)
+                {
+                    var o = Load(p, type);
+                    if (o != null) list.Add(o);
+                }
+            return list.ToArray();
+        }
+
+        public static void UnloadAsset(Object assetToUnload) { }
+
+        static Object Create(string path, Type type)
+        {
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            bool isPrefab = List.TryGetValue(path, out var typeNames);
+            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+            {
+                if (isPrefab)
+                {
+                    GameObject go;
+                    StandIn.s_Building++;
+                    try { go = Build(name, Array.ConvertAll(typeNames, FindType)); }
+                    finally { StandIn.s_Building--; }
+                    return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
+                }
+                if (type != typeof(Object)) return null;
+            }
+            if (type == typeof(TextAsset) || type == typeof(Object))
+            {
+                foreach (var ext in new[] { ".txt", ".json", ".bytes", ".xml", ".csv" })
+                {
+                    string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
+                    if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { m_Name = name };
+                }
+                return null;
+            }
+            Object asset;
+            if (type == typeof(Sprite))
+                asset = Sprite.Create(new Texture2D(64, 64) { m_Name = name }, new Rect(0f, 0f, 64f, 64f), new Vector2(0.5f, 0.5f));
+            else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(64, 64);
+            else if (type == typeof(Material)) asset = new Material((Shader)null);
+            else if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                asset = (Object)Activator.CreateInstance(type, true);
+            else return null;
+            asset.m_Name = name;
+            return asset;
+        }
+
+        /// <summary>组件类型按简单类名在所有已加载的程序集里找；找不到返回 null（跳过）</summary>
+        internal static Type FindType(string name)
+        {
+            if (s_Types.TryGetValue(name, out var t)) return t;
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try { types = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+                foreach (var c in types)
+                    if (c != null && c.Name == name && typeof(Component).IsAssignableFrom(c) && !c.IsAbstract) { t = c; break; }
+                if (t != null) break;
+            }
+            return s_Types[name] = t;
+        }
+
+        static bool IsUI(Type t)
+        {
+            if (t == typeof(RectTransform) || t == typeof(Canvas)) return true;
+            for (; t != null; t = t.BaseType)
+                if (t.Namespace == "UnityEngine.UI" || t.Namespace == "UnityEngine.EventSystems") return true;
+            return false;
+        }
+
+        /// <summary>搭一个预制体（资源状态）：根上的组件，再给空的序列化组件字段补上以字段命名的子物体</summary>
+        internal static GameObject Build(string name, Type[] components)
+        {
+            var go = new GameObject(name);
+            if (Array.Exists(components, c => c != null && IsUI(c))) StandIn.MakeRect(go);
+            foreach (var t in components)
+                if (t != null && go.GetComponent(t) == null) go.AddComponent(t);
+            FillFields(go, 0);
+            return go;
+        }
+
+        static void FillFields(GameObject go, int depth)
+        {
+            if (depth >= MaxFieldDepth) return;
+            foreach (var c in go.m_Components.ToArray())
+            {
+                if (c is Transform) continue;
+                foreach (var f in PrefabFields(c.GetType()))
+                {
+                    Type ft = f.FieldType;
+                    if (f.GetValue(c) is Object existing && existing) continue;
+                    var child = new GameObject(f.Name);
+                    if (go.m_Transform is RectTransform || IsUI(ft)) StandIn.MakeRect(child);
+                    child.m_Transform.SetParent(go.m_Transform, false);
+                    object value = ft == typeof(GameObject) ? child : typeof(Transform).IsAssignableFrom(ft) ? child.m_Transform : (object)(child.GetComponent(ft) ?? child.AddComponent(ft));
+                    f.SetValue(c, value);
+                    FillFields(child, depth + 1);
+                }
+            }
+        }
+
+        /// <summary>公有或 [SerializeField] 的、GameObject / Transform / 可添加的组件类型的字段</summary>
+        static IEnumerable<FieldInfo> PrefabFields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(GameObject) || ft == typeof(Transform) || ft == typeof(RectTransform)
+                        || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour)))
+                        yield return f;
+                }
+        }
+    }
+}

@@ -1,0 +1,77 @@
+// Unity 替身 (stand-in): not the real engine.
+// 场景不写成文件：主机在 sceneLoaded 里搭场景的根物体
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    public struct Scene
+    {
+        internal string m_Name;
+        internal int m_Index;
+        public string name => m_Name;
+        public int buildIndex => m_Index;
+        public bool isLoaded => m_Name != null;
+        public bool IsValid() => m_Name != null;
+        public GameObject[] GetRootGameObjects() => new List<GameObject>(StandIn.RootObjects).ToArray();
+        public static bool operator ==(Scene a, Scene b) => a.m_Name == b.m_Name;
+        public static bool operator !=(Scene a, Scene b) => a.m_Name != b.m_Name;
+        public override bool Equals(object o) => o is Scene s && s == this;
+        public override int GetHashCode() => m_Name?.GetHashCode() ?? 0;
+    }
+
+    public static class SceneManager
+    {
+        static Scene s_Active = new Scene { m_Name = "", m_Index = 0 };
+        static (string name, LoadSceneMode mode)? s_Pending;
+        static readonly List<string> s_Names = new List<string>();
+        static event Action<Scene, LoadSceneMode> s_Loaded;
+
+        /// <summary>每个订阅者单独调用，异常像 Unity 一样记日志</summary>
+        public static event Action<Scene, LoadSceneMode> sceneLoaded { add => s_Loaded += value; remove => s_Loaded -= value; }
+
+        public static int sceneCount => 1;
+        public static Scene GetActiveScene() => s_Active;
+
+        /// <summary>帧内调用时推迟到帧尾，帧外立即执行</summary>
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (StandIn.s_InFrame) s_Pending = (sceneName, mode);
+            else Load(sceneName, mode);
+        }
+        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex < s_Names.Count ? s_Names[sceneBuildIndex] : sceneBuildIndex.ToString());
+
+        internal static void RunPending()
+        {
+            if (s_Pending == null) return;
+            var p = s_Pending.Value;
+            s_Pending = null;
+            Load(p.name, p.mode);
+        }
+
+        static void Load(string name, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+                foreach (var go in StandIn.RootObjects)
+                    if (!go.m_DontDestroy) StandIn.DestroyNow(go);
+            if (!s_Names.Contains(name)) s_Names.Add(name);
+            var scene = new Scene { m_Name = name, m_Index = s_Names.IndexOf(name) };
+            if (mode == LoadSceneMode.Single) { s_Active = scene; Time.LevelLoaded(); }
+            if (s_Loaded == null) return;
+            foreach (Action<Scene, LoadSceneMode> h in s_Loaded.GetInvocationList())
+            {
+                try { h(scene, mode); }
+                catch (Exception ex) { Debug.LogScriptException(ex); }
+            }
+        }
+
+        internal static void Reset()
+        {
+            s_Active = new Scene { m_Name = "", m_Index = 0 };
+            s_Pending = null;
+        }
+    }
+}

@@ -1,0 +1,182 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// 编辑器：新建游戏、关卡、放置单位、触发器、保存与读取
+/// </summary>
+public class EditorTests
+{
+    //像启动程序一样搭建编辑器场景的根对象
+    static UI_GameEditor OpenEditor()
+    {
+        Console.SetOut(new System.IO.StreamWriter("/tmp/ed/log.txt", true) { AutoFlush = true });
+        SceneManager_Load();
+        StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        var canvas = StandIn.BuildObject("Canvas", typeof(RectTransform), typeof(Canvas));
+        foreach (var type in new[] { typeof(GameEditor), typeof(UI_GameEditor), typeof(UI_Tool), typeof(PlaceUnitControl) })
+        {
+            bool ui = type.Name.StartsWith("UI_");
+            var go = ui ? StandIn.BuildObject(type.Name, typeof(RectTransform), type) : StandIn.BuildObject(type.Name, type);
+            go.tag = type.Name;
+            if (ui) go.transform.SetParent(canvas.transform, false);
+        }
+        //场景中放置框的图像
+        var puc = UnityEngine.Object.FindObjectOfType<PlaceUnitControl>();
+        puc.frame.AddComponent<SpriteRenderer>();
+        puc.placeUnitSprite.gameObject.AddComponent<BoxCollider2D>();
+        StandIn.RunFrames(3);
+        return UI_GameEditor.GetInstance();
+    }
+    static void SceneManager_Load()
+    {
+        typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
+        UI_GameEditor.instance = null;
+    }
+
+    //在放置面板中选择单位，然后在屏幕中心点击放置
+    static void PlaceWithPalette(UI_GameEditor ge, string type)
+    {
+        UnitData ud = GameData.GetInstance().uda.GetUnitData(type);
+        ge.pop.classifySP.Select(ud.classify);
+        ge.pop.unitSP.Select((object)ud);
+        StandIn.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+        StandIn.RunFrame();
+        StandIn.PressMouse(0);
+        StandIn.RunFrames(2);
+        StandIn.ReleaseMouse(0);
+        StandIn.RunFrames(2);
+        ge.pop.unitSP.Select((object)ud);//取消选择
+        StandIn.RunFrame();
+    }
+
+    static int CountUnits(string type)
+    {
+        return LevelManager.GetAllLevel().Sum(l => l.puList.Count(pu => pu.UD.type == type));
+    }
+
+    [Fact]
+    public void EditorCreatesSavesAndLoadsAGame()
+    {
+        GameTest.Start();
+        UI_GameEditor ge = OpenEditor();
+
+        //新建游戏
+        ge.CreateGame();
+        StandIn.RunFrames(2);
+        int levelCount = LevelManager.GetAllLevel().Length;
+
+        //添加关卡并修改大小
+        ge.le.CreateLevel();
+        StandIn.RunFrames(2);
+        Level level = LevelManager.GetAllLevel().Last();
+        Assert.Equal(levelCount + 1, LevelManager.GetAllLevel().Length);
+        ge.le.sp.Select(level.ld.name);
+        ge.le.lap.xInputField.text = "31";
+        ge.le.lap.InputEnd(ge.le.lap.xInputField);
+        Assert.Equal(31, level.ld.x);
+
+        //用放置面板放置一块砖和玩家起点（起点在初始关卡）
+        PlaceWithPalette(ge, "Wall1");
+        LevelManager.SelectLevel(LevelManager.GetInitLevel());
+        PlaceWithPalette(ge, "Origin");
+        Assert.Equal(1, CountUnits("Wall1"));
+        Assert.Equal(1, CountUnits("Origin"));
+
+        //数据编辑器中添加触发器，用函数选择器给它一个动作
+        ge.tool.Open(UI_Tool.OBJECT_EDITOR);
+        StandIn.RunFrames(2);
+        ge.tool.oe.sp.Select("触发器");
+        StandIn.RunFrames(2);
+        var osp = ge.tool.oe.osp.currentOsp;
+        osp.rootNode.OnRightClick();
+        UnityEngine.Object.FindObjectOfType<UI_MiniSelectPanel>().Select(UI_ObjectSelectPanel_Root.RCB_ADD);
+        TriggerData td = GameData.GetInstance().tda.tdArray.Single();
+        osp.rootNode.Find((object)td).OnClick();
+        StandIn.RunFrames(2);
+        var fae = ge.tool.te.GetComponentInChildren<UI_FunctionArrayEditor_New>();
+        fae.rootNode.list.Single(n => n.GetText() == "动作").OnDoubleClick();
+        StandIn.RunFrames(2);
+        var fe = UnityEngine.Object.FindObjectOfType<UI_FunctionEditor>();
+        int index = fe.functionSelectFrame.options.FindIndex(o => o.text.EndsWith("停止计时"));
+        fe.functionSelectFrame.value = index;
+        fe.OnSelectFunctionEnd(index);
+        fe.OnClickYesButton();
+        Assert.Equal("StopTiming", td.actionData.fdArray.Single().name);
+
+        //以名字保存
+        ge.sgp.Open();
+        ge.sgp.nameIF.text = "编辑器测试";
+        ge.sgp.Save();
+        StandIn.RunFrames(3);
+        Assert.True(System.IO.Directory.Exists(Data.GameFilePath + "/AG_编辑器测试"));
+
+        //新建一个空游戏后读取保存的游戏
+        ge.CreateGame();
+        StandIn.RunFrames(2);
+        Assert.Equal(0, CountUnits("Wall1"));
+        GameEditor.GetInstance().LoadGame(Data.GameFilePath, "AG_编辑器测试");
+        StandIn.RunFrames(3);
+        Assert.Equal(levelCount + 1, LevelManager.GetAllLevel().Length);
+        Assert.Equal(31, LevelManager.GetLevel_Name(level.ld.name).ld.x);
+        Assert.Equal(1, CountUnits("Wall1"));
+        Assert.Equal(1, CountUnits("Origin"));
+        Assert.Equal("StopTiming", GameData.GetInstance().tda.tdArray.Single().actionData.fdArray.Single().name);
+    }
+
+    [Fact]
+    public void AddLevelGivesNewLevelItsOwnData()
+    {
+        GameTest.Start();
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(2);
+        Level a = LevelManager.CreateLevel("关卡", null);
+        Level b = LevelManager.CreateLevel("关卡", null);
+        Assert.NotNull(a.ld.id);
+        Assert.NotEqual(a.ld.id, b.ld.id);
+        Assert.Equal("关卡_2", b.ld.name);
+    }
+
+    [Fact]
+    public void AttributesEditorWritesFieldsBack()
+    {
+        GameTest.Start();
+        OpenEditor();
+        var ld = new LevelData();
+        var oada = new ObjectAttributesDataArray();
+        UI_ObjectAttributesEditor oae = UI_ObjectAttributesEditor.Create();
+        oae.valueSave = true;
+        oae.Add(ld, oada);
+        Assert.Equal(typeof(LevelData).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).Length, oae.GetComponentsInChildren<UI_VarFrame>().Length);
+        //在值选择面板中输入新的值
+        UI_VarFrame vf = oae.GetComponentsInChildren<UI_VarFrame>().Single(f => f.vd.name == "x");
+        vf.OnClick();
+        var vvsp = UnityEngine.Object.FindObjectOfType<UI_VarValueSelectPanel>();
+        vvsp.valueIF.text = "41";
+        vvsp.OnClickYes();
+        Assert.Equal(41, ld.x);
+        //记录的属性再写到另一个关卡数据上
+        var ld2 = new LevelData();
+        oada.SetObjectAttributes(ld2);
+        Assert.Equal(41, ld2.x);
+    }
+
+    [Fact]
+    public void InternalDataCannotBeDeletedFromBrowser()
+    {
+        GameTest.Start();
+        UI_GameEditor ge = OpenEditor();
+        ge.CreateGame();
+        ge.tool.Open(UI_Tool.OBJECT_EDITOR);
+        StandIn.RunFrames(3);
+        var osp = ge.tool.oe.osp.currentOsp;
+        UnitData ud = GameData.GetInstance().uda.GetUnitData("Wall1");
+        Console.WriteLine("DBG " + osp + " " + osp.rootNode.list.Count + " " + string.Join(",", osp.rootNode.list.Select(n => n.GetText() + ":" + (n.list == null ? -1 : n.list.Count))) + " ud=" + ud + " " + GameData.GetInstance().uda.GetAllDataArray<UnitData>().Length);
+        osp.rootNode.Find((object)ud).OnRightClick();
+        UnityEngine.Object.FindObjectOfType<UI_MiniSelectPanel>().Select(UI_ObjectSelectPanel_Root.RCB_DELETE);
+        Assert.NotNull(osp.rootNode.Find((object)ud));
+        Assert.Same(ud, GameData.GetInstance().uda.GetUnitData("Wall1"));
+    }
+}

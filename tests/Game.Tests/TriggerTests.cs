@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// 触发器：函数目录、触发器的保存加载与运行
+/// </summary>
+public class TriggerTests
+{
+    //像函数编辑器一样创建函数数据：选择函数，设置类型
+    static FunctionData Function(string type, string declaringType, string name)
+    {
+        FunctionData fd = new FunctionData(FunctionManager.GetFunctionInfo(type, declaringType, name));
+        fd.type = type;
+        return fd;
+    }
+
+    //事件 游戏开始，条件 1 == number，动作 设置全局变量 整数 hp = 5
+    static TriggerData MakeTrigger(int number)
+    {
+        FunctionData c = Function("C", "ConditionFunction", "IntegerComparison");
+        c.varDataArray[0].Set(1);
+        c.varDataArray[2].Set(number);
+        FunctionData a = Function("A", "VarManager", "SetVariable");
+        a.varDataArray[1].Set(new VariableName() { value = "hp" });
+        a.varDataArray[2].Set(5);
+        TriggerData td = new TriggerData();
+        td.eventData.Set(Function("E", "Game", "E_GameStart"));
+        td.conditionData.Set(c);
+        td.actionData.Set(a);
+        return td;
+    }
+
+    //和Game.GameStart_一样：清空变量，注册tda，发送游戏开始事件
+    static void GameStart(TriggerData td)
+    {
+        TriggerDataArray tda = new TriggerDataArray();
+        tda.Add(td);
+        VarManager.varDataDic.Clear();
+        tda.RegisterEvent();
+        try
+        {
+            Delegate e = (Delegate)typeof(Game).GetField("E_GameStart", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            if (e != null) e.DynamicInvoke();
+        }
+        finally
+        {
+            tda.Init();
+        }
+    }
+
+    [Fact]
+    public void FunctionManager_ListsActionEventAndReturnFunctions()
+    {
+        GameTest.Start();
+        List<string> errors = new List<string>();
+        Application.LogCallback log = (condition, stackTrace, type) => { if (type == LogType.Error) errors.Add(condition); };
+        Application.logMessageReceived += log;
+        try
+        {
+            foreach (string type in new[] { "A", "E", "R" })
+            {
+                FunctionInfo[] infos = FunctionManager.GetFunctionInfos(type);
+                Assert.NotEmpty(infos);
+                foreach (FunctionInfo fi in infos)
+                {
+                    FunctionData fd = new FunctionData(fi);
+                    fd.type = type;
+                    Assert.NotNull(fd.GetValueText(true, false));
+                }
+            }
+        }
+        finally
+        {
+            Application.logMessageReceived -= log;
+        }
+        Assert.Empty(errors);
+        //排序：动作以ActionFunction开始，条件以ConditionFunction开始，事件以Game开始
+        Assert.Equal(typeof(ActionFunction), FunctionManager.GetFunctionInfos("A")[0].DeclaringType);
+        Assert.Equal(typeof(ConditionFunction), FunctionManager.GetFunctionInfos("C")[0].DeclaringType);
+        Assert.Equal(typeof(Game), FunctionManager.GetFunctionInfos("E")[0].DeclaringType);
+    }
+
+    [Fact]
+    public void Trigger_SavedAndLoaded_SetsVariableWhenGameStarts()
+    {
+        GameTest.Start();
+        TriggerData td = XJson.ToObject<TriggerData>(XJson.ToJson(MakeTrigger(1)));
+        Assert.Equal("设置整数hp = 5", td.actionData.GetValueText());
+        GameStart(td);
+        Assert.Equal(5, VarManager.varDataDic["hp"]);
+    }
+
+    [Fact]
+    public void Trigger_ConditionFalse_DoesNotSetVariable()
+    {
+        GameTest.Start();
+        TriggerData td = XJson.ToObject<TriggerData>(XJson.ToJson(MakeTrigger(2)));
+        GameStart(td);
+        Assert.False(VarManager.varDataDic.ContainsKey("hp"));
+    }
+
+    [Fact]
+    public void OldEventName_IsRegisteredOnGameStart()
+    {
+        GameTest.Start();
+        TriggerData td = MakeTrigger(1);
+        td.eventData.Set(new FunctionData() { declaringType = "EventFunctionManager", name = "GameStart", type = "E" });
+        GameStart(XJson.ToObject<TriggerData>(XJson.ToJson(td)));
+        Assert.Equal(5, VarManager.varDataDic["hp"]);
+    }
+
+    [Fact]
+    public void VarData_KeepsConstantsAndRunsReturnFunctions()
+    {
+        GameTest.Start();
+        VarData vd = new VarData();
+        vd.SetType(typeof(Vector2));
+        vd.Set(new Vector2(1.5f, -2f));
+        Assert.Equal(new Vector2(1.5f, -2f), XJson.ToObject<VarData>(XJson.ToJson(vd)).Get(false));
+        vd = new VarData();
+        vd.Set(KeyCode.Space);
+        Assert.Equal(KeyCode.Space, vd.Get(false));
+
+        FunctionData sum = Function("R", "ConditionFunction", "ArithmeticOperation_Integer");
+        sum.varDataArray[0].Set(2);
+        sum.varDataArray[2].Set(3);
+        vd = new VarData();
+        vd.SetType(typeof(int));
+        vd.Set(sum);
+        Assert.True(vd.IsFunction());
+        Assert.Equal(5, XJson.ToObject<VarData>(XJson.ToJson(vd)).Get(false));
+    }
+}
