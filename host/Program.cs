@@ -159,6 +159,8 @@ public static class Program
         if (toggle != null) s += toggle.isOn ? " [on]" : " [off]";
         var dropdown = t.GetComponent<Dropdown>();
         if (dropdown != null && dropdown.options.Count > dropdown.value) s += " [" + dropdown.value + ": " + dropdown.options[dropdown.value].text + "]";
+        var slider = t.GetComponent<Slider>();
+        if (slider != null) s += " [slider: " + slider.value + "]";
         if (t.GetComponent<Button>() != null) s += " (button)";
         o.WriteLine(s);
         for (int i = 0; i < t.childCount; i++)

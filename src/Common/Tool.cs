@@ -29,6 +29,7 @@ public static class Tool
     #region 对象与数组
     private static JsonSerializerSettings copySettings = new JsonSerializerSettings()
     {
+        ContractResolver = XJson.resolver,
         TypeNameHandling = TypeNameHandling.Auto,
         ObjectCreationHandling = ObjectCreationHandling.Replace,
         ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
@@ -176,21 +177,21 @@ public static class Tool
     }
 
     /// <summary>
-    /// 角度转方向（0度向右，逆时针，与旋转角一致）
+    /// 角度转方向（0度向上，逆时针，与旋转角一致）
     /// </summary>
     public static Vector2 AngleToVector_New(float angle)
     {
         float r = angle * Mathf.Deg2Rad;
-        return new Vector2(Mathf.Cos(r), Mathf.Sin(r));
+        return new Vector2(-Mathf.Sin(r), Mathf.Cos(r));
     }
 
     /// <summary>
-    /// from 指向 to 的角度（0度向右，逆时针，可直接作为 z 轴旋转）
+    /// from 指向 to 的角度（0度向上，逆时针，可直接作为 z 轴旋转）
     /// </summary>
     public static float VectorToAngle(Vector2 from, Vector2 to)
     {
         Vector2 v = to - from;
-        return Mathf.Atan2(v.y, v.x) * Mathf.Rad2Deg;
+        return Mathf.Atan2(-v.x, v.y) * Mathf.Rad2Deg;
     }
     #endregion
 

@@ -1,13 +1,39 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 /// <summary>
 /// JSON 转换（Newtonsoft.Json）
 /// </summary>
 public static class XJson
 {
+    /// <summary>
+    /// Unity 的向量、颜色等结构只写公有字段（不写 normalized、magnitude 等计算出的属性）
+    /// </summary>
+    internal class UnityContractResolver : DefaultContractResolver
+    {
+        protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+        {
+            if (objectType.IsValueType && objectType.Namespace == "UnityEngine")
+            {
+                FieldInfo[] fields = objectType.GetFields(BindingFlags.Public | BindingFlags.Instance);
+                if (fields.Length > 0)
+                {
+                    return new List<MemberInfo>(fields);
+                }
+            }
+            return base.GetSerializableMembers(objectType);
+        }
+    }
+
+    internal static readonly IContractResolver resolver = new UnityContractResolver();
+
     private static JsonSerializerSettings settings = new JsonSerializerSettings()
     {
-        //Unity 的向量等有指向同类型的属性（normalized），忽略循环引用
+        ContractResolver = resolver,
+        //Unity 的其他类型可能有指向同类型的属性，忽略循环引用
         ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
     };
 
@@ -26,5 +52,4 @@ public static class XJson
     {
         return JsonConvert.DeserializeObject<T>(json, settings);
     }
-
 }

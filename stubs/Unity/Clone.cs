@@ -29,7 +29,7 @@ namespace UnityEngine
             {
                 root = CopyTree(src, map);
                 foreach (var pair in map)
-                    if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
+                    if (pair.Key is Component c && !(c is Transform)) { CopyFields(c, (Component)pair.Value, map); InitSerialized(pair.Value); }
             }
             finally { StandIn.s_Building--; }
             root.m_Name = src.m_Name + "(Clone)";
@@ -63,7 +63,6 @@ namespace UnityEngine
                 var copy = (Component)Activator.CreateInstance(c.GetType(), true);
                 go.Attach(copy);
                 if (c is Behaviour b) ((Behaviour)copy).m_Enabled = b.m_Enabled;
-                copy.OnAttached();
                 map[c] = copy;
             }
             foreach (var child in st.m_Children)
@@ -137,6 +136,31 @@ namespace UnityEngine
             CopyFields(value, obj, map, depth + 1);
             result = obj;
             return true;
+        }
+
+        /// <summary>像 Unity 反序列化那样：脚本上为 null 的序列化字段里，字符串变成 ""，List/数组变成空的，[Serializable] 类建一个实例</summary>
+        internal static void InitSerialized(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (Type t = obj.GetType(); t != null && !IsEngineType(t) && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    Type ft = f.FieldType;
+                    if (ft.IsValueType || typeof(Object).IsAssignableFrom(ft) || !Serializable(ft) || f.GetValue(obj) != null) continue;
+                    object v;
+                    if (ft == typeof(string)) v = "";
+                    else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    else if (!ft.IsAbstract && !ft.IsInterface && !ft.ContainsGenericParameters)
+                    {
+                        v = ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                            ? Activator.CreateInstance(ft, true) : RuntimeHelpers.GetUninitializedObject(ft);
+                        InitSerialized(v, depth + 1);
+                    }
+                    else continue;
+                    f.SetValue(obj, v);
+                }
         }
 
         static bool Serializable(Type t)

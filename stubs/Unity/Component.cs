@@ -15,9 +15,6 @@ namespace UnityEngine
         internal override string GetName() => m_GameObject != null ? m_GameObject.m_Name : m_Name;
         internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.m_Name = value; else m_Name = value; }
 
-        /// <summary>组件挂上物体之后（生命周期之前）的内部钩子</summary>
-        internal virtual void OnAttached() { }
-
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public Component GetComponent(string type) => m_GameObject.GetComponent(type);

@@ -80,8 +80,8 @@ namespace UnityEngine
             if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null) return null;
             if (typeof(Canvas).IsAssignableFrom(type)) StandIn.MakeRect(this);
             var c = (Component)Activator.CreateInstance(type, true);
+            Clone.InitSerialized(c);
             Attach(c);
-            c.OnAttached();
             if (m_Live && c is MonoBehaviour mb) StandIn.Sync(mb);
             return c;
         }

@@ -1,5 +1,6 @@
 // Unity 替身 (stand-in): not the real engine.
-// 预制体来自 Resources/prefabs.txt（每行 "路径: 根物体上的组件类型, …"）；
+// 预制体来自 Resources/prefabs.txt（每行 "路径: 根物体上的组件类型, … | 列表字段=资源路径,…"；不带 '/' 的键是类型名：
+// 搭建时加上这个类型的地方都再带上列出的组件）；
 // 图片、声音、字体等是以路径命名的空白占位资源；TextAsset 读 Resources/<路径>.txt 或 .json
 #pragma warning disable SYSLIB0050 // NotSerialized 是 [NonSerialized] 的标记
 using System;
@@ -13,6 +14,7 @@ namespace UnityEngine
     {
         const int MaxFieldDepth = 3;
         static Dictionary<string, string[]> s_List;
+        static readonly Dictionary<string, string[]> s_Assets = new Dictionary<string, string[]>();
         static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
@@ -32,8 +34,10 @@ namespace UnityEngine
                     string line = (hash >= 0 ? raw.Substring(0, hash) : raw).Trim();
                     int colon = line.IndexOf(':');
                     if (colon <= 0) continue;
-                    var types = line.Substring(colon + 1).Split(new[] { ',', ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    var parts = line.Substring(colon + 1).Split('|');
+                    var types = parts[0].Split(new[] { ',', ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                     s_List[line.Substring(0, colon).Trim()] = types;
+                    if (parts.Length > 1) s_Assets[line.Substring(0, colon).Trim()] = parts[1].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                 }
                 return s_List;
             }
@@ -76,7 +80,7 @@ namespace UnityEngine
                 {
                     GameObject go;
                     StandIn.s_Building++;
-                    try { go = Build(name, Array.ConvertAll(typeNames, FindType)); }
+                    try { go = Build(name, Array.ConvertAll(typeNames, FindType)); SetAssets(go, path); }
                     finally { StandIn.s_Building--; }
                     return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
                 }
@@ -132,9 +136,46 @@ namespace UnityEngine
             var go = new GameObject(name);
             if (Array.Exists(components, c => c != null && IsUI(c))) StandIn.MakeRect(go);
             foreach (var t in components)
-                if (t != null && go.GetComponent(t) == null) go.AddComponent(t);
+                if (t != null) Add(go, t);
             FillFields(go, 0);
             return go;
+        }
+
+        /// <summary>加上组件，以及列表里这个类型名那行列出的、场景/预制体里与它同在的组件</summary>
+        static Component Add(GameObject go, Type t)
+        {
+            var c = go.GetComponent(t) ?? go.AddComponent(t);
+            if (List.TryGetValue(t.Name, out var extras))
+                foreach (var e in Array.ConvertAll(extras, FindType))
+                    if (e != null && go.GetComponent(e) == null) go.AddComponent(e);
+            return c;
+        }
+
+        /// <summary>"字段=值,值"（字段可为 "子字段.成员"）：根上组件的列表/数组字段装上这些值，资源类型的值是该路径的（占位）资源，其余按文字构造</summary>
+        static void SetAssets(GameObject go, string path)
+        {
+            if (!s_Assets.TryGetValue(path, out var entries)) return;
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var entry in entries)
+            {
+                string[] kv = entry.Split('='), names = kv[0].Split('.'), values = kv[1].Split(',');
+                foreach (object c in go.m_Components)
+                {
+                    object target = c;
+                    for (int i = 0; i < names.Length - 1 && target != null; i++)
+                        target = target.GetType().GetField(names[i], flags)?.GetValue(target);
+                    var f = target?.GetType().GetField(names[names.Length - 1], flags);
+                    var p = target?.GetType().GetProperty(names[names.Length - 1]);
+                    Type ft = f?.FieldType ?? p?.PropertyType;
+                    if (ft == null) continue;
+                    Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                    var array = Array.CreateInstance(et, values.Length);
+                    for (int i = 0; i < values.Length; i++)
+                        array.SetValue(typeof(Object).IsAssignableFrom(et) ? Load(values[i], et) : et == typeof(string) ? values[i] : Activator.CreateInstance(et, values[i]), i);
+                    object value = ft.IsArray ? array : Activator.CreateInstance(ft, array);
+                    if (f != null) f.SetValue(target, value); else p.SetValue(target, value);
+                }
+            }
         }
 
         static void FillFields(GameObject go, int depth)
@@ -150,7 +191,7 @@ namespace UnityEngine
                     var child = new GameObject(f.Name);
                     if (go.m_Transform is RectTransform || IsUI(ft)) StandIn.MakeRect(child);
                     child.m_Transform.SetParent(go.m_Transform, false);
-                    object value = ft == typeof(GameObject) ? child : typeof(Transform).IsAssignableFrom(ft) ? child.m_Transform : (object)(child.GetComponent(ft) ?? child.AddComponent(ft));
+                    object value = ft == typeof(GameObject) ? child : typeof(Transform).IsAssignableFrom(ft) ? child.m_Transform : (object)Add(child, ft);
                     f.SetValue(c, value);
                     FillFields(child, depth + 1);
                 }

@@ -13,6 +13,7 @@ public class DataTests
     {
         typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
         GameData.SetInstance(null);
+        GameData.SetInstance_ED(null);
         StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
         GameEditor ge = GameEditor.GetInstance();
         StandIn.RunFrames(2);
@@ -49,6 +50,7 @@ public class DataTests
         Assert.Equal(new[] { "关卡1", "关卡2" }, lds.Select(l => l.name));
         Assert.Equal(new[] { "Wall1", "Origin" }, lds[0].puda.pudArray.Select(p => p.type));
         Assert.Equal("Wall2", lds[1].puda.pudArray.Single().type);
+        Assert.Equal(new Vector2(-1.92f, 0), GameEditor.GameFileToData<OriginData>(path).originPos.ToVector2());
     }
 
     [Fact]
@@ -135,6 +137,7 @@ public class DataTests
     public void OldUnitIdsAndTemporaryGameDataResolve()
     {
         GameTest.Start();
+        GameData.SetInstance_ED(null);
         GameData gd = GameData.Create();
         GameData.SetInstance(gd);
         gd.LoadData(false);

@@ -9,31 +9,22 @@ using Xunit;
 /// </summary>
 public class EditorTests
 {
-    //像启动程序一样搭建编辑器场景的根对象
+    //像启动程序一样：从主菜单进入编辑器场景，再补上场景中连好的部分
     static UI_GameEditor OpenEditor()
     {
-        Console.SetOut(new System.IO.StreamWriter("/tmp/ed/log.txt", true) { AutoFlush = true });
-        SceneManager_Load();
-        StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        var canvas = StandIn.BuildObject("Canvas", typeof(RectTransform), typeof(Canvas));
-        foreach (var type in new[] { typeof(GameEditor), typeof(UI_GameEditor), typeof(UI_Tool), typeof(PlaceUnitControl) })
-        {
-            bool ui = type.Name.StartsWith("UI_");
-            var go = ui ? StandIn.BuildObject(type.Name, typeof(RectTransform), type) : StandIn.BuildObject(type.Name, type);
-            go.tag = type.Name;
-            if (ui) go.transform.SetParent(canvas.transform, false);
-        }
-        //场景中放置框的图像
+        Program.Start(GameTest.NewFolder());
+        Program.Run("call Canvas/UI_MainMenu OnClickGameEditor");
+        StandIn.RunFrames(5);
+        //场景中放置框的图像、放置精灵的碰撞框
         var puc = UnityEngine.Object.FindObjectOfType<PlaceUnitControl>();
         puc.frame.AddComponent<SpriteRenderer>();
         puc.placeUnitSprite.gameObject.AddComponent<BoxCollider2D>();
+        //属性窗口的子面板与窗口组件
+        UI_AttributePanel ap = UI_GameEditor.GetInstance().ap;
+        ap.panelArray = new[] { ap.pap.gameObject, ap.puap.gameObject, ap.pusap.gameObject };
+        ap.gameObject.AddComponent<UI_Windows>();
         StandIn.RunFrames(3);
         return UI_GameEditor.GetInstance();
-    }
-    static void SceneManager_Load()
-    {
-        typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
-        UI_GameEditor.instance = null;
     }
 
     //在放置面板中选择单位，然后在屏幕中心点击放置
@@ -60,7 +51,6 @@ public class EditorTests
     [Fact]
     public void EditorCreatesSavesAndLoadsAGame()
     {
-        GameTest.Start();
         UI_GameEditor ge = OpenEditor();
 
         //新建游戏
@@ -74,9 +64,9 @@ public class EditorTests
         Level level = LevelManager.GetAllLevel().Last();
         Assert.Equal(levelCount + 1, LevelManager.GetAllLevel().Length);
         ge.le.sp.Select(level.ld.name);
-        ge.le.lap.xInputField.text = "31";
+        ge.le.lap.xInputField.text = "41";
         ge.le.lap.InputEnd(ge.le.lap.xInputField);
-        Assert.Equal(31, level.ld.x);
+        Assert.Equal(41, level.ld.x);
 
         //用放置面板放置一块砖和玩家起点（起点在初始关卡）
         PlaceWithPalette(ge, "Wall1");
@@ -86,11 +76,9 @@ public class EditorTests
         Assert.Equal(1, CountUnits("Origin"));
 
         //数据编辑器中添加触发器，用函数选择器给它一个动作
-        ge.tool.Open(UI_Tool.OBJECT_EDITOR);
+        ge.oe.sp.Select("触发器");
         StandIn.RunFrames(2);
-        ge.tool.oe.sp.Select("触发器");
-        StandIn.RunFrames(2);
-        var osp = ge.tool.oe.osp.currentOsp;
+        var osp = ge.oe.osp.currentOsp;
         osp.rootNode.OnRightClick();
         UnityEngine.Object.FindObjectOfType<UI_MiniSelectPanel>().Select(UI_ObjectSelectPanel_Root.RCB_ADD);
         TriggerData td = GameData.GetInstance().tda.tdArray.Single();
@@ -100,6 +88,7 @@ public class EditorTests
         fae.rootNode.list.Single(n => n.GetText() == "动作").OnDoubleClick();
         StandIn.RunFrames(2);
         var fe = UnityEngine.Object.FindObjectOfType<UI_FunctionEditor>();
+        fe.grid.gameObject.AddComponent<GridLayoutGroup>();//预制体中变量框的网格
         int index = fe.functionSelectFrame.options.FindIndex(o => o.text.EndsWith("停止计时"));
         fe.functionSelectFrame.value = index;
         fe.OnSelectFunctionEnd(index);
@@ -120,7 +109,9 @@ public class EditorTests
         GameEditor.GetInstance().LoadGame(Data.GameFilePath, "AG_编辑器测试");
         StandIn.RunFrames(3);
         Assert.Equal(levelCount + 1, LevelManager.GetAllLevel().Length);
-        Assert.Equal(31, LevelManager.GetLevel_Name(level.ld.name).ld.x);
+        Assert.Equal(41, LevelManager.GetLevel_Name(level.ld.name).ld.x);
+        LevelManager.SelectLevel(LevelManager.GetLevel_Name(level.ld.name));
+        StandIn.RunFrames(2);
         Assert.Equal(1, CountUnits("Wall1"));
         Assert.Equal(1, CountUnits("Origin"));
         Assert.Equal("StopTiming", GameData.GetInstance().tda.tdArray.Single().actionData.fdArray.Single().name);
@@ -129,7 +120,6 @@ public class EditorTests
     [Fact]
     public void AddLevelGivesNewLevelItsOwnData()
     {
-        GameTest.Start();
         OpenEditor().CreateGame();
         StandIn.RunFrames(2);
         Level a = LevelManager.CreateLevel("关卡", null);
@@ -142,7 +132,6 @@ public class EditorTests
     [Fact]
     public void AttributesEditorWritesFieldsBack()
     {
-        GameTest.Start();
         OpenEditor();
         var ld = new LevelData();
         var oada = new ObjectAttributesDataArray();
@@ -166,14 +155,11 @@ public class EditorTests
     [Fact]
     public void InternalDataCannotBeDeletedFromBrowser()
     {
-        GameTest.Start();
         UI_GameEditor ge = OpenEditor();
         ge.CreateGame();
-        ge.tool.Open(UI_Tool.OBJECT_EDITOR);
         StandIn.RunFrames(3);
-        var osp = ge.tool.oe.osp.currentOsp;
+        var osp = ge.oe.osp.currentOsp;
         UnitData ud = GameData.GetInstance().uda.GetUnitData("Wall1");
-        Console.WriteLine("DBG " + osp + " " + osp.rootNode.list.Count + " " + string.Join(",", osp.rootNode.list.Select(n => n.GetText() + ":" + (n.list == null ? -1 : n.list.Count))) + " ud=" + ud + " " + GameData.GetInstance().uda.GetAllDataArray<UnitData>().Length);
         osp.rootNode.Find((object)ud).OnRightClick();
         UnityEngine.Object.FindObjectOfType<UI_MiniSelectPanel>().Select(UI_ObjectSelectPanel_Root.RCB_DELETE);
         Assert.NotNull(osp.rootNode.Find((object)ud));

@@ -105,10 +105,12 @@ public class OnlineTests : IDisposable
     {
         UseServer(true);
         var panel = StandIn.BuildObject("UI_UserPanel", typeof(RectTransform), typeof(UI_UserPanel)).GetComponent<UI_UserPanel>();
-        StandIn.RunFrame();
-        StandIn.Click(panel.userButton.gameObject);
-
-        Assert.True(RunUntil(() => User.GetUserInfo() != null));
+        // 第一次打开账号面板时自动登录，否则点击账号按钮登录
+        if (!RunUntil(() => User.GetUserInfo() != null, 3))
+        {
+            StandIn.Click(panel.userButton.gameObject);
+            Assert.True(RunUntil(() => User.GetUserInfo() != null));
+        }
         Assert.Equal(new[] { "{\"type\":\"[UI]\",\"content\":\"Null\"}", "{\"type\":\"<UI>\",\"content\":\"Y\"}" }, Answers().Take(2));
         Assert.StartsWith("TA_", User.GetUserID());
         Assert.Equal("未命名的用户", panel.nameText.text);
@@ -180,5 +182,103 @@ public class OnlineTests : IDisposable
         Assert.True(RunUntil(() => sdp.scheduleText.text.Contains("下载失败")));
         Assert.False(called);
         Assert.False(Directory.Exists(Data.ServerDownloadPath + "/AG_G1"));
+    }
+
+    // 编辑器里新建并保存一个游戏，返回游戏文件夹
+    static string CreateGame()
+    {
+        typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
+        GameData.SetInstance(null);
+        StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        GameEditor.GetInstance();
+        StandIn.RunFrames(2);
+        GameData.GetInstance().gid.name = "联机测试";
+        PlaceUnitManager.CreatePlaceUnit("Origin", new Vector3(0, 0, 0), LevelManager.GetInitLevel());
+        StandIn.RunFrame();
+        GameEditor.SaveGame(null, null);
+        return GameData.GetInstance().gid.GetFileFullPath();
+    }
+
+    static void CopyDirectory(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+        foreach (string d in Directory.GetDirectories(from)) CopyDirectory(d, Path.Combine(to, Path.GetFileName(d)));
+    }
+
+    // 一个玩家：host 程序的进程，命令从标准输入给出
+    class Peer
+    {
+        public Process p;
+        public List<string> log = new List<string>();
+        public Peer(string data)
+        {
+            p = Run("host", "\"" + data + "\"", log);
+            WaitFor(() => Has(log, "[host] scene MainMenu"), 300);
+        }
+        public void Do(params string[] commands)
+        {
+            foreach (string c in commands) p.StandardInput.WriteLine(c);
+            p.StandardInput.WriteLine("# end " + commands.Length);
+            p.StandardInput.WriteLine("frames 1");
+            Thread.Sleep(300);
+        }
+        // 最后一次 show 的输出
+        public string Show()
+        {
+            int n;
+            lock (log) n = log.Count;
+            p.StandardInput.WriteLine("show");
+            p.StandardInput.WriteLine("frames 1");
+            WaitFor(() => { lock (log) return log.Skip(n).Any(l => l == "> frames 1"); }, 30);
+            lock (log) return string.Join("\n", log.Skip(n));
+        }
+    }
+
+    [Fact]
+    public void TwoHostsOnLoopbackPlayTheSameLanGame()
+    {
+        string a = GameTest.Start();
+        string game = CreateGame();
+        string name = Path.GetFileName(game);
+        string b = Path.Combine(Path.GetTempPath(), "GameTests", Guid.NewGuid().ToString("N"));
+        CopyDirectory(game, Path.Combine(b, "GameFile", name));
+
+        var host = new Peer(a);
+        var join = new Peer(b);
+        try
+        {
+            host.Do("call Canvas/UI_MainMenu OnClickNetButton", "click Canvas/UI_MainMenu/net/createButton", "frames 20");
+            join.Do("call Canvas/UI_MainMenu OnClickNetButton", "frames 20");
+            host.Do("frames 20");
+            join.Do("frames 20");
+            Assert.Contains("玩家1 的游戏  127.0.0.1", join.Show());
+            join.Do("type Canvas/UI_MainMenu/net/ipIF 127.0.0.1", "click Canvas/UI_MainMenu/net/joinButton", "frames 20");
+            host.Do("frames 20");
+            join.Do("frames 20");
+            Assert.Contains("主机IP：", host.Show());
+            string lobby = host.Show();
+            Assert.Contains("text \"玩家1 (主机)\"", lobby);
+            Assert.Contains("text \"玩家1_\"", lobby);
+            lobby = join.Show();
+            Assert.Contains("text \"玩家1 (主机)\"", lobby);
+            Assert.Contains("text \"玩家1_\"", lobby);
+
+            // 主机在文件浏览器里选择游戏，加入的玩家找到自己的同名游戏；主机开始游戏
+            host.Do("call Canvas/UI_MainMenu/gh SelectGameFile", "frames 10",
+                "click Canvas/UI_GameFileSelectPanel/sp/grid/" + name + "/button", "frames 10",
+                "call Canvas/UI_GameFileSelectPanel OnClickSelectButton", "frames 10");
+            join.Do("frames 20");
+            Assert.Contains("nameText \"联机测试", join.Show());
+            host.Do("call Canvas/UI_MainMenu/gh StartGame", "frames 30");
+            join.Do("frames 30");
+            Assert.Contains("scene Game", host.Show());
+            Assert.Contains("scene Game", join.Show());
+        }
+        finally
+        {
+            host.p.Kill(true);
+            join.p.Kill(true);
+        }
     }
 }

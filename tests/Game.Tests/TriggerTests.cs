@@ -133,4 +133,20 @@ public class TriggerTests
         Assert.True(vd.IsFunction());
         Assert.Equal(5, XJson.ToObject<VarData>(XJson.ToJson(vd)).Get(false));
     }
+
+    [Fact]
+    public void VarData_Set_OpensValuePanelAndCallsBack()
+    {
+        GameTest.Start();
+        VarData vd = new VarData();
+        vd.SetType(typeof(float));
+        vd.Set();
+        bool called = false;
+        vd.SetCallback(() => called = true);
+        UI_VarValueSelectPanel panel = UnityEngine.Object.FindObjectOfType<UI_VarValueSelectPanel>();
+        panel.valueIF.text = "2.5";
+        panel.OnClickYes();
+        Assert.Equal(2.5f, vd.Get(false));
+        Assert.True(called);
+    }
 }

@@ -14,20 +14,16 @@ public class UnitTests
     static CharacterUnit StartGame(params (string type, float x, float y)[] units)
     {
         GameTest.Start();
-        typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "Game");
-        StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        var canvas = StandIn.BuildObject("Canvas", typeof(RectTransform), typeof(Canvas));
-        foreach (var type in new[] { typeof(Game), typeof(GameCamera), typeof(UI_Game), typeof(UI_InfoPanel), typeof(UI_InfoInputBox), typeof(UI_GameResourcePanel) })
-        {
-            bool ui = type.Name.StartsWith("UI_");
-            var go = ui ? StandIn.BuildObject(type.Name, typeof(RectTransform), type) : StandIn.BuildObject(type.Name, type);
-            go.tag = type.Name;
-            if (ui) go.transform.SetParent(canvas.transform, false);
-        }
-
+        //别的测试留下的静态状态
+        GameData.SetInstance_ED(null);
+        PlayerManager.gamePlayerInfoArray = null;
+        Game.InitLevelID = null;
+        Game.InitPoint = Data.NullVector2;
+        GameEditor.useLevelId = null;
+        XInput.OpenControlInput();
         GameData gd = GameData.Create();
         gd.gid.name = "单位测试";
-        gd.od.originPos = VectorData.Create(new Vector3(0, 1, 0));
+        gd.od.originPos = VectorData.Create(new Vector3(0, 1.5f, 0));
         LevelData ld = new LevelData();
         ld.id = "Level0";
         ld.isInit = true;
@@ -43,7 +39,20 @@ public class UnitTests
         }
         ld.puda.pudArray = puds.ToArray();
         gd.lda.da = new ObjectData[] { ld };
+        //和载入场景一样先载入游戏数据，再进入游戏场景
         GameData.SetInstance(gd);
+        gd.LoadData(false);
+
+        typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "Game");
+        StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        var canvas = StandIn.BuildObject("Canvas", typeof(RectTransform), typeof(Canvas));
+        foreach (var type in new[] { typeof(Game), typeof(GameCamera), typeof(UI_Game), typeof(UI_InfoPanel), typeof(UI_InfoInputBox), typeof(UI_GameResourcePanel) })
+        {
+            bool ui = type.Name.StartsWith("UI_");
+            var go = ui ? StandIn.BuildObject(type.Name, typeof(RectTransform), type) : StandIn.BuildObject(type.Name, type);
+            go.tag = type.Name;
+            if (ui) go.transform.SetParent(canvas.transform, false);
+        }
 
         StandIn.RunFrames(2);
         Game.GetInstance().GameStart();
@@ -155,7 +164,7 @@ public class UnitTests
     [Fact]
     public void LandingOnTheSpringBouncesThePlayerUp()
     {
-        //弹簧在起点正下方，玩家落在上面
+        //弹簧在起点正下方，玩家落到上面
         CharacterUnit player = StartGame(("Spring", 0, 0.64f));
         bool bounced = false;
         float top = 0;
@@ -211,5 +220,28 @@ public class UnitTests
         StandIn.RunFrames(2);
 
         Assert.True(UI_DialogBox.IsOpen());
+    }
+
+    [Fact]
+    public void SkillManagerAddsTheSkillsOfTheUnitDataWithTheirAttributes()
+    {
+        GameTest.Start();
+        GameData.SetInstance_ED(null);
+        GameData gd = GameData.Create();
+        GameData.SetInstance(gd);
+        gd.LoadData(false);
+
+        //内置单位"弹簧(更强的)"把弹簧技能的力度设为12
+        Unit spring = Unit.Create(gd.uda.GetUnitData("Spring_Better"), Vector2.zero);
+        SK_Spring sk = (SK_Spring)spring.GetSkill(typeof(SK_Spring));
+        Assert.Equal(12, sk.force);
+        Assert.Same(spring, sk.unit);
+        Assert.Same(spring.uc, sk.uc);
+
+        //没有的技能不会被添加；移除的技能离开单位
+        Assert.Null(SkillManager.CreateSkill(spring.gameObject, SkillAssociationData.Create("SK_NoSuchSkill")));
+        spring.RemoveSkill(sk);
+        Assert.Null(sk.unit);
+        Assert.Equal(0, spring.GetSkillCount());
     }
 }

@@ -61,12 +61,18 @@ public class DataArray
     /// </summary>
     public void LoadData()
     {
+        LoadInternalDataOnce();
+        LoadExternalData();
+    }
+
+    //第一次使用数据时加载内部数据
+    private void LoadInternalDataOnce()
+    {
         if (!isLoadInternalData)
         {
             isLoadInternalData = true;
             LoadInternalData();
         }
-        LoadExternalData();
     }
 
     /// <summary>
@@ -175,6 +181,7 @@ public class DataArray
 
     private ObjectData Find(string id)
     {
+        LoadInternalDataOnce();
         for (int i = 0; i < da.Length; i++)
         {
             if (da[i] != null && da[i].id == id)
@@ -207,6 +214,7 @@ public class DataArray
     /// </summary>
     public T[] GetInternalDataArray<T>() where T : ObjectData
     {
+        LoadInternalDataOnce();
         List<T> list = new List<T>();
         for (int i = 0; i < internalList.Count; i++)
         {

@@ -59,10 +59,27 @@ public class GameData
     /// </summary>
     public bool isClearance;
 
+    //存档键
+    private string gameArchiveKey;
+
     /// <summary>
-    /// 存档键（世界模式使用）
+    /// 存档键（世界模式按加载方式，选择了存档栏时按存档栏），为空时不保存存档
     /// </summary>
-    public string GameArchiveKey;
+    public string GameArchiveKey
+    {
+        get
+        {
+            if (gameArchiveKey == null && gameArchiveIndex >= 0)
+            {
+                return "存档" + gameArchiveIndex;
+            }
+            return gameArchiveKey;
+        }
+        set
+        {
+            gameArchiveKey = value;
+        }
+    }
 
     /// <summary>
     /// 可以从存档加载
@@ -213,7 +230,7 @@ public class GameData
     }
 
     /// <summary>
-    /// 补全为空的数据
+    /// 补全为空的数据，放置的单位重新开始创建
     /// </summary>
     public void Init()
     {
@@ -230,6 +247,17 @@ public class GameData
         if (gbda == null) gbda = new GameBackgroundDataArray();
         if (tda == null) tda = new TriggerDataArray();
         if (aada == null) aada = new AssociatedAttributesDataArray();
+
+        LevelData[] lds = lda.ldArray;
+        for (int i = 0; i < lds.Length; i++)
+        {
+            if (lds[i].puda == null || lds[i].puda.pudArray == null)
+                continue;
+            for (int j = 0; j < lds[i].puda.pudArray.Length; j++)
+            {
+                lds[i].puda.pudArray[j].Init();
+            }
+        }
     }
 
     /// <summary>

@@ -20,8 +20,8 @@ public class ItemData : ObjectData
     [Info(Name = "可以使用")]
     public bool canUse = true;
 
-    [Info(Name = "可以切换使用", Explain = "可以在物品栏中选择后按键使用")]
-    public bool canCU = true;
+    [Info(Name = "可以连续使用", Explain = "按住使用键时连续使用")]
+    public bool canCU;
 
     [Info(Name = "获得后自动使用")]
     public bool autoUse;

@@ -180,6 +180,13 @@ public class GameEditor : MonoBehaviour
                 levels[i].ld.puda = PlaceUnitDataArray.Create(levels[i]);
             }
             LevelDataArray.Set();
+
+            //起点
+            PlaceUnit origin = PlaceUnitManager.GetPlaceUnit_Type("Origin");
+            if (origin != null)
+            {
+                gd.od.originPos = VectorData.Create(origin.transform.position);
+            }
         }
 
         if (gd.egid.id == null)

@@ -40,8 +40,9 @@ public class CharacterUnit : PhysicsUnit
 
     Vector2 GetDefDirection()
     {
+        //默认方向不是水平时按朝右处理
         Vector2 v = Tool.AngleToVector_New(GetDefDirectionAngle());
-        return v.x == 0 ? Vector2.right : v;
+        return Mathf.Abs(v.x) < 0.5f ? Vector2.right : v;
     }
 
     /// <summary>

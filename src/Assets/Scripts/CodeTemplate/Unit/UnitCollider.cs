@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// 单位碰撞器：记录碰撞到的单位与碰撞方向（上下左右），通知单位的技能，
+/// 单位碰撞器：记录碰撞到的单位与碰撞方向（上下左右），通知单位的技能（触发器只通知进入和离开单位），
 /// 并让带刚体的单位不穿过碰撞到的实体
 /// </summary>
 public class UnitCollider : MonoBehaviour
@@ -282,7 +282,7 @@ public class UnitCollider : MonoBehaviour
         }
         for (int i = 0; i < sks.Length; i++)
         {
-            if (IsActiveSkill(sks[i]))
+            if (IsActiveSkill(sks[i]) && ci.isEntity)
             {
                 sks[i].OnEnter_CollisionInfo(ci);
             }
@@ -298,6 +298,10 @@ public class UnitCollider : MonoBehaviour
             return;
         }
         UpdateCollisionInfo(ci, other);
+        if (!ci.isEntity)
+        {
+            return;
+        }
         Skill[] sks = unit.GetAllSkill();
         for (int i = 0; i < sks.Length; i++)
         {
@@ -330,7 +334,7 @@ public class UnitCollider : MonoBehaviour
         }
         for (int i = 0; i < sks.Length; i++)
         {
-            if (IsActiveSkill(sks[i]))
+            if (IsActiveSkill(sks[i]) && ci.isEntity)
             {
                 sks[i].OnExit_CollisionInfo(ci);
             }

@@ -37,7 +37,7 @@ public class ColliderData
     [Info(Name = "Y偏移")]
     public float offsetY;
 
-    [Info(Name = "圆角半径")]
+    [Info(Name = "半径", Explain = "圆形碰撞器的半径，方形碰撞器的圆角")]
     public float radius;
 
     [Info(Name = "多边形顶点")]
@@ -48,6 +48,6 @@ public class ColliderData
     /// </summary>
     public bool IsDefault()
     {
-        return colliderType == Data.C_BOX && sizeX < 0 && sizeY < 0 && offsetY == 0 && p == null;
+        return sizeX < 0 && sizeY < 0 && offsetY == 0 && radius == 0 && p == null;
     }
 }

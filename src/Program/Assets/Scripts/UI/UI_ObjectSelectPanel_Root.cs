@@ -38,8 +38,6 @@ public class UI_ObjectSelectPanel_Root : MonoBehaviour
     protected List<System.Type> dataTypeList = new List<System.Type>();
     bool isInit;
 
-    public UI_ObjectSelectPanel_Root()
-    { }
 
     void Start()
     {

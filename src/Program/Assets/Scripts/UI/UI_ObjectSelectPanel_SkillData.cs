@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class UI_ObjectSelectPanel_SkillData : UI_ObjectSelectPanel_Root
 {
-    public UI_ObjectSelectPanel_SkillData() : base()
-    { }
     public override void UpdateData()
     {
         base.UpdateData();

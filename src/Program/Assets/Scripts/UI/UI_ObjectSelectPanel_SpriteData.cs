@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class UI_ObjectSelectPanel_SpriteData : UI_ObjectSelectPanel_Root
 {
-    public UI_ObjectSelectPanel_SpriteData() : base()
-    { }
     public override void UpdateData()
     {
         base.UpdateData();

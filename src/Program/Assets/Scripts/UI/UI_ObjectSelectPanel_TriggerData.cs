@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class UI_ObjectSelectPanel_TriggerData : UI_ObjectSelectPanel_Root
 {
-    public UI_ObjectSelectPanel_TriggerData() : base()
-    { }
     public override void UpdateData()
     {
         base.UpdateData();

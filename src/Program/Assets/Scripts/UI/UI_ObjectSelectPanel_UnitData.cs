@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class UI_ObjectSelectPanel_UnitData : UI_ObjectSelectPanel_Root
 {
-    public UI_ObjectSelectPanel_UnitData() : base()
-    { }
     public override void UpdateData()
     {
         base.UpdateData();

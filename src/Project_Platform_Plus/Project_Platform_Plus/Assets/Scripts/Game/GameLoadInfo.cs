@@ -30,7 +30,10 @@ public class GameLoadInfo
         World,
     }
 
-    public GameLoadMode loadMode = GameLoadMode.Custom;
+    /// <summary>
+    /// 加载方式（主菜单按它决定是否重新打开游戏大厅）
+    /// </summary>
+    public GameLoadMode loadMode = GameLoadMode.Game;
 
     public GameMode gameMode = GameMode.None;
 
@@ -59,7 +62,7 @@ public class GameLoadInfo
     /// </summary>
     public void Init()
     {
-        loadMode = GameLoadMode.Custom;
+        loadMode = GameLoadMode.Game;
         gameMode = GameMode.None;
         clearGameArchiveData = true;
         isRestart = false;

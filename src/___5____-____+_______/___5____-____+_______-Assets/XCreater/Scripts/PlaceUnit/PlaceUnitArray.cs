@@ -28,8 +28,11 @@ public class PlaceUnitArray : MonoBehaviour
     private bool isMove;
     private Vector2 lastPos;
 
-    void Awake()
+    //按钮在属性面板中，没有面板时只记录选择
+    void Start()
     {
+        if (deleteButton == null)
+            return;
         rotateButton.onClick.AddListener(RotateLeft);
         rotateButton2.onClick.AddListener(RotateRight);
         flipXButton.onClick.AddListener(FlipPlaceUnitX);
@@ -154,6 +157,8 @@ public class PlaceUnitArray : MonoBehaviour
     //有选中的单位时按钮可用
     void UpdateButton()
     {
+        if (deleteButton == null)
+            return;
         bool be = list.Count > 0;
         rotateButton.interactable = be;
         rotateButton2.interactable = be;

@@ -68,6 +68,7 @@ public class UI_PlaceObjectPanel : MonoBehaviour
         placeModeDD.onValueChanged.AddListener(OnSelectPlaceMode);
         classifySP.E_OnSelect += OnSelectClassify;
         unitSP.canCancel = true;
+        unitSP.autoSelect = false;
         unitSP.E_OnSelect += OnSelectUnit;
         UpdatePlaceClassify();
         GameEditor.E_OnLoadGameEnd += UpdatePlaceClassify;
