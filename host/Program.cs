@@ -38,6 +38,7 @@ public static class Program
             catch (Exception e) { Console.WriteLine("[host] " + e.GetType().Name + ": " + e.Message); }
         }
         StandIn.Quit();
+        Environment.Exit(0); // 像 Unity 的程序那样退出：联机、搜索等线程随进程结束
         return 0;
     }
 
@@ -107,16 +108,19 @@ public static class Program
         return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
     }
 
-    // 路径：根对象名/子对象/…（包括未激活的对象）
+    // 路径：根对象名/子对象/…（包括未激活的对象；同名时取 show 里看得到的激活的那个）
     static GameObject Find(string path)
     {
-        string[] parts = path.Split(new[] { '/' }, 2);
-        var root = StandIn.RootObjects.LastOrDefault(g => g && g.name == parts[0]);
-        if (root == null) throw new ArgumentException("no object " + path);
-        if (parts.Length == 1) return root;
-        var t = root.transform.Find(parts[1]);
+        string[] parts = path.Split('/');
+        var found = StandIn.RootObjects.Where(g => g && g.name == parts[0]).Reverse().SelectMany(g => Walk(g.transform, parts, 1)).ToList();
+        var t = found.FirstOrDefault(f => f.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
         if (t == null) throw new ArgumentException("no object " + path);
         return t.gameObject;
+    }
+
+    static IEnumerable<Transform> Walk(Transform t, string[] parts, int i)
+    {
+        return i == parts.Length ? new[] { t } : t.Cast<Transform>().Where(c => c.name == parts[i]).SelectMany(c => Walk(c, parts, i + 1));
     }
 
     // 像预制体上的按钮那样调用脚本的公共方法

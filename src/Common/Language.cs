@@ -15,21 +15,30 @@ public static class Language
         {
             if (dic == null)
             {
-                dic = new Dictionary<string, string>();
-                string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Language.txt");
-                if (File.Exists(path))
-                {
-                    foreach (string line in File.ReadAllLines(path))
-                    {
-                        int i = line.IndexOf('=');
-                        if (i <= 0 || line.StartsWith("#"))
-                            continue;
-                        dic[line.Substring(0, i).Trim()] = line.Substring(i + 1).Trim();
-                    }
-                }
+                dic = LoadTable("Language.txt");
             }
             return dic;
         }
+    }
+
+    /// <summary>
+    /// 读取 Resources 中的文字表：每行 名称=文字（# 开头为注释，文字中的 \n 为换行）
+    /// </summary>
+    public static Dictionary<string, string> LoadTable(string fileName)
+    {
+        Dictionary<string, string> table = new Dictionary<string, string>();
+        string path = Path.Combine(AppContext.BaseDirectory, "Resources", fileName);
+        if (File.Exists(path))
+        {
+            foreach (string line in File.ReadAllLines(path))
+            {
+                int i = line.IndexOf('=');
+                if (i <= 0 || line.StartsWith("#"))
+                    continue;
+                table[line.Substring(0, i).Trim()] = line.Substring(i + 1).Trim().Replace("\\n", "\n");
+            }
+        }
+        return table;
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -23,18 +22,7 @@ public static class TextData
         {
             if (textDic == null)
             {
-                textDic = new Dictionary<string, string>();
-                string path = Path.Combine(AppContext.BaseDirectory, "Resources", "TextData.txt");
-                if (File.Exists(path))
-                {
-                    foreach (string line in File.ReadAllLines(path))
-                    {
-                        int i = line.IndexOf('=');
-                        if (i <= 0 || line.StartsWith("#"))
-                            continue;
-                        textDic[line.Substring(0, i).Trim()] = line.Substring(i + 1).Replace("\\n", "\n");
-                    }
-                }
+                textDic = Language.LoadTable("TextData.txt");
             }
             return textDic;
         }

@@ -24,7 +24,10 @@ public static class XJson
                     return new List<MemberInfo>(fields);
                 }
             }
-            return base.GetSerializableMembers(objectType);
+            //委托（如单位数据的回调）不是数据，不写
+            List<MemberInfo> members = base.GetSerializableMembers(objectType);
+            members.RemoveAll(m => m is FieldInfo f && typeof(Delegate).IsAssignableFrom(f.FieldType));
+            return members;
         }
     }
 

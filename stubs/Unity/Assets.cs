@@ -9,13 +9,10 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, RGBA4444 = 13, BGRA32 = 14,
-        DXT1 = 10, DXT5 = 12, PVRTC_RGB2 = 30, PVRTC_RGBA2 = 31, PVRTC_RGB4 = 32, PVRTC_RGBA4 = 33, ETC_RGB4 = 34,
-        ATC_RGB4 = 35, ATC_RGBA8 = 36, ETC2_RGBA8 = 47,
+        Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGBA4444 = 13, PVRTC_RGBA2 = 31, PVRTC_RGBA4 = 33, ATC_RGBA8 = 36
     }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
+    public enum FilterMode { Bilinear = 1 }
+    public enum SpriteDrawMode { Simple = 0, Tiled = 2 }
 
     public class Texture : Object
     {
@@ -23,7 +20,6 @@ namespace UnityEngine
         public virtual int width { get => m_Width; set => m_Width = value; }
         public virtual int height { get => m_Height; set => m_Height = value; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     /// <summary>LoadImage 读出 PNG/JPEG 的宽高并保存字节，EncodeToPNG/JPG 把它们还回来</summary>
@@ -69,9 +65,6 @@ namespace UnityEngine
 
         public byte[] EncodeToPNG() => m_Bytes ?? BlankPng(m_Width, m_Height);
         public byte[] EncodeToJPG() => m_Bytes ?? BlankPng(m_Width, m_Height);
-        public byte[] EncodeToJPG(int quality) => EncodeToJPG();
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
 
         /// <summary>没有载入过图片的纹理：一张同样大小的全透明 PNG</summary>
         static byte[] BlankPng(int w, int h)
@@ -118,7 +111,6 @@ namespace UnityEngine
         public Vector3 extents => size * 0.5f;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
     }
 
     public sealed class Sprite : Object
@@ -135,19 +127,16 @@ namespace UnityEngine
         {
             return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit };
         }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit);
     }
 
     public sealed class Font : Object
     {
         public Font() { }
         public Font(string name) { m_Name = name; }
-        public int fontSize => 14;
     }
 
     public class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { m_Name = name };
     }
 
     public class Material : Object
@@ -161,14 +150,7 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public float length { get; internal set; }
-        public int samples => 0;
-        public int channels => 2;
-        public int frequency => 44100;
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { m_Name = name, length = (float)lengthSamples / frequency };
     }
-    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21 }
 
     public class TextAsset : Object
     {
@@ -177,7 +159,6 @@ namespace UnityEngine
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => Encoding.UTF8.GetString(m_Bytes);
-        public byte[] bytes => m_Bytes;
         public override string ToString() => text;
     }
 }

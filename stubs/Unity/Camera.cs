@@ -1,23 +1,12 @@
 // Unity 替身 (stand-in): not the real engine.
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     /// <summary>正交相机：屏幕像素和世界坐标之间按 orthographicSize 和相机位置换算（不看旋转）</summary>
     public sealed class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float fieldOfView { get; set; } = 60f;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-        public float aspect => (float)Screen.width / Screen.height;
 
         /// <summary>第一个启用的、标签为 MainCamera 的相机；没有带标签的就取第一个启用的相机</summary>
         public static Camera main
@@ -36,8 +25,6 @@ namespace UnityEngine
                 return first;
             }
         }
-        public static Camera current => main;
-        public static Camera[] allCameras => FindObjectsOfType<Camera>();
 
         float UnitsPerPixel => orthographicSize * 2f / Screen.height;
 
@@ -51,9 +38,5 @@ namespace UnityEngine
             Vector3 c = transform.position;
             return new Vector3((w.x - c.x) / UnitsPerPixel + Screen.width / 2f, (w.y - c.y) / UnitsPerPixel + Screen.height / 2f, w.z - c.z);
         }
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-        public Vector3 WorldToViewportPoint(Vector3 w) { Vector3 s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
     }
 }

@@ -2,16 +2,13 @@
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { WorldSpace }
 
     /// <summary>画布：只保存设置，不绘制</summary>
     public class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public float scaleFactor { get; set; } = 1;
     }
 
     public interface ICanvasRaycastFilter
@@ -42,12 +39,6 @@ namespace UnityEngine
         {
             Vector3 s = cam == null ? worldPoint : cam.WorldToScreenPoint(worldPoint);
             return new Vector2(s.x, s.y);
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null)
-        {
-            Vector2 local;
-            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local) && rect.rect.Contains(local);
         }
     }
 }

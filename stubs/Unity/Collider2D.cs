@@ -5,13 +5,10 @@ namespace UnityEngine
 {
     public enum ForceMode2D { Force = 0, Impulse = 1 }
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
-    public enum CapsuleDirection2D { Vertical = 0, Horizontal = 1 }
+    [Flags] public enum RigidbodyConstraints2D { FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezeAll = 7 }
 
     public sealed class PhysicsMaterial2D : Object
     {
-        public float friction = 0.4f;
-        public float bounciness;
         public PhysicsMaterial2D() { }
         public PhysicsMaterial2D(string name) { this.name = name; }
     }
@@ -25,11 +22,9 @@ namespace UnityEngine
         public RigidbodyType2D bodyType { get; set; }
         public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1;
         public float mass { get; set; } = 1;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public RigidbodyConstraints2D constraints { get; set; }
         public bool freezeRotation
         {
@@ -64,7 +59,6 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
         public bool usedByEffector { get; set; }
-        public PhysicsMaterial2D sharedMaterial { get; set; }
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 
         public Bounds bounds
@@ -95,13 +89,6 @@ namespace UnityEngine
         /// <summary>在场景中、物体激活且碰撞器启用</summary>
         internal bool IsLive { get { return !m_Destroyed && isActiveAndEnabled && gameObject.m_Live; } }
 
-        public bool OverlapPoint(Vector2 point)
-        {
-            Vector2 min, max;
-            GetBox(out min, out max);
-            return point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
-        }
-
         /// <summary>和这个碰撞器重叠、并通过过滤器的其他碰撞器，写进 results，返回个数</summary>
         public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results)
         {
@@ -110,8 +97,6 @@ namespace UnityEngine
                 if (c != this && n < results.Length && contactFilter.Accepts(c) && Physics2D.Overlaps(this, c)) results[n++] = c;
             return n;
         }
-
-        public bool IsTouching(Collider2D collider) { return collider != null && collider.IsLive && IsLive && Physics2D.Overlaps(this, collider); }
     }
 
     public class BoxCollider2D : Collider2D
@@ -134,13 +119,6 @@ namespace UnityEngine
             min = center - new Vector2(r, r);
             max = center + new Vector2(r, r);
         }
-    }
-
-    public class CapsuleCollider2D : Collider2D
-    {
-        public Vector2 size { get; set; } = new Vector2(0.5f, 1);
-        public CapsuleDirection2D direction { get; set; }
-        internal override Vector2 LocalHalfSize { get { return size * 0.5f; } }
     }
 
     public class PolygonCollider2D : Collider2D
@@ -166,12 +144,10 @@ namespace UnityEngine
     public abstract class Effector2D : Behaviour
     {
         public bool useColliderMask { get; set; } = true;
-        public int colliderMask { get; set; } = -1;
     }
 
     public class PlatformEffector2D : Effector2D
     {
-        public bool useOneWay { get; set; } = true;
         public float surfaceArc { get; set; } = 180;
         public float rotationalOffset { get; set; }
     }

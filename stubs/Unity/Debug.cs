@@ -20,16 +20,7 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
-        public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
-        public static void LogException(Exception exception, Object context) => LogException(exception);
         /// <summary>脚本消息里抛出的异常：像 Unity 一样记一条错误，这一帧继续</summary>
         internal static void LogScriptException(Exception ex)
         {
@@ -37,7 +28,5 @@ namespace UnityEngine
             var lines = Array.FindAll(stack.Split('\n'), l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_"));
             Write(LogType.Error, text, stack, text + "\n" + string.Join("\n", lines, 0, Math.Min(lines.Length, 6)).TrimEnd());
         }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
     }
 }

@@ -49,7 +49,6 @@ namespace UnityEngine.UI
         }
 
         public int value { get { return m_Value; } set { Set(value, true); } }
-        public void SetValueWithoutNotify(int input) { Set(input, false); }
 
         void Set(int input, bool sendCallback)
         {
@@ -65,9 +64,6 @@ namespace UnityEngine.UI
             captionText.text = data != null && data.text != null ? data.text : "";
             if (captionImage != null) captionImage.sprite = data != null ? data.image : null;
         }
-
-        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
-        public void AddOptions(List<string> options) { foreach (string s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }

@@ -21,18 +21,16 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public int pointerId = -1;
         public Vector2 position;
-        public Vector2 delta;
         public Vector2 pressPosition;
         public InputButton button;
         public int clickCount;
         public GameObject pointerEnter;
         public GameObject pointerPress;
         public Camera pressEventCamera;
-        public Camera enterEventCamera;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
@@ -46,7 +44,6 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 

@@ -4,10 +4,10 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft, UpperCenter, MiddleLeft, MiddleCenter }
     public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum VerticalWrapMode { Overflow }
+    public enum FontStyle { Bold }
 }
 
 namespace UnityEngine.UI
@@ -21,22 +21,10 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
-        public virtual Material material { get; set; }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 
         public virtual void SetNativeSize() { }
         public virtual void GraphicUpdateComplete() { }
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-
-        /// <summary>没有渐变动画：直接设成目标透明度</summary>
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            Color c = color;
-            c.a = alpha;
-            color = c;
-        }
 
         /// <summary>把图形的 RectTransform 设成给定大小（SetNativeSize 用）</summary>
         protected void SetSize(float width, float height)
@@ -50,7 +38,6 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     /// <summary>文字：preferredWidth/Height 按字数和字号估算（中日韩等宽字按一个字号宽，其余半个）</summary>
@@ -67,9 +54,6 @@ namespace UnityEngine.UI
         public TextAnchor alignment { get; set; }
         public HorizontalWrapMode horizontalOverflow { get; set; }
         public VerticalWrapMode verticalOverflow { get; set; }
-        public bool resizeTextForBestFit { get; set; }
-        public int resizeTextMinSize { get; set; } = 10;
-        public int resizeTextMaxSize { get; set; } = 40;
         public bool supportRichText { get; set; } = true;
         public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
 
@@ -113,16 +97,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-
-        float m_FillAmount = 1;
-
         public Sprite sprite { get; set; }
-        public Type type { get; set; }
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-        public bool preserveAspect { get; set; }
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 
         public override void SetNativeSize()
         {
@@ -132,12 +107,5 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
-
-        public override void SetNativeSize()
-        {
-            if (texture != null) SetSize(texture.width, texture.height);
-        }
     }
 }

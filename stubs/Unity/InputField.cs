@@ -9,8 +9,8 @@ namespace UnityEngine.UI
     /// <summary>输入框：选中即获得焦点，失去焦点（或 DeactivateInputField）时发 onEndEdit</summary>
     public class InputField : Selectable, IPointerClickHandler
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+        public enum ContentType { Standard, IntegerNumber, DecimalNumber }
+        public enum LineType { SingleLine, MultiLineSubmit }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
@@ -24,13 +24,11 @@ namespace UnityEngine.UI
         public ContentType contentType { get; set; }
         public LineType lineType { get; set; }
         public int characterLimit { get; set; }
-        public bool readOnly { get; set; }
         public bool isFocused { get; private set; }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public string text { get { return m_Text; } set { SetText(value, true); } }
-        public void SetTextWithoutNotify(string value) { SetText(value, false); }
 
         public int caretPosition
         {
@@ -74,16 +72,6 @@ namespace UnityEngine.UI
             isFocused = true;
             m_CaretPosition = m_Text.Length;
         }
-
-        public void DeactivateInputField()
-        {
-            if (!isFocused) return;
-            isFocused = false;
-            m_OnEndEdit.Invoke(m_Text);
-        }
-
-        public override void OnSelect(BaseEventData eventData) { ActivateInputField(); }
-        public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {

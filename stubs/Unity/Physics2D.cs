@@ -15,10 +15,6 @@ namespace UnityEngine
         public float minDepth;
         public float maxDepth;
 
-        public static ContactFilter2D NoFilter() { return new ContactFilter2D { useTriggers = true, layerMask = -1, minDepth = float.NegativeInfinity, maxDepth = float.PositiveInfinity }; }
-        public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
-        public void SetDepth(float min, float max) { minDepth = min; maxDepth = max; useDepth = true; }
-
         internal bool Accepts(Collider2D c)
         {
             if (!useTriggers && c.isTrigger) return false;
@@ -36,7 +32,6 @@ namespace UnityEngine
         public Vector2 centroid { get; set; }
         public float distance { get; set; }
         public float fraction { get; set; }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
@@ -50,8 +45,6 @@ namespace UnityEngine
         public float separation { get; internal set; }
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider != null ? otherCollider.attachedRigidbody : null; } }
     }
 
     /// <summary>发给 OnCollision*2D 的碰撞信息：collider 是对方，otherCollider 是收消息的一方</summary>
@@ -61,21 +54,7 @@ namespace UnityEngine
 
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider != null ? otherCollider.attachedRigidbody : null; } }
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
         public Vector2 relativeVelocity { get; internal set; }
-        public bool enabled { get { return true; } }
-        public ContactPoint2D[] contacts { get { return (ContactPoint2D[])m_Contacts.Clone(); } }
-        public int contactCount { get { return m_Contacts.Length; } }
-        public ContactPoint2D GetContact(int index) { return m_Contacts[index]; }
-        public int GetContacts(ContactPoint2D[] contacts)
-        {
-            int n = Math.Min(contacts.Length, m_Contacts.Length);
-            Array.Copy(m_Contacts, contacts, n);
-            return n;
-        }
     }
 
     /// <summary>
@@ -85,23 +64,11 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 4;
 
         public static Vector2 gravity = new Vector2(0, -9.81f);
-        public static bool queriesHitTriggers = true;
-        public static bool autoSimulation = true;
 
         // 上一步重叠着的碰撞器对（键按实例 id 排序），值：是否触发器接触
         static Dictionary<(Collider2D, Collider2D), bool> s_Contacts = new Dictionary<(Collider2D, Collider2D), bool>();
-        static readonly HashSet<(int, int)> s_IgnoredLayers = new HashSet<(int, int)>();
-
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-        {
-            var key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-            if (ignore) s_IgnoredLayers.Add(key); else s_IgnoredLayers.Remove(key);
-        }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_IgnoredLayers.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2))); }
 
         internal static List<Collider2D> LiveColliders()
         {
@@ -190,7 +157,6 @@ namespace UnityEngine
         static bool CanTouch(Collider2D a, Collider2D b, Rigidbody2D ra, Rigidbody2D rb, out bool trigger)
         {
             trigger = a.isTrigger || b.isTrigger;
-            if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) return false;
             if (ra != null && !ra.simulated) return false;
             if (rb != null && !rb.simulated) return false;
             if (ra == null && rb == null) return false;
@@ -218,7 +184,10 @@ namespace UnityEngine
         {
             GameObject go = self.gameObject;
             if (go == null || go.m_Destroyed) return;
-            go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            // 物体被隐藏时也发离开消息（Unity 的 Physics2D.callbacksOnDisable 默认开着）
+            if (!go.activeInHierarchy && message.EndsWith("Exit2D"))
+                foreach (var c in go.m_Components.ToArray()) { if (c is MonoBehaviour mb && !mb.m_Destroyed) StandIn.Send(mb, message, arg); }
+            else go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
             Rigidbody2D rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != go) rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
@@ -253,51 +222,9 @@ namespace UnityEngine
             return Cast(origin, Vector2.zero, direction, distance, layerMask, minDepth, maxDepth);
         }
 
-        /// <summary>盒投射：不计角度，按轴对齐的盒子算</summary>
-        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return First(Cast(origin, size * 0.5f, direction, distance, layerMask, minDepth, maxDepth));
-        }
-
         public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
             return Cast(origin, size * 0.5f, direction, distance, layerMask, minDepth, maxDepth);
-        }
-
-        /// <summary>圆投射：按外接正方形算</summary>
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return First(Cast(origin, new Vector2(radius, radius), direction, distance, layerMask, minDepth, maxDepth));
-        }
-
-        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return Cast(origin, new Vector2(radius, radius), direction, distance, layerMask, minDepth, maxDepth);
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return First(Cast(point, Vector2.zero, Vector2.zero, 0, layerMask, minDepth, maxDepth)).collider;
-        }
-
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return First(Cast(point, size * 0.5f, Vector2.zero, 0, layerMask, minDepth, maxDepth)).collider;
-        }
-
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return Array.ConvertAll(Cast(point, size * 0.5f, Vector2.zero, 0, layerMask, minDepth, maxDepth), h => h.collider);
-        }
-
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return First(Cast(point, new Vector2(radius, radius), Vector2.zero, 0, layerMask, minDepth, maxDepth)).collider;
-        }
-
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            return Array.ConvertAll(Cast(point, new Vector2(radius, radius), Vector2.zero, 0, layerMask, minDepth, maxDepth), h => h.collider);
         }
 
         static RaycastHit2D First(RaycastHit2D[] hits) { return hits.Length > 0 ? hits[0] : new RaycastHit2D(); }
@@ -312,7 +239,7 @@ namespace UnityEngine
             var hits = new List<RaycastHit2D>();
             foreach (Collider2D c in LiveColliders())
             {
-                if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && !queriesHitTriggers)) continue;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float z = c.transform.position.z;
                 if (z < minDepth || z > maxDepth) continue;
                 Vector2 min, max;

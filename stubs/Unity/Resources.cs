@@ -1,6 +1,6 @@
 // Unity 替身 (stand-in): not the real engine.
 // 预制体来自 Resources/prefabs.txt（每行 "路径: 根物体上的组件类型, … | 列表字段=资源路径,…"；不带 '/' 的键是类型名：
-// 搭建时加上这个类型的地方都再带上列出的组件）；
+// 搭建时加上这个类型的地方都再带上列出的组件，"| 字段=…" 在补完字段后装上，值可以是同一组件的字段名）；
 // 图片、声音、字体等是以路径命名的空白占位资源；TextAsset 读 Resources/<路径>.txt 或 .json
 #pragma warning disable SYSLIB0050 // NotSerialized 是 [NonSerialized] 的标记
 using System;
@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        const int MaxFieldDepth = 3;
+        const int MaxFieldDepth = 4;
         static Dictionary<string, string[]> s_List;
         static readonly Dictionary<string, string[]> s_Assets = new Dictionary<string, string[]>();
         static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
@@ -43,7 +43,6 @@ namespace UnityEngine
             }
         }
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type type)
         {
@@ -52,23 +51,6 @@ namespace UnityEngine
             if (result != null) s_Cache[(path, type)] = result;
             return result;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object => Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static Object[] LoadAll(string path, Type type)
-        {
-            var list = new List<Object>();
-            string prefix = path.TrimEnd('/') + "/";
-            foreach (var p in List.Keys)
-                if (p.StartsWith(prefix) || p == path)
-                {
-                    var o = Load(p, type);
-                    if (o != null) list.Add(o);
-                }
-            return list.ToArray();
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         static Object Create(string path, Type type)
         {
@@ -151,7 +133,7 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>"字段=值,值"（字段可为 "子字段.成员"）：根上组件的列表/数组字段装上这些值，资源类型的值是该路径的（占位）资源，其余按文字构造</summary>
+        /// <summary>"字段=值,值"（字段可为 "子字段.成员"）：根上组件的列表/数组字段装上这些值（单值字段装上一个值），资源类型的值是该路径的（占位）资源，其余按文字构造</summary>
         static void SetAssets(GameObject go, string path)
         {
             if (!s_Assets.TryGetValue(path, out var entries)) return;
@@ -168,34 +150,69 @@ namespace UnityEngine
                     var p = target?.GetType().GetProperty(names[names.Length - 1]);
                     Type ft = f?.FieldType ?? p?.PropertyType;
                     if (ft == null) continue;
+                    // 单个值（如 autoSelect=False）：按文字转换
+                    if (!ft.IsArray && !ft.IsGenericType) { object one = Convert.ChangeType(kv[1], ft); if (f != null) f.SetValue(target, one); else p.SetValue(target, one); continue; }
                     Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     var array = Array.CreateInstance(et, values.Length);
                     for (int i = 0; i < values.Length; i++)
-                        array.SetValue(typeof(Object).IsAssignableFrom(et) ? Load(values[i], et) : et == typeof(string) ? values[i] : Activator.CreateInstance(et, values[i]), i);
+                        array.SetValue(typeof(Object).IsAssignableFrom(et) ? Ref(target, values[i], et) ?? Load(values[i], et) : et == typeof(string) ? values[i] : Activator.CreateInstance(et, values[i]), i);
                     object value = ft.IsArray ? array : Activator.CreateInstance(ft, array);
                     if (f != null) f.SetValue(target, value); else p.SetValue(target, value);
                 }
             }
         }
 
+        /// <summary>值是组件上另一个字段名时指向那个字段的物体（如面板数组列出自己的子面板）</summary>
+        static Object Ref(object target, string name, Type et)
+        {
+            var v = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(target);
+            return et == typeof(GameObject) && v is Component vc ? vc.gameObject : v as Object;
+        }
+
         static void FillFields(GameObject go, int depth)
         {
-            if (depth >= MaxFieldDepth) return;
+            if (depth > MaxFieldDepth) return;
             foreach (var c in go.m_Components.ToArray())
             {
-                if (c is Transform) continue;
+                // 替身自己的组件（如 ScrollRect 的 content）在最深一层也补上，游戏脚本的字段只补到 MaxFieldDepth 层
+                if (c is Transform || (depth == MaxFieldDepth && c.GetType().Assembly != typeof(Resources).Assembly)) continue;
                 foreach (var f in PrefabFields(c.GetType()))
                 {
                     Type ft = f.FieldType;
                     if (f.GetValue(c) is Object existing && existing) continue;
+                    // 场景里已有这个类型的根物体（主机以类型名作标签）：像场景文件一样引用它，不另补一个
+                    var root = typeof(Component).IsAssignableFrom(ft) ? GameObject.FindWithTag(ft.Name) : null;
+                    if (root != null && root.GetComponent(ft) != null) { f.SetValue(c, root.GetComponent(ft)); continue; }
+                    // 自身类型的字段（如树节点的父节点）指向别的物体，留空
+                    if (ft.IsAssignableFrom(c.GetType())) continue;
+                    // 上层物体或上层的字段里已有这个脚本（场景里共用同一个，如 UI_Tool.oe 与 UI_GameEditor.oe、子物体指回单位）：引用它
+                    var shared = ft.Assembly != typeof(Resources).Assembly ? Shared(go.m_Transform, ft) : null;
+                    if (shared != null) { f.SetValue(c, shared); continue; }
+                    // 最深一层不建字段补不上的游戏脚本（Unity 里就是空引用）
+                    if (depth + 1 == MaxFieldDepth && ft.Assembly != typeof(Resources).Assembly && typeof(Component).IsAssignableFrom(ft) && PrefabFields(ft).GetEnumerator().MoveNext()) continue;
                     var child = new GameObject(f.Name);
                     if (go.m_Transform is RectTransform || IsUI(ft)) StandIn.MakeRect(child);
                     child.m_Transform.SetParent(go.m_Transform, false);
                     object value = ft == typeof(GameObject) ? child : typeof(Transform).IsAssignableFrom(ft) ? child.m_Transform : (object)Add(child, ft);
+                    if (List.TryGetValue(c.GetType().Name + "." + f.Name, out var extras))
+                        foreach (var e in Array.ConvertAll(extras, FindType))
+                            if (e != null && child.GetComponent(e) == null) child.AddComponent(e);
                     f.SetValue(c, value);
                     FillFields(child, depth + 1);
                 }
+                SetAssets(go, c.GetType().Name);
             }
+        }
+
+        static Component Shared(Transform t, Type ft)
+        {
+            for (var p = t; p != null; p = p.m_Parent)
+            {
+                if (p.gameObject.GetComponent(ft) is Component own) return own;
+                if (p != t) foreach (var child in p.m_Children)
+                    if (child.gameObject.GetComponent(ft) is Component sc) return sc;
+            }
+            return null;
         }
 
         /// <summary>公有或 [SerializeField] 的、GameObject / Transform / 可添加的组件类型的字段</summary>

@@ -5,17 +5,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
         internal string m_Name;
         internal int m_Index;
         public string name => m_Name;
-        public int buildIndex => m_Index;
-        public bool isLoaded => m_Name != null;
-        public bool IsValid() => m_Name != null;
-        public GameObject[] GetRootGameObjects() => new List<GameObject>(StandIn.RootObjects).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.m_Name == b.m_Name;
         public static bool operator !=(Scene a, Scene b) => a.m_Name != b.m_Name;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -31,8 +27,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>每个订阅者单独调用，异常像 Unity 一样记日志</summary>
         public static event Action<Scene, LoadSceneMode> sceneLoaded { add => s_Loaded += value; remove => s_Loaded -= value; }
-
-        public static int sceneCount => 1;
         public static Scene GetActiveScene() => s_Active;
 
         /// <summary>帧内调用时推迟到帧尾，帧外立即执行</summary>
@@ -42,7 +36,6 @@ namespace UnityEngine.SceneManagement
             if (StandIn.s_InFrame) s_Pending = (sceneName, mode);
             else Load(sceneName, mode);
         }
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex < s_Names.Count ? s_Names[sceneBuildIndex] : sceneBuildIndex.ToString());
 
         internal static void RunPending()
         {

@@ -39,16 +39,12 @@ namespace UnityEngine.UI
     public struct SpriteState
     {
         public Sprite highlightedSprite;
-        public Sprite pressedSprite;
-        public Sprite selectedSprite;
         public Sprite disabledSprite;
     }
 
     /// <summary>可交互控件的基类。方向导航：在该方向上按 点积/距离² 取最高分的在用控件（Unity 的自动导航）</summary>
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
-
         static readonly List<Selectable> s_Selectables = new List<Selectable>();
 
         bool m_Interactable = true;
@@ -58,7 +54,6 @@ namespace UnityEngine.UI
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
         public SpriteState spriteState { get; set; }
-        public Transition transition { get; set; } = Transition.ColorTint;
         /// <summary>没有指定时用同一物体上的图形（编辑器建控件时就这样设）</summary>
         public Graphic targetGraphic { get { return m_TargetGraphic != null ? m_TargetGraphic : GetComponent<Graphic>(); } set { m_TargetGraphic = value; } }
         /// <summary>编辑器建的控件都带一个 Image；物体上一个图形都没有时补上它</summary>
@@ -137,11 +132,9 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         bool m_IsOn;
-        public Graphic graphic { get; set; }
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
-        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
 
         void Set(bool value, bool sendCallback)
         {
@@ -165,8 +158,6 @@ namespace UnityEngine.UI
         float m_MinValue = 0, m_MaxValue = 1, m_Value;
         bool m_WholeNumbers;
         SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
         public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
@@ -186,11 +177,8 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ScrollEvent : UnityEvent<float> { }
 
-        float m_Value, m_Size = 0.2f;
+        float m_Value;
         ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
         public float value
         {
             get { return m_Value; }

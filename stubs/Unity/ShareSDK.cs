@@ -1,10 +1,10 @@
-// Unity 替身 (stand-in): not the real engine. ShareSDK（手机上的 QQ 登录插件）的替身
+// ShareSDK 替身 (stand-in): not the real plugin. 手机上的 QQ 登录插件（ShareSDK）的替身
 using System.Collections;
 
 namespace cn.sharesdk.unity3d
 {
     public enum PlatformType { QQ = 24 }
-    public enum ResponseState { Begin = 0, Success = 1, Fail = 2, Cancel = 3 }
+    public enum ResponseState { Success = 1, Fail = 2, Cancel = 3 }
 
     public class ShareSDK
     {

@@ -27,11 +27,5 @@ namespace UnityEngine
             ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(go, ed, (h, e) => h.OnPointerUp((PointerEventData)e));
             ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(go, ed, (h, e) => h.OnPointerClick((PointerEventData)e));
         }
-
-        /// <summary>选下拉框的第 index 项（和在展开的列表里点它一样）</summary>
-        public static void Select(GameObject go, int index)
-        {
-            go.GetComponent<Dropdown>().value = index;
-        }
     }
 }

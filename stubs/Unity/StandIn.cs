@@ -79,7 +79,6 @@ namespace UnityEngine
         public static void SetMousePosition(Vector3 position) => Input.s_MousePosition = position;
         public static void PressMouse(int button) => PressKey(KeyCode.Mouse0 + button);
         public static void ReleaseMouse(int button) => ReleaseKey(KeyCode.Mouse0 + button);
-        public static void SetAxis(string axisName, float value) => Input.s_Axes[axisName] = value;
 
         /// <summary>像预制体一样搭一个物体（含序列化字段的子物体），放进场景</summary>
         public static GameObject BuildObject(string name, params Type[] components)
@@ -271,6 +270,7 @@ namespace UnityEngine
         // —— 帧尾：销毁、换场景 ——
         static void EndOfFrame()
         {
+            SceneManagement.SceneManager.RunPending(); // 换场景时（sceneLoaded 里）调用的 Destroy 也在这一帧完成
             for (int guard = 0; guard < 10 && s_PendingDestroy.Count > 0; guard++)
             {
                 var due = s_PendingDestroy.FindAll(p => p.Value <= Time.time);
@@ -278,7 +278,6 @@ namespace UnityEngine
                 s_PendingDestroy.RemoveAll(p => p.Value <= Time.time);
                 foreach (var p in due) DestroyNow(p.Key);
             }
-            SceneManagement.SceneManager.RunPending();
         }
 
         internal static void DestroyNow(Object obj)

@@ -11,14 +11,9 @@ namespace UnityEngine
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float smoothDeltaTime => s_DeltaTime;
         public static float timeScale { get; set; } = 1f;
         public static float time => s_Time;
-        public static float fixedTime => s_Time;
-        public static float unscaledTime => s_UnscaledTime;
         public static float realtimeSinceStartup => s_UnscaledTime;
-        public static float timeSinceLevelLoad => s_Time - s_LevelLoadTime;
         public static int frameCount => s_FrameCount;
 
         internal static void Advance()

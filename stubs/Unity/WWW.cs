@@ -38,8 +38,6 @@ namespace UnityEngine
         public float progress => 1f;
         public override bool keepWaiting => false;
         public byte[] bytes => m_Bytes ?? new byte[0];
-        public int bytesDownloaded => bytes.Length;
-        public string text => m_Bytes == null ? "" : Encoding.UTF8.GetString(m_Bytes);
         public Texture2D texture
         {
             get
@@ -49,10 +47,7 @@ namespace UnityEngine
             }
         }
         public AudioClip GetAudioClip() => GetAudioClip(true, false);
-        public AudioClip GetAudioClip(bool threeD) => GetAudioClip(threeD, false);
         public AudioClip GetAudioClip(bool threeD, bool stream) => new AudioClip { m_Name = Path.GetFileNameWithoutExtension(url) };
-        public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType) => GetAudioClip(threeD, stream);
-        public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(m_Bytes);
         public void Dispose() { }
     }
 }

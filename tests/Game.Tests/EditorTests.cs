@@ -9,21 +9,12 @@ using Xunit;
 /// </summary>
 public class EditorTests
 {
-    //像启动程序一样：从主菜单进入编辑器场景，再补上场景中连好的部分
+    //像启动程序一样：从主菜单进入编辑器场景
     static UI_GameEditor OpenEditor()
     {
         Program.Start(GameTest.NewFolder());
         Program.Run("call Canvas/UI_MainMenu OnClickGameEditor");
-        StandIn.RunFrames(5);
-        //场景中放置框的图像、放置精灵的碰撞框
-        var puc = UnityEngine.Object.FindObjectOfType<PlaceUnitControl>();
-        puc.frame.AddComponent<SpriteRenderer>();
-        puc.placeUnitSprite.gameObject.AddComponent<BoxCollider2D>();
-        //属性窗口的子面板与窗口组件
-        UI_AttributePanel ap = UI_GameEditor.GetInstance().ap;
-        ap.panelArray = new[] { ap.pap.gameObject, ap.puap.gameObject, ap.pusap.gameObject };
-        ap.gameObject.AddComponent<UI_Windows>();
-        StandIn.RunFrames(3);
+        StandIn.RunFrames(8);
         return UI_GameEditor.GetInstance();
     }
 
@@ -88,7 +79,6 @@ public class EditorTests
         fae.rootNode.list.Single(n => n.GetText() == "动作").OnDoubleClick();
         StandIn.RunFrames(2);
         var fe = UnityEngine.Object.FindObjectOfType<UI_FunctionEditor>();
-        fe.grid.gameObject.AddComponent<GridLayoutGroup>();//预制体中变量框的网格
         int index = fe.functionSelectFrame.options.FindIndex(o => o.text.EndsWith("停止计时"));
         fe.functionSelectFrame.value = index;
         fe.OnSelectFunctionEnd(index);

@@ -257,12 +257,13 @@ public class OnlineTests : IDisposable
             host.Do("frames 20");
             join.Do("frames 20");
             Assert.Contains("主机IP：", host.Show());
+            // 加入的玩家同名时加 "_"；本机有服务器时它已登录，用账号的名字
             string lobby = host.Show();
             Assert.Contains("text \"玩家1 (主机)\"", lobby);
-            Assert.Contains("text \"玩家1_\"", lobby);
+            Assert.Matches("text \"(玩家1_|未命名的用户)\"", lobby);
             lobby = join.Show();
             Assert.Contains("text \"玩家1 (主机)\"", lobby);
-            Assert.Contains("text \"玩家1_\"", lobby);
+            Assert.Matches("text \"(玩家1_|未命名的用户)\"", lobby);
 
             // 主机在文件浏览器里选择游戏，加入的玩家找到自己的同名游戏；主机开始游戏
             host.Do("call Canvas/UI_MainMenu/gh SelectGameFile", "frames 10",
@@ -274,6 +275,13 @@ public class OnlineTests : IDisposable
             join.Do("frames 30");
             Assert.Contains("scene Game", host.Show());
             Assert.Contains("scene Game", join.Show());
+
+            // 游戏中加入的玩家发一句聊天，经主机同步到双方的信息面板
+            join.Do("key Return", "key Return", "type Canvas/UI_InfoInputBox/inputField 你好", "key Return", "frames 5");
+            host.Do("frames 5");
+            join.Do("frames 5");
+            Assert.Contains("]: 你好\"", host.Show());
+            Assert.Contains("]: 你好\"", join.Show());
         }
         finally
         {

@@ -11,7 +11,7 @@ public class UnitTests
     const float FLOOR_TOP = 0.32f;
 
     //像启动程序一样搭建游戏场景，用代码做一个只有一个关卡的游戏，开始游戏并为玩家创建角色
-    static CharacterUnit StartGame(params (string type, float x, float y)[] units)
+    internal static CharacterUnit StartGame(params (string type, float x, float y)[] units)
     {
         GameTest.Start();
         //别的测试留下的静态状态
@@ -71,13 +71,13 @@ public class UnitTests
         return pud;
     }
 
-    static KeyCode Key(CharacterUnit player, ControlKey ck)
+    internal static KeyCode Key(CharacterUnit player, ControlKey ck)
     {
         return player.GetPlayer().GetPlayerInput().GetKeyCode((int)ck);
     }
 
     //按住按键直到条件成立（最多 maxFrames 帧）
-    static void HoldUntil(KeyCode key, System.Func<bool> done, int maxFrames = 200)
+    internal static void HoldUntil(KeyCode key, System.Func<bool> done, int maxFrames = 200)
     {
         StandIn.PressKey(key);
         for (int i = 0; i < maxFrames && !done(); i++)

@@ -64,7 +64,7 @@ public class SpriteManager
     {
         get
         {
-            return GameData.GetInstance().spda;
+            return GameData.GetInstance() != null ? GameData.GetInstance().spda : null;
         }
     }
 

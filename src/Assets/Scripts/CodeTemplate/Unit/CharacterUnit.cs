@@ -8,8 +8,6 @@ public class CharacterUnit : PhysicsUnit
     //触发事件的角色单位
     public static CharacterUnit triggetCU;
 
-    Vector2 moveValue;
-
     protected override void OnCreateEnd()
     {
         base.OnCreateEnd();
@@ -21,7 +19,6 @@ public class CharacterUnit : PhysicsUnit
     /// </summary>
     public void SetMoveValue(Vector2 value)
     {
-        moveValue = value;
         if (value.x != 0)
         {
             SetFlipX(value.x * GetDefDirection().x < 0);
@@ -31,11 +28,6 @@ public class CharacterUnit : PhysicsUnit
         {
             EndPlay("Run");
         }
-    }
-
-    public Vector2 GetMoveValue()
-    {
-        return moveValue;
     }
 
     Vector2 GetDefDirection()

@@ -31,21 +31,21 @@ public class UI_ObjectSelectPanel_Root : MonoBehaviour
     //下次显示时重新加载
     public bool reload;
 
-    public UI_ButtonNode rightClickNode;
-    public object rightClickValue;
+    //右键点击的节点与它的值
+    protected UI_ButtonNode rightClickNode;
+    protected object rightClickValue;
 
     protected DataArray dataArray;
     protected List<System.Type> dataTypeList = new List<System.Type>();
     bool isInit;
 
-
-    void Start()
-    {
-        LoadAllData();
-    }
     void Awake()
     {
         GameEditor.E_OnLoadGameEnd += OnLoadGame;
+    }
+    void Start()
+    {
+        LoadAllData();
     }
     void OnDestroy()
     {
@@ -164,12 +164,9 @@ public class UI_ObjectSelectPanel_Root : MonoBehaviour
     /// </summary>
     public void AddNewData()
     {
-        object data = System.Activator.CreateInstance(dataTypeList[0]);
-        if (data is ObjectData)
-        {
-            ((ObjectData)data).id = Tool.GetID();
-        }
-        AddToDataArray(data);
+        ObjectData od = (ObjectData)System.Activator.CreateInstance(dataTypeList[0]);
+        od.id = Tool.GetID();
+        AddToDataArray(od);
     }
     void CloneData()
     {

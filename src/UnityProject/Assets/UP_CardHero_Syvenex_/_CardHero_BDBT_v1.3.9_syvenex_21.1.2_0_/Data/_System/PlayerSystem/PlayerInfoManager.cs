@@ -63,6 +63,7 @@ public  class PlayerInfoManager
                 i = 0;
             }
         }
+        while (list.Exists(p => p.playerID == pi.playerID)) pi.playerID++;
         list.Add(pi);
     }
     /// <summary>

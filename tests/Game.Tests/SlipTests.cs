@@ -1,0 +1,183 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// 胜利和失败面板，以及第一版里几处给出错误结果的语句（对话框参数、金币星星条件、按键保存、菜单轴、闪烁、跳跃区域重力、计时、翻页、搜索）
+/// </summary>
+public class SlipTests : System.IDisposable
+{
+    public void Dispose()
+    {
+        PlayTests.Clean();
+    }
+
+    static T Skill<T>(string type) where T : Skill
+    {
+        return (T)UnitManager.GetInstance().UnitList.First(u => u && u.UD.type == type).GetSkill(typeof(T));
+    }
+
+    [Fact]
+    public void WinActionsShowTheWinPanel()
+    {
+        foreach (System.Action win in new System.Action[] { FunctionManager.Game_Win, GameFunction.Win })
+        {
+            PlayTests.Clean();
+            UnitTests.StartGame();
+            win();
+            StandIn.RunFrames(2);
+            Assert.True(Game.isWin);
+            Assert.Contains("最终评分：S", PlayTests.Texts<UI_WinInfoFrame>());
+        }
+    }
+
+    [Fact]
+    public void LosingShowsTheOverPanelWhoseButtonsRestartContinueAndReturn()
+    {
+        //死到第三次（存档点在尖刺前，复活后再走进尖刺）
+        CharacterUnit player = PlayTests.StartFromHall();
+        for (int i = 0; i < 3; i++)
+        {
+            PlayTests.WalkUntil(() => player.IsDeath());
+            if (i < 2) { StandIn.TapKey(KeyCode.R); StandIn.RunFrames(3); }
+        }
+        Assert.True(UI_Over.isOver);
+        Assert.Equal("游戏失败", Object.FindObjectOfType<UI_Over>().labelText.text);
+
+        //重新开始：清除存档
+        Program.Run("click Canvas/UI_Over/reButton");
+        StandIn.RunFrames(60);
+        player = (CharacterUnit)Unit.GetPlayerUnit();
+        Assert.False(UI_Over.isOver);
+        Assert.Equal(0, PlayTests.Resource("Death"));
+        Assert.Equal(0, player.GetPos().x, 1);
+
+        //触发器动作"失败"后从存档点继续：金币还在
+        PlayTests.WalkUntil(() => player.GetPos().x > 4.6f);
+        Game.Over();
+        StandIn.RunFrames(2);
+        Program.Run("click Canvas/UI_Over/continueButton");
+        StandIn.RunFrames(60);
+        Assert.Null(Object.FindObjectOfType<UI_Over>());
+        Assert.Equal(2, PlayTests.Resource("Gold"));
+        Assert.Equal(4.48f, Unit.GetPlayerUnit().GetPos().x, 1);
+
+        Game.Over();
+        StandIn.RunFrames(2);
+        Program.Run("click Canvas/UI_Over/returnButton");
+        StandIn.RunFrames(5);
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void DialogActionsPutTheNameAndTheTextInTheirPlaces()
+    {
+        UnitTests.StartGame();
+        FunctionManager.Game_DialogBox(null, "向导", "你好");
+        Assert.Equal("<b>向导</b>", UI_DialogBox.TGetTextName());
+        Assert.Equal("你好", UI_DialogBox.TGetTextContent());
+        GameFunction.CreateDialogBox(null, "村长", "再见");
+        Assert.Equal("<b>村长</b> : 再见", UI_DialogBox.Instance.text.text);
+    }
+
+    [Fact]
+    public void GoldStarConditionComparesTheGold()
+    {
+        UnitTests.StartGame();
+        StarData star = new StarData() { useTime = false, useDeath = false, useCondition = false, gold = 2 };
+        GameResourceManager.AddResource("Gold", 2);
+        Assert.True(star.CheckingCondition());
+        GameResourceManager.AddResource("Gold", 1);
+        Assert.False(star.CheckingCondition());
+    }
+
+    [Fact]
+    public void TwoKeysInOneSlotSurviveARestartAndReleasingThemStopsTheMenuAxis()
+    {
+        string path = GameTest.Start();
+        new Key(new[] { new KeyCodeArray(KeyCode.W, KeyCode.UpArrow), new KeyCodeArray(KeyCode.S), new KeyCodeArray(KeyCode.A) }) { Name = "测试" }.Save();
+        PlayerPrefs.Save();
+        StandIn.Init(path);
+        Assert.Equal(new[] { "W&UpArrow", "S", "A" }, Key.Load("测试").kcaArray.Select(k => k.KeyCodeArrayToString()));
+
+        //"下"槽里两个键：先按 S 再按下箭头，先松 S 再松下箭头，菜单轴回到零
+        PlayerInput pi = PlayerInput.Create(0);
+        pi.K.kcaArray[1] = new KeyCodeArray(KeyCode.S, KeyCode.DownArrow);
+        Vector2 axis = Vector2.zero;
+        pi.E_InputAxis_IC += v => axis = v;
+        foreach (var (key, down) in new[] { (KeyCode.S, true), (KeyCode.DownArrow, true), (KeyCode.S, false), (KeyCode.DownArrow, false), (KeyCode.None, false), (KeyCode.None, false) })
+        {
+            if (key != KeyCode.None) { if (down) StandIn.PressKey(key); else StandIn.ReleaseKey(key); }
+            StandIn.RunFrame();
+            pi.Update();
+        }
+        Assert.Equal(Vector2.zero, axis);
+    }
+
+    [Fact]
+    public void FlashingBrickIsShownForTheDisplayTimeAndHiddenForTheHideTime()
+    {
+        UnitTests.StartGame(("Brick_Flash", 3, 2));
+        SK_Flash flash = Skill<SK_Flash>("Brick_Flash");
+        flash.displayTime = 1;
+        flash.hideTime = 0.2f;
+        flash.fadeTime = 0;
+        //每一帧碰撞器的开关，数出完整的显示段和隐藏段的帧数
+        var runs = new List<(bool shown, int frames)>();
+        for (int i = 0; i < 200; i++)
+        {
+            StandIn.RunFrame();
+            bool shown = flash.unit.uc.c2d.enabled;
+            if (runs.Count > 0 && runs[runs.Count - 1].shown == shown) runs[runs.Count - 1] = (shown, runs[runs.Count - 1].frames + 1);
+            else runs.Add((shown, 1));
+        }
+        var whole = runs.Skip(1).Take(runs.Count - 2).ToList();
+        Assert.Contains(whole, r => r.shown && System.Math.Abs(r.frames - 50) <= 1);
+        Assert.Contains(whole, r => !r.shown && System.Math.Abs(r.frames - 10) <= 1);
+    }
+
+    [Fact]
+    public void LeavingAGravityOnlyJumpRegionRestoresTheGravity()
+    {
+        CharacterUnit player = UnitTests.StartGame(("JumpRegion", 1.28f, 0.64f));
+        Skill<SK_JumpRegion>("JumpRegion").gravityScale = 0.5f;
+        StandIn.RunFrames(60);
+        float gravity = player.r2d.gravityScale;
+        KeyCode right = UnitTests.Key(player, ControlKey.Right);
+
+        UnitTests.HoldUntil(right, () => player.r2d.gravityScale == 0.5f, 100);
+        Assert.Equal(0.5f, player.r2d.gravityScale);
+        UnitTests.HoldUntil(right, () => player.GetPos().x > 2.5f, 200);
+        Assert.Equal(gravity, player.r2d.gravityScale);
+    }
+
+    [Fact]
+    public void StopTimingIsReportedByTimingIsStop()
+    {
+        UnitTests.StartGame();
+        Game.StopTiming();
+        Assert.True(Game.TimingIsStop());
+        Game.StartTiming();
+        Assert.False(Game.TimingIsStop());
+    }
+
+    [Fact]
+    public void SelectPanelPagesForwardAndNodeSearchIgnoresCapitals()
+    {
+        UnitTests.StartGame();
+        UI_SelectBoxPanel panel = UI_SelectBoxPanel.Create("翻页");
+        List<UI_SelectBox> boxes = Enumerable.Range(0, 25).Select(i => panel.Add("选项" + i)).ToList();
+        StandIn.RunFrame();
+        UI_SelectBox next = panel.GetComponentsInChildren<UI_SelectBox>().First(b => b.GetText() == "下一页");
+        panel.OnSelect(next);
+        Assert.True(boxes[10].gameObject.activeSelf && !boxes[9].gameObject.activeSelf);
+        panel.OnSelect(next);
+        panel.OnSelect(next);
+        Assert.True(boxes[24].gameObject.activeSelf && !boxes[16].gameObject.activeSelf);
+
+        UI_ButtonNode root = UI_ButtonNode.CreateRoot(panel.transform, "单位");
+        UI_ButtonNode wall = root.Add("Wall砖块");
+        Assert.Same(wall, root.Find("WALL"));
+    }
+}
