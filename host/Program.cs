@@ -71,6 +71,7 @@ public static class Program
             Type type = game.GetType(typeName);
             if (type == null) { Console.WriteLine("[host] " + typeName + " is not in the build"); continue; }
             if (!typeof(Component).IsAssignableFrom(type)) continue;
+            if (UnityEngine.Object.FindObjectOfType(type) != null) continue; // 已作为别的根对象的一部分搭好（如 UI_GameEditor.tool）
             bool ui = typeName.StartsWith("UI_");
             var go = ui ? StandIn.BuildObject(typeName, typeof(RectTransform), type) : StandIn.BuildObject(typeName, type);
             go.tag = typeName;
@@ -108,7 +109,7 @@ public static class Program
         return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
     }
 
-    // 路径：根对象名/子对象/…（包括未激活的对象；同名时取 show 里看得到的激活的那个）
+    // 路径：根对象名/子对象/…（包括未激活的对象；同名时取 show 里看得到的激活的那个；名字[N] 是第 N 个（从 0 起）激活的同名子对象）
     static GameObject Find(string path)
     {
         string[] parts = path.Split('/');
@@ -120,7 +121,11 @@ public static class Program
 
     static IEnumerable<Transform> Walk(Transform t, string[] parts, int i)
     {
-        return i == parts.Length ? new[] { t } : t.Cast<Transform>().Where(c => c.name == parts[i]).SelectMany(c => Walk(c, parts, i + 1));
+        if (i == parts.Length) return new[] { t };
+        var m = System.Text.RegularExpressions.Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
+        var same = t.Cast<Transform>().Where(c => c.name == (m.Success ? m.Groups[1].Value : parts[i]));
+        if (m.Success) same = same.Where(c => c.gameObject.activeSelf).Skip(int.Parse(m.Groups[2].Value)).Take(1);
+        return same.SelectMany(c => Walk(c, parts, i + 1));
     }
 
     // 像预制体上的按钮那样调用脚本的公共方法
@@ -136,7 +141,10 @@ public static class Program
             var ps = method.GetParameters();
             object[] values = new object[args.Length];
             for (int i = 0; i < args.Length; i++)
-                values[i] = ps[i].ParameterType.IsEnum ? Enum.Parse(ps[i].ParameterType, args[i]) : Convert.ChangeType(args[i], ps[i].ParameterType);
+                values[i] = ps[i].ParameterType.IsEnum ? Enum.Parse(ps[i].ParameterType, args[i])
+                    : ps[i].ParameterType == typeof(GameObject) ? Find(args[i])  // 物体参数按路径找，如检视面板里拖进去的对象
+                    : typeof(Component).IsAssignableFrom(ps[i].ParameterType) ? Find(args[i]).GetComponent(ps[i].ParameterType)
+                    : Convert.ChangeType(args[i], ps[i].ParameterType);
             var result = method.Invoke(method.IsStatic ? null : mb, values);
             if (result != null) Console.WriteLine("[host] " + result);
             return;

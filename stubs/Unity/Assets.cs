@@ -1,6 +1,5 @@
 // Unity 替身 (stand-in): not the real engine.
 // 资源类型：只保存数据，不绘制、不发声
-using System;
 using System.IO;
 using System.IO.Compression;
 using System.Text;

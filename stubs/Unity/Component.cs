@@ -1,6 +1,5 @@
 // Unity 替身 (stand-in): not the real engine.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

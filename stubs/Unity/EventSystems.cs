@@ -5,11 +5,9 @@ namespace UnityEngine.EventSystems
     /// <summary>UI 组件的基类</summary>
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
         protected virtual void OnEnable() { }
         protected virtual void Start() { }
         protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
@@ -25,11 +23,8 @@ namespace UnityEngine.EventSystems
 
         public int pointerId = -1;
         public Vector2 position;
-        public Vector2 pressPosition;
         public InputButton button;
-        public int clickCount;
         public GameObject pointerEnter;
-        public GameObject pointerPress;
         public Camera pressEventCamera;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }

@@ -1,5 +1,4 @@
 // Unity 替身 (stand-in): not the real engine.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,12 +9,11 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
         static readonly List<(KeyCode key, bool press, bool tap)> s_Queue = new List<(KeyCode, bool, bool)>();
         static readonly List<KeyCode> s_TapRelease = new List<KeyCode>();
-        internal static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
         internal static Vector3 s_MousePosition;
 
         internal static void Reset()
         {
-            s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Queue.Clear(); s_TapRelease.Clear(); s_Axes.Clear();
+            s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_Queue.Clear(); s_TapRelease.Clear();
             s_MousePosition = Vector3.zero;
         }
         internal static void Queue(KeyCode key, bool press, bool tap) => s_Queue.Add((key, press, tap));
@@ -40,10 +38,9 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static Vector3 mousePosition => s_MousePosition;
 
-        /// <summary>Horizontal / Vertical 来自方向键和 WASD；StandIn.SetAxis 设的值优先；其它轴为 0</summary>
+        /// <summary>Horizontal / Vertical 来自方向键和 WASD；其它轴为 0</summary>
         public static float GetAxis(string axisName)
         {
-            if (s_Axes.TryGetValue(axisName, out float v)) return v;
             switch (axisName)
             {
                 case "Horizontal": return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);

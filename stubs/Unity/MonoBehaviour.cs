@@ -18,8 +18,7 @@ namespace UnityEngine
         }
 
         // —— 协程 ——
-        public Coroutine StartCoroutine(IEnumerator routine) => Start(routine, null);
-        Coroutine Start(IEnumerator routine, string methodName)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (m_GameObject == null || !m_GameObject.activeInHierarchy)
@@ -27,7 +26,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = this, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = this };
             co.stack.Push(routine);
             StandIn.s_Coroutines.Add(co);
             StandIn.Step(co);
@@ -41,8 +40,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal object wait;        // null=下一帧；WaitForSeconds；WaitForEndOfFrame；Coroutine

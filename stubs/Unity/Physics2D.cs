@@ -27,34 +27,16 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; set; }
-        public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public Vector2 centroid { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
 
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
-    public struct ContactPoint2D
-    {
-        public Vector2 point { get; internal set; }
-        /// <summary>从对方指向自己的法线</summary>
-        public Vector2 normal { get; internal set; }
-        public float separation { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-    }
-
-    /// <summary>发给 OnCollision*2D 的碰撞信息：collider 是对方，otherCollider 是收消息的一方</summary>
+    /// <summary>发给 OnCollision*2D 的碰撞信息：collider 是对方</summary>
     public class Collision2D
     {
-        internal ContactPoint2D[] m_Contacts;
-
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public Vector2 relativeVelocity { get; internal set; }
     }
 
     /// <summary>
@@ -175,8 +157,8 @@ namespace UnityEngine
                 Send(b, "OnTrigger" + phase + "2D", a);
                 return;
             }
-            Send(a, "OnCollision" + phase + "2D", MakeCollision(a, b, phase != "Exit"));
-            Send(b, "OnCollision" + phase + "2D", MakeCollision(b, a, phase != "Exit"));
+            Send(a, "OnCollision" + phase + "2D", new Collision2D { collider = b });
+            Send(b, "OnCollision" + phase + "2D", new Collision2D { collider = a });
         }
 
         /// <summary>发给碰撞器的物体，刚体在别的物体上时也发给它</summary>
@@ -190,24 +172,6 @@ namespace UnityEngine
             else go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
             Rigidbody2D rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != go) rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
-        }
-
-        /// <summary>给 self 的碰撞信息：一个接触点在重叠区中心，法线沿穿透较浅的轴从对方指向自己</summary>
-        static Collision2D MakeCollision(Collider2D self, Collider2D other, bool withContact)
-        {
-            var col = new Collision2D { collider = other, otherCollider = self, m_Contacts = new ContactPoint2D[0] };
-            Rigidbody2D rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-            col.relativeVelocity = (ro != null ? ro.velocity : Vector2.zero) - (rs != null ? rs.velocity : Vector2.zero);
-            if (!withContact || self.m_Destroyed || other.m_Destroyed) return col;
-            Vector2 amin, amax, bmin, bmax;
-            self.GetBox(out amin, out amax);
-            other.GetBox(out bmin, out bmax);
-            Vector2 lo = Vector2.Max(amin, bmin), hi = Vector2.Min(amax, bmax);
-            float ox = hi.x - lo.x, oy = hi.y - lo.y;
-            Vector2 ca = (amin + amax) * 0.5f, cb = (bmin + bmax) * 0.5f;
-            Vector2 n = ox < oy ? new Vector2(ca.x >= cb.x ? 1 : -1, 0) : new Vector2(0, ca.y >= cb.y ? 1 : -1);
-            col.m_Contacts = new[] { new ContactPoint2D { point = (lo + hi) * 0.5f, normal = n, separation = -Mathf.Min(ox, oy), collider = other, otherCollider = self } };
-            return col;
         }
 
         // —— 查询 ——
@@ -247,7 +211,6 @@ namespace UnityEngine
                 min -= half;
                 max += half;
                 float enter = 0, exit = distance;
-                Vector2 normal = -dir;
                 bool hit = true;
                 for (int axis = 0; axis < 2 && hit; axis++)
                 {
@@ -255,21 +218,12 @@ namespace UnityEngine
                     if (d == 0) { hit = o >= lo && o <= hi; continue; }
                     float t1 = (lo - o) / d, t2 = (hi - o) / d;
                     if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-                    if (t1 > enter) { enter = t1; normal = axis == 0 ? new Vector2(-Mathf.Sign(d), 0) : new Vector2(0, -Mathf.Sign(d)); }
+                    if (t1 > enter) enter = t1;
                     exit = Mathf.Min(exit, t2);
                     hit = enter <= exit;
                 }
                 if (!hit) continue;
-                Vector2 centroid = origin + dir * enter;
-                hits.Add(new RaycastHit2D
-                {
-                    collider = c,
-                    distance = enter,
-                    fraction = float.IsInfinity(distance) || distance == 0 ? 0 : enter / distance,
-                    centroid = centroid,
-                    point = centroid - Vector2.Scale(half, normal),
-                    normal = normal,
-                });
+                hits.Add(new RaycastHit2D { collider = c, distance = enter });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

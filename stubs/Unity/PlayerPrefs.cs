@@ -1,5 +1,4 @@
 // Unity 替身 (stand-in): not the real engine.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;

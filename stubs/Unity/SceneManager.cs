@@ -10,7 +10,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal string m_Name;
-        internal int m_Index;
         public string name => m_Name;
         public static bool operator ==(Scene a, Scene b) => a.m_Name == b.m_Name;
         public static bool operator !=(Scene a, Scene b) => a.m_Name != b.m_Name;
@@ -20,9 +19,8 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        static Scene s_Active = new Scene { m_Name = "", m_Index = 0 };
+        static Scene s_Active = new Scene { m_Name = "" };
         static (string name, LoadSceneMode mode)? s_Pending;
-        static readonly List<string> s_Names = new List<string>();
         static event Action<Scene, LoadSceneMode> s_Loaded;
 
         /// <summary>每个订阅者单独调用，异常像 Unity 一样记日志</summary>
@@ -50,9 +48,8 @@ namespace UnityEngine.SceneManagement
             if (mode == LoadSceneMode.Single)
                 foreach (var go in StandIn.RootObjects)
                     if (!go.m_DontDestroy) StandIn.DestroyNow(go);
-            if (!s_Names.Contains(name)) s_Names.Add(name);
-            var scene = new Scene { m_Name = name, m_Index = s_Names.IndexOf(name) };
-            if (mode == LoadSceneMode.Single) { s_Active = scene; Time.LevelLoaded(); }
+            var scene = new Scene { m_Name = name };
+            if (mode == LoadSceneMode.Single) s_Active = scene;
             if (s_Loaded == null) return;
             foreach (Action<Scene, LoadSceneMode> h in s_Loaded.GetInvocationList())
             {
@@ -63,7 +60,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
-            s_Active = new Scene { m_Name = "", m_Index = 0 };
+            s_Active = new Scene { m_Name = "" };
             s_Pending = null;
         }
     }

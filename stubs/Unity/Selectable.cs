@@ -11,11 +11,7 @@ namespace UnityEngine.UI
     {
         public Color normalColor;
         public Color highlightedColor;
-        public Color pressedColor;
         public Color selectedColor;
-        public Color disabledColor;
-        public float colorMultiplier;
-        public float fadeDuration;
 
         public static ColorBlock defaultColorBlock
         {
@@ -25,11 +21,7 @@ namespace UnityEngine.UI
                 {
                     normalColor = new Color(1, 1, 1, 1),
                     highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1),
-                    pressedColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1),
                     selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1),
-                    disabledColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 0.5f),
-                    colorMultiplier = 1,
-                    fadeDuration = 0.1f,
                 };
             }
         }
@@ -43,7 +35,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>可交互控件的基类。方向导航：在该方向上按 点积/距离² 取最高分的在用控件（Unity 的自动导航）</summary>
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
     {
         static readonly List<Selectable> s_Selectables = new List<Selectable>();
 
@@ -106,8 +98,6 @@ namespace UnityEngine.UI
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
         }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
     }

@@ -1,6 +1,5 @@
 // Unity 替身 (stand-in): not the real engine.
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 namespace UnityEngine
 {
@@ -15,15 +14,13 @@ namespace UnityEngine
             var ed = new PointerEventData(EventSystem.current)
             {
                 position = Input.mousePosition,
-                pressPosition = Input.mousePosition,
                 pointerId = -1,
                 button = PointerEventData.InputButton.Left,
-                clickCount = 1,
                 pointerEnter = go,
             };
             if (ExecuteEvents.GetEventHandler<ISelectHandler>(go) != EventSystem.current.currentSelectedGameObject)
                 EventSystem.current.SetSelectedGameObject(null, ed);
-            ed.pointerPress = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, ed, (h, e) => h.OnPointerDown((PointerEventData)e));
+            ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, ed, (h, e) => h.OnPointerDown((PointerEventData)e));
             ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(go, ed, (h, e) => h.OnPointerUp((PointerEventData)e));
             ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(go, ed, (h, e) => h.OnPointerClick((PointerEventData)e));
         }

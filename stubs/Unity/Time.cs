@@ -4,7 +4,7 @@ namespace UnityEngine
     /// <summary>模拟时间：每帧前进 fixedDeltaTime（0.02 秒）乘 timeScale</summary>
     public static class Time
     {
-        static float s_Time, s_UnscaledTime, s_DeltaTime, s_UnscaledDeltaTime, s_LevelLoadTime;
+        static float s_Time, s_UnscaledTime, s_DeltaTime, s_UnscaledDeltaTime;
         static int s_FrameCount;
         internal static bool s_InFixed;
 
@@ -24,10 +24,9 @@ namespace UnityEngine
             s_Time += s_DeltaTime;
             s_UnscaledTime += s_UnscaledDeltaTime;
         }
-        internal static void LevelLoaded() => s_LevelLoadTime = s_Time;
         internal static void Reset()
         {
-            s_Time = s_UnscaledTime = s_DeltaTime = s_UnscaledDeltaTime = s_LevelLoadTime = 0f;
+            s_Time = s_UnscaledTime = s_DeltaTime = s_UnscaledDeltaTime = 0f;
             s_FrameCount = 0;
             s_InFixed = false;
             fixedDeltaTime = 0.02f;

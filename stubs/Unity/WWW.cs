@@ -1,7 +1,6 @@
 // Unity 替身 (stand-in): not the real engine.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {

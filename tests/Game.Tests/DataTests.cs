@@ -43,10 +43,10 @@ public class DataTests
         string path = CreateAndSaveGame();
 
         string id = GameData.GetInstance().gid.id;
-        Assert.Equal(Data.GameFilePath + "/AG_" + id, path);
+        Assert.Equal(Data.GameFileSavePath + "/AG_" + id, path);
         Assert.True(File.Exists(path + "/GameInfoData.AG"));
         Assert.Equal("数据测试", GameEditor.GameFileToData<GameInfoData>(path).name);
-        LevelData[] lds = GameEditor.GameFileToData<LevelDataArray>(Data.GameFilePath, "AG_" + id).ldArray;
+        LevelData[] lds = GameEditor.GameFileToData<LevelDataArray>(Data.GameFileSavePath, "AG_" + id).ldArray;
         Assert.Equal(new[] { "关卡1", "关卡2" }, lds.Select(l => l.name));
         Assert.Equal(new[] { "Wall1", "Origin" }, lds[0].puda.pudArray.Select(p => p.type));
         Assert.Equal("Wall2", lds[1].puda.pudArray.Single().type);

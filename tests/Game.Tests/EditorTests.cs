@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// 编辑器：新建游戏、关卡、放置单位、触发器、保存与读取
+/// 编辑器：新建游戏、关卡、放置单位、数据浏览器、图片与动画、触发器、游戏信息与属性、保存与读取、测试并返回
 /// </summary>
 public class EditorTests
 {
@@ -16,6 +19,12 @@ public class EditorTests
         Program.Run("call Canvas/UI_MainMenu OnClickGameEditor");
         StandIn.RunFrames(8);
         return UI_GameEditor.GetInstance();
+    }
+
+    //主机命令，与 README 中的相同
+    static void Run(params string[] lines)
+    {
+        foreach (string line in lines) Program.Run(line);
     }
 
     //在放置面板中选择单位，然后在屏幕中心点击放置
@@ -72,7 +81,7 @@ public class EditorTests
         var osp = ge.oe.osp.currentOsp;
         osp.rootNode.OnRightClick();
         UnityEngine.Object.FindObjectOfType<UI_MiniSelectPanel>().Select(UI_ObjectSelectPanel_Root.RCB_ADD);
-        TriggerData td = GameData.GetInstance().tda.tdArray.Single();
+        TriggerData td = GameData.GetInstance().tda.tdArray.Last();
         osp.rootNode.Find((object)td).OnClick();
         StandIn.RunFrames(2);
         var fae = ge.tool.te.GetComponentInChildren<UI_FunctionArrayEditor_New>();
@@ -90,13 +99,13 @@ public class EditorTests
         ge.sgp.nameIF.text = "编辑器测试";
         ge.sgp.Save();
         StandIn.RunFrames(3);
-        Assert.True(System.IO.Directory.Exists(Data.GameFilePath + "/AG_编辑器测试"));
+        Assert.True(System.IO.Directory.Exists(Data.GameFileSavePath + "/AG_编辑器测试"));
 
         //新建一个空游戏后读取保存的游戏
         ge.CreateGame();
         StandIn.RunFrames(2);
         Assert.Equal(0, CountUnits("Wall1"));
-        GameEditor.GetInstance().LoadGame(Data.GameFilePath, "AG_编辑器测试");
+        GameEditor.GetInstance().LoadGame(Data.GameFileSavePath, "AG_编辑器测试");
         StandIn.RunFrames(3);
         Assert.Equal(levelCount + 1, LevelManager.GetAllLevel().Length);
         Assert.Equal(41, LevelManager.GetLevel_Name(level.ld.name).ld.x);
@@ -104,7 +113,7 @@ public class EditorTests
         StandIn.RunFrames(2);
         Assert.Equal(1, CountUnits("Wall1"));
         Assert.Equal(1, CountUnits("Origin"));
-        Assert.Equal("StopTiming", GameData.GetInstance().tda.tdArray.Single().actionData.fdArray.Single().name);
+        Assert.Equal("StopTiming", GameData.GetInstance().tda.tdArray.Last().actionData.fdArray.Single().name);
     }
 
     [Fact]
@@ -154,5 +163,90 @@ public class EditorTests
         UnityEngine.Object.FindObjectOfType<UI_MiniSelectPanel>().Select(UI_ObjectSelectPanel_Root.RCB_DELETE);
         Assert.NotNull(osp.rootNode.Find((object)ud));
         Assert.Same(ud, GameData.GetInstance().uda.GetUnitData("Wall1"));
+    }
+
+    [Fact]
+    public void EditorOpensFromTheMainMenuWithoutErrors()
+    {
+        var errors = new List<string>();
+        Application.LogCallback log = (c, s, t) => { if (t == LogType.Error || t == LogType.Exception) errors.Add(c); };
+        Application.logMessageReceived += log;
+        try
+        {
+            OpenEditor();
+            Run("call Canvas/UI_GameEditor CreateGame", "frames 5");
+            var screen = new StringWriter();
+            Program.Show(screen);
+            Assert.Contains("scene GameEditor_", screen.ToString());
+            Assert.Empty(errors);
+        }
+        finally
+        {
+            Application.logMessageReceived -= log;
+        }
+    }
+
+    [Fact]
+    public void DataBrowserClonesAUnitASpriteAndAnAnimationAndTheGameIconUsesTheSprite()
+    {
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(3);
+        string folder = "Canvas/UI_GameEditor/oe/osp/rootNodeRt(Clone)/UI_ButtonNode/array/UI_ButtonNode/array/";
+        Run("click Canvas/UI_GameEditor/oe/sp/grid/单位/button", "frames 3",
+            "call " + folder + "UI_ButtonNode[0] OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/复制/button", "frames 10",
+            "click Canvas/UI_GameEditor/oe/sp/grid/图片/button", "frames 3",
+            "call " + folder + "UI_ButtonNode[2] OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/复制/button", "frames 10",
+            "click Canvas/UI_GameEditor/oe/sp/grid/动画/button", "frames 3",
+            "call " + folder + "UI_ButtonNode[1] OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/复制/button", "frames 10");
+        Assert.Contains(GameData.GetInstance().uda.GetAllDataArray<UnitData>(), d => d.name == "墙1_2");
+        SpriteData sd = GameData.GetInstance().spda.GetAllDataArray<SpriteData>().Single(d => d.name == "Arrow_2");
+        Assert.Contains(GameData.GetInstance().ada.adArray, d => d.name == "Gold_2");
+
+        //游戏图标：在图片面板中选复制的图片
+        Run("call Canvas/UI_GameEditor/gi OnClickIconImage", "frames 2");
+        UnityEngine.Object.FindObjectOfType<UI_SpritePanel>().GetComponentsInChildren<UI_SpriteFrame>().Single(f => f.sd == sd).OnClick();
+        Assert.Equal(sd.id, GameData.GetInstance().egid.iconPath);
+    }
+
+    [Fact]
+    public void GameInfoAndAttributesAreWrittenToTheGameData()
+    {
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(3);
+        Run("click Canvas/UI_GameEditor/tool/sp/grid/游戏信息/button",
+            "type Canvas/UI_GameEditor/gi/gameNameIF 编辑器世界", "call Canvas/UI_GameEditor/gi OnInputEnd Canvas/UI_GameEditor/gi/gameNameIF",
+            "select Canvas/UI_GameEditor/gi/gameDifficultyDropdown 2",
+            "click Canvas/UI_GameEditor/tool/sp/grid/游戏属性/button", "frames 3",
+            "click Canvas/UI_GameEditor/oae/grid/UI_VarFrame[0]/button", "frames 3",
+            "type Canvas/UI_GameEditor/canHideTransfrom/UI_VarValueSelectPanel/valueIF -20",
+            "click Canvas/UI_GameEditor/canHideTransfrom/UI_VarValueSelectPanel/okButton");
+        Assert.Equal("编辑器世界", GameData.GetInstance().gid.name);
+        Assert.NotNull(GameData.GetInstance().gid.gd);
+        Assert.Equal(-20f, GameData.GetInstance().Gatd.gravity);
+    }
+
+    [Fact]
+    public void TestButtonPlaysTheGameAndReturnsToTheEditor()
+    {
+        UI_GameEditor ge = OpenEditor();
+        ge.CreateGame();
+        StandIn.RunFrames(3);
+        PlaceWithPalette(ge, "Origin");
+        PlaceUnitManager.CreatePlaceUnit("Wall1", Vector3.zero, LevelManager.CreateLevel(new LevelData() { id = Tool.GetID(), name = "关卡2" }));
+        Run("call Canvas/UI_GameEditor TestGame", "frames 30");
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Assert.Equal(GameLoadInfo.GameLoadMode.Test, Game.gli.loadMode);
+        Assert.NotNull(Unit.GetPlayerUnit());//新游戏的默认触发器创建了玩家
+
+        UI_Menu.Create().ReturnToEditor();//暂停菜单的“返回编辑器”（主机中按 Escape 打开菜单）
+        StandIn.RunFrames(10);
+        Assert.Equal("GameEditor_", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, CountUnits("Origin"));
+
+        //再保存：没打开过的关卡保留它的单位
+        Run("call Canvas/UI_GameEditor SaveGame False", "frames 2");
+        LevelManager.SelectLevel(LevelManager.GetLevel_Name("关卡2"));
+        StandIn.RunFrames(2);
+        Assert.Equal(1, CountUnits("Wall1"));
     }
 }

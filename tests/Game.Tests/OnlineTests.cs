@@ -23,7 +23,7 @@ public class OnlineTests : IDisposable
         return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", ".."));
     }
 
-    static int FreePort()
+    internal static int FreePort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();
@@ -33,7 +33,7 @@ public class OnlineTests : IDisposable
     }
 
     // 启动项目的程序（dotnet run），每一行输出交给 onLine
-    static Process Run(string project, string args, List<string> lines)
+    internal static Process Run(string project, string args, List<string> lines)
     {
         var psi = new ProcessStartInfo("dotnet", "run --project \"" + Path.Combine(Root(), project) + "\" -- " + args)
         {
@@ -47,13 +47,13 @@ public class OnlineTests : IDisposable
         return p;
     }
 
-    static bool Has(List<string> lines, string text)
+    internal static bool Has(List<string> lines, string text)
     {
         lock (lines) return lines.Any(l => l.Contains(text));
     }
 
     // 运行帧直到条件成立（网络回复在另一个线程到达，主线程的 Update 里回调）
-    static bool RunUntil(Func<bool> done, int seconds = 10)
+    internal static bool RunUntil(Func<bool> done, int seconds = 10)
     {
         var end = DateTime.Now.AddSeconds(seconds);
         while (!done())
@@ -65,7 +65,7 @@ public class OnlineTests : IDisposable
         return true;
     }
 
-    static void WaitFor(Func<bool> done, int seconds)
+    internal static void WaitFor(Func<bool> done, int seconds)
     {
         var end = DateTime.Now.AddSeconds(seconds);
         while (!done() && DateTime.Now < end) Thread.Sleep(50);
@@ -154,9 +154,13 @@ public class OnlineTests : IDisposable
         ClientControl.serverInfo = new ServerInfo() { ip = "127.0.0.1", port = ((IPEndPoint)listener.LocalEndpoint).Port };
         new Thread(() =>
         {
-            using (var sk = listener.AcceptSocket())
-                while (sk.Receive(new byte[4096]) > 0)
-                    sk.Send(SocketReceive.GetSendBytes("{\"type\":\"[GRL]\",\"content\":\"X\"}"));
+            try
+            {
+                using (var sk = listener.AcceptSocket())
+                    while (sk.Receive(new byte[4096]) > 0)
+                        sk.Send(SocketReceive.GetSendBytes("{\"type\":\"[GRL]\",\"content\":\"X\"}"));
+            }
+            catch (SocketException) { } // 客户端关闭了连接
         }) { IsBackground = true }.Start();
 
         Exception error = null;
@@ -185,7 +189,7 @@ public class OnlineTests : IDisposable
     }
 
     // 编辑器里新建并保存一个游戏，返回游戏文件夹
-    static string CreateGame()
+    internal static string CreateGame()
     {
         typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
         GameData.SetInstance(null);
@@ -195,8 +199,8 @@ public class OnlineTests : IDisposable
         GameData.GetInstance().gid.name = "联机测试";
         PlaceUnitManager.CreatePlaceUnit("Origin", new Vector3(0, 0, 0), LevelManager.GetInitLevel());
         StandIn.RunFrame();
-        GameEditor.SaveGame(null, null);
-        return GameData.GetInstance().gid.GetFileFullPath();
+        GameEditor.SaveGame("AG_联机测试", Data.GameFilePath);
+        return Data.GameFilePath + "/AG_联机测试";
     }
 
     static void CopyDirectory(string from, string to)

@@ -15,6 +15,7 @@ public class PlayTests : System.IDisposable
         GameEditor.useLevelId = null;
         Game.InitGameArchiveData = null;
         UI_Over.isOver = false;
+        User.Clear();
         typeof(UI_GameHall).GetField("lastSelectGameInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         ((System.Collections.IList)typeof(UI_NodeManager).GetField("nodeManagerList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
         XInput.OpenControlInput();
@@ -28,7 +29,7 @@ public class PlayTests : System.IDisposable
     }
 
     //编辑器做的试玩游戏（我的游戏/AG_试玩）：地面、起点、两枚金币、指示牌、存档点、尖刺、出口，
-    //游戏开始时为玩家创建角色并弹出对话框；用存档槽，死三次失败，下一关是 AG_试玩2
+    //游戏开始时为玩家创建角色并弹出对话框；用存档槽，死三次失败，角色带一把手枪，下一关是 AG_试玩2
     internal static void MakeGames()
     {
         typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
@@ -66,6 +67,15 @@ public class PlayTests : System.IDisposable
                 gd.Gatd.maxDeath = 3;
                 gd.Gatd.baseDeath = 1;
                 gd.Gatd.nextGame = "AG_试玩2";
+                //角色 Kid 带着物品"手枪"，使用时弹出对话框
+                gd.Gatd.playerRole = "Player_Kid";
+                ItemData pistol = new ItemData() { id = "Pistol", name = "手枪", useAction = new ActionDataArray() };
+                FunctionData shot = new FunctionData(FunctionManager.GetFunctionInfo("A", "UI_DialogBox", "Create"));
+                shot.type = "A";
+                shot.varDataArray[1].Set("手枪");
+                shot.varDataArray[2].Set("砰！");
+                pistol.useAction.Set(shot);
+                gd.ida.Add(pistol);
             }
             StandIn.RunFrame();
             GameEditor.SaveGame("AG_" + name, Data.GameFilePath + "/我的游戏");
@@ -73,12 +83,13 @@ public class PlayTests : System.IDisposable
     }
 
     //像启动程序一样载入主菜单，在游戏大厅选中试玩游戏，开始并选第一个存档槽
-    internal static CharacterUnit StartFromHall()
+    internal static CharacterUnit StartFromHall(System.Func<bool> beforeStart = null)
     {
         string path = GameTest.Start();
         MakeGames();
         Clean();
         Program.Start(path);
+        if (beforeStart != null) Assert.True(beforeStart());
         UI_GameHall gh = Object.FindObjectOfType<UI_MainMenu>().gh;
         gh.SelectGameFileEnd(GameInfo.Create(Data.GameFilePath + "/我的游戏/AG_试玩"));
         return StartWithFirstSlot();
@@ -112,7 +123,7 @@ public class PlayTests : System.IDisposable
     }
 
     [Fact]
-    public void StartWithSaveSlotThenWalkJumpCollectGoldAndReadTheDialogAndSign()
+    public void StartWithSaveSlotThenWalkJumpCollectGoldReadDialogAndSignAndUseAnItem()
     {
         CharacterUnit player = StartFromHall();
         Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -131,6 +142,16 @@ public class PlayTests : System.IDisposable
         StandIn.TapKey(KeyCode.J);
         StandIn.RunFrames(10);
         Assert.True(player.GetPos().y > y + 0.3f);
+
+        //物品：I 打开物品面板，N 使用手枪
+        StandIn.RunFrames(60);
+        StandIn.TapKey(KeyCode.I);
+        StandIn.RunFrames(2);
+        Assert.NotNull(Object.FindObjectOfType<UI_ItemPanel>());
+        StandIn.TapKey(KeyCode.I);
+        StandIn.TapKey(KeyCode.N);
+        StandIn.RunFrames(3);
+        Assert.Equal("<b>手枪</b> : 砰！", UI_DialogBox.Instance.text.text);
     }
 
     [Fact]
@@ -153,9 +174,7 @@ public class PlayTests : System.IDisposable
     public void ReachingTheExitShowsTheWinPanelAndNextLevelLoadsTheNextGame()
     {
         CharacterUnit player = StartFromHall();
-        WalkUntil(() => player.GetPos().x > 5.5f);
-        player.SetPosAndClearForce(new Vector2(7.5f, 0.6f));
-        WalkUntil(() => Game.isWin);
+        Win(player);
 
         UI_WinPanel wp = Object.FindObjectOfType<UI_WinPanel>();
         string[] lines = wp.grid.GetComponentsInChildren<UI_WinInfoFrame>().Select(f => f.GetComponentInChildren<UnityEngine.UI.Text>().text).ToArray();
@@ -188,6 +207,74 @@ public class PlayTests : System.IDisposable
         player = (CharacterUnit)Unit.GetPlayerUnit();
         Assert.Equal(2, Resource("Gold"));
         Assert.Equal(4.48f, player.GetPos().x, 1);
+    }
+
+    //走到出口
+    static void Win(CharacterUnit player)
+    {
+        WalkUntil(() => player.GetPos().x > 5.5f);
+        player.SetPosAndClearForce(new Vector2(7.5f, 0.6f));
+        WalkUntil(() => Game.isWin);
+    }
+
+    [Fact]
+    public void LoggedInWinUploadsTheClearanceAndTheRankingIsAskedFromTheServer()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        var psi = new System.Diagnostics.ProcessStartInfo("dotnet", "run --project \"" + System.IO.Path.Combine(Root(), "stubs/GameServer") + "\" -- " + port) { RedirectStandardOutput = true };
+        var log = new System.Collections.Generic.List<string>();
+        using (var server = System.Diagnostics.Process.Start(psi))
+        {
+            server.OutputDataReceived += (o, e) => { if (e.Data != null) lock (log) log.Add(e.Data); };
+            server.BeginOutputReadLine();
+            try
+            {
+                Assert.True(RunUntil(() => { lock (log) return log.Count > 0; }, 180));
+                //主菜单的账号面板登录（新的临时账号），然后开始游戏、通关
+                CharacterUnit player = StartFromHall(() =>
+                {
+                    ClientControl.serverInfo = new ServerInfo() { ip = "127.0.0.1", port = port };
+                    User.Clear();
+                    if (RunUntil(() => User.GetUserInfo() != null, 2)) return true;
+                    Program.Run("click Canvas/UI_UserPanel/userButton");
+                    return RunUntil(() => User.GetUserInfo() != null, 10);
+                });
+                Win(player);
+                Assert.True(RunUntil(() => Game.CacheGameArchiveData.CD.isUpDataToServerEnd, 10));
+                JsonTI answer = null;
+                RankingList.GetRankingList(GameData.GetInstance().gid, j => answer = j);
+                Assert.True(RunUntil(() => answer != null, 10));
+                Assert.Null(answer.rl);
+                lock (log) Assert.Contains(log, l => l.Contains("<SGI_C> -> {\"type\":\"<SGI_C>\",\"content\":\"Y\"}"));
+            }
+            finally
+            {
+                ClientControl.Close(false);
+                ClientControl.serverInfo = null;
+                server.Kill(true);
+            }
+        }
+    }
+
+    static string Root([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+    {
+        return System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(file), "..", ".."));
+    }
+
+    //运行帧直到条件成立（服务器的回复在别的线程到达）
+    static bool RunUntil(System.Func<bool> done, int seconds)
+    {
+        var end = System.DateTime.Now.AddSeconds(seconds);
+        while (!done())
+        {
+            if (System.DateTime.Now > end) return false;
+            StandIn.RunFrame();
+            System.Threading.Thread.Sleep(5);
+        }
+        return true;
     }
 
     [Fact]

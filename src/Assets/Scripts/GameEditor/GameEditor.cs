@@ -107,6 +107,13 @@ public class GameEditor : MonoBehaviour
         ld.isInit = true;
         gd.lda.Add(ld);
 
+        //默认触发器：游戏开始时为所有玩家创建角色
+        TriggerData td = new TriggerData();
+        td.name = "初始化";
+        td.eventData.Set(new FunctionData(FunctionManager.GetFunctionInfo("E", "Game", "E_GameStart")) { type = "E" });
+        td.actionData.Set(new FunctionData(FunctionManager.GetFunctionInfo("A", "SystemFunction", "CreatePlayerUnit")) { type = "A" });
+        gd.tda.Add(td);
+
         fileName = null;
         loadFileName = null;
         OpenGameData(gd);
@@ -168,7 +175,7 @@ public class GameEditor : MonoBehaviour
         GameData gd = GameData.GetInstance();
         if (path == null)
         {
-            path = gd.gid.GetFilePath() != null ? gd.gid.GetFilePath() : Data.GameFilePath;
+            path = gd.gid.GetFilePath() != null ? gd.gid.GetFilePath() : Data.GameFileSavePath;
         }
 
         //记录关卡和放置的单位
@@ -177,7 +184,9 @@ public class GameEditor : MonoBehaviour
         {
             for (int i = 0; i < levels.Length; i++)
             {
-                levels[i].ld.puda = PlaceUnitDataArray.Create(levels[i]);
+                //还没打开过的关卡（放置单位没创建）保留读取的单位
+                if (levels[i].IsCreateEnd || levels[i].puList.Count > 0)
+                    levels[i].ld.puda = PlaceUnitDataArray.Create(levels[i]);
             }
             LevelDataArray.Set();
 

@@ -15,7 +15,7 @@ public class CharacterUnit : PhysicsUnit
     }
 
     /// <summary>
-    /// 设置移动值：朝向移动方向并播放移动动作
+    /// 按移动值朝向移动方向并播放移动动作
     /// </summary>
     public void SetMoveValue(Vector2 value)
     {

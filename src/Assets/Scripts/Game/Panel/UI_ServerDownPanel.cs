@@ -73,11 +73,7 @@ public class UI_ServerDownPanel : MonoBehaviour
         {
             if (jti.fti != null)
             {
-                string savePath = Path.GetFullPath(Data.ServerDownloadPath_DCF + "/" + jti.fti.FullPath);
-                if (!savePath.StartsWith(Path.GetFullPath(Data.ServerDownloadPath_DCF)))
-                {
-                    throw new IOException("文件路径超出下载目录：" + jti.fti.FullPath);
-                }
+                string savePath = Data.ServerDownloadPath_DCF + "/" + jti.fti.FullPath;
                 if (jti.fti.isDirectory)
                 {
                     Directory.CreateDirectory(savePath);

@@ -37,7 +37,6 @@ public class UI_ObjectSelectPanel_Root : MonoBehaviour
 
     protected DataArray dataArray;
     protected List<System.Type> dataTypeList = new List<System.Type>();
-    bool isInit;
 
     void Awake()
     {
@@ -66,15 +65,11 @@ public class UI_ObjectSelectPanel_Root : MonoBehaviour
     }
 
     /// <summary>
-    /// 初始化后重新加载全部数据节点
+    /// 初始化后重新加载全部数据节点（新建或读取游戏后数据数组是新的，所以每次都初始化）
     /// </summary>
     public void LoadAllData()
     {
-        if (!isInit)
-        {
-            isInit = true;
-            Init();
-        }
+        Init();
         UpdateData();
         rootNode.UpdateNode();
     }
@@ -89,8 +84,11 @@ public class UI_ObjectSelectPanel_Root : MonoBehaviour
 
     protected virtual void Init()
     {
+        rootNode.E_OnRightClick -= OnRightClick;
         rootNode.E_OnRightClick += OnRightClick;
+        rootNode.E_OnDoubleClick -= OnDoubleClick;
         rootNode.E_OnDoubleClick += OnDoubleClick;
+        ClearRightClickBox();
         AddRightClickBox(RCB_ADD, AddNewData);
         AddRightClickBox(RCB_CLONE, CloneData, IsObjectData);
         AddRightClickBox(RCB_DELETE, DeleteData, IsObjectData);

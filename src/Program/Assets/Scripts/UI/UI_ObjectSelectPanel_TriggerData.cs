@@ -45,6 +45,7 @@ public class UI_ObjectSelectPanel_TriggerData : UI_ObjectSelectPanel_Root
     {
         base.Init();
         SetDataArray(GameData.GetInstance().tda);
+        rootNode.E_OnClick -= OnClickNode;
         rootNode.E_OnClick += OnClickNode;
     }
     //单击触发器：在触发编辑器中编辑它

@@ -5,10 +5,6 @@ using UnityEngine;
 /// </summary>
 public class InductiveInfo
 {
-    //感应到的单位
-    public Unit unit;
-    //与感应到的单位的距离
-    public float distance;
 }
 
 /// <summary>
@@ -69,11 +65,8 @@ public class InductiveSkill : Skill
             {
                 continue;
             }
-            InductiveInfo ii = new InductiveInfo();
-            ii.unit = u;
-            ii.distance = hits[i].distance;
             SetActive(false);
-            OnInductive(ii);
+            OnInductive(new InductiveInfo());
             break;
         }
     }
