@@ -86,7 +86,7 @@ public static class Program
         string all = line.Substring(w[0].Length).Trim();
         switch (w[0])
         {
-            case "frames": StandIn.RunFrames(int.Parse(w[1])); return;
+            case "frames": for (int n = int.Parse(w[1]); n > 0; n--) { StandIn.RunFrame(); System.Threading.Thread.Sleep(20); } return; // 按游戏的帧时间（0.02 秒）走：服务器和联机的回复在帧之间到达
             case "key": StandIn.TapKey(Key(w[1])); StandIn.RunFrames(2); return;
             case "hold": StandIn.PressKey(Key(w[1])); StandIn.RunFrame(); return;
             case "release": StandIn.ReleaseKey(Key(w[1])); StandIn.RunFrame(); return;

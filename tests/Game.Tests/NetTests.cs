@@ -31,6 +31,22 @@ public class NetTests : IDisposable
         lock (serverLog) return serverLog.Where(l => l.Contains(" -> ")).Select(l => l.Split(' ')[1]).ToList();
     }
 
+    // 编辑器新建的游戏（带默认的创建角色触发器）：一段地面和起点
+    static string MakeGame()
+    {
+        typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
+        GameData.SetInstance_ED(null);
+        StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        GameEditor.GetInstance().CreateGame();
+        StandIn.RunFrames(2);
+        Level l = LevelManager.GetInitLevel();
+        for (int i = -3; i <= 3; i++) PlaceUnitManager.CreatePlaceUnit("Wall1", new Vector3(i * 0.64f, 0, 0), l);
+        PlaceUnitManager.CreatePlaceUnit("Origin", new Vector3(0, 0.64f, 0), l);
+        StandIn.RunFrame();
+        GameEditor.SaveGame("AG_留言", Data.GameFilePath);
+        return Data.GameFilePath + "/AG_留言";
+    }
+
     // 主菜单的账号面板登录：第一次打开时自动登录，否则点击账号按钮
     static bool Login()
     {
@@ -52,9 +68,16 @@ public class NetTests : IDisposable
     [Fact]
     public void PlayerMessageIsSentToTheServerAndShownAsBarrage()
     {
+        string path = GameTest.Start();
+        string game = MakeGame();
         StartServer();
-        // 登录后从游戏大厅开始试玩游戏，在聊天框里留言
-        PlayTests.StartFromHall(Login);
+        PlayTests.Clean();
+        // 登录后从游戏大厅开始这个游戏，在聊天框里留言
+        Program.Start(path);
+        Assert.True(Login());
+        UnityEngine.Object.FindObjectOfType<UI_MainMenu>().gh.SelectGameFileEnd(GameInfo.Create(game));
+        Program.Run("call Canvas/UI_MainMenu/gh StartGame");
+        StandIn.RunFrames(30);
 
         Program.Run("key Return");
         foreach (string text in new[] { "kqly", "ly 你好" }) // 开启玩家留言，然后留言

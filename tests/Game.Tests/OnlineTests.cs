@@ -234,8 +234,9 @@ public class OnlineTests : IDisposable
             lock (log) n = log.Count;
             p.StandardInput.WriteLine("show");
             p.StandardInput.WriteLine("frames 1");
-            WaitFor(() => { lock (log) return log.Skip(n).Any(l => l == "> frames 1"); }, 30);
-            lock (log) return string.Join("\n", log.Skip(n));
+            // 前面的命令可能还在运行：等到 show 的输出之后的那个 frames 1
+            WaitFor(() => { lock (log) return log.Skip(n).SkipWhile(l => l != "> show").Any(l => l == "> frames 1"); }, 30);
+            lock (log) return string.Join("\n", log.Skip(n).SkipWhile(l => l != "> show"));
         }
     }
 

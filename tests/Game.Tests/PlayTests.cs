@@ -29,7 +29,7 @@ public class PlayTests : System.IDisposable
     }
 
     //编辑器做的试玩游戏（我的游戏/AG_试玩）：地面、起点、两枚金币、指示牌、存档点、尖刺、出口，
-    //游戏开始时为玩家创建角色并弹出对话框；用存档槽，死三次失败，角色带一把手枪，下一关是 AG_试玩2
+    //游戏开始时（新游戏的默认触发器）为玩家创建角色并弹出对话框；用存档槽，死三次失败，角色带一把手枪，下一关是 AG_试玩2
     internal static void MakeGames()
     {
         typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
@@ -37,9 +37,6 @@ public class PlayTests : System.IDisposable
         StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
         GameEditor ge = GameEditor.GetInstance();
         StandIn.RunFrames(2);
-        TriggerData player = new TriggerData();
-        player.eventData.Set(new FunctionData() { declaringType = "Game", name = "E_GameStart", type = "E" });
-        player.actionData.Set(new FunctionData() { declaringType = "SystemFunction", name = "CreatePlayerUnit", type = "A" });
         TriggerData dialog = new TriggerData();
         dialog.eventData.Set(new FunctionData() { declaringType = "Game", name = "E_GameStart", type = "E" });
         FunctionData fd = new FunctionData(FunctionManager.GetFunctionInfo("A", "UI_DialogBox", "Create"));
@@ -57,7 +54,6 @@ public class PlayTests : System.IDisposable
             for (int i = -4; i <= 15; i++) PlaceUnitManager.CreatePlaceUnit("Wall1", new Vector3(i * 0.64f, 0, 0), l);
             PlaceUnitManager.CreatePlaceUnit("Origin", new Vector3(0, 0.64f, 0), l);
             PlaceUnitManager.CreatePlaceUnit("SignExit", new Vector3(8.96f, 0.64f, 0), l);
-            gd.tda.Add(player);
             if (name == "试玩")
             {
                 foreach (var u in new[] { ("Gold", 1.28f), ("Gold", 1.92f), ("Sign", 3.2f), ("SaveSpawnPoint", 4.48f), ("Spikes", 6.4f) })
