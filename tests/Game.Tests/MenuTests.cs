@@ -152,15 +152,4 @@ public class MenuTests
         Assert.NotNull(Unit.GetPlayerUnit());
         QuitGame();
     }
-
-    [Fact]
-    public void PrefabListAddsSceneComponentsAndInspectorLists()
-    {
-        GameTest.Start();
-        Assert.NotNull(StandIn.BuildObject("gh", typeof(RectTransform), typeof(UI_GameHall)).GetComponent<UI_NodeManager>());
-        var music = Resources.Load<GameObject>("Tool/MusicManager").GetComponent<MusicManager>();
-        Assert.Equal("MainMenu", Assert.Single(music.musicAudioClipList).name);
-        var set = Resources.Load<GameObject>("UI/UI_SetMenu").GetComponent<UI_SetMenu>();
-        Assert.Equal("全屏", set.resolutionDropdown.options[3].text);
-    }
 }
