@@ -249,4 +249,33 @@ public class EditorTests
         StandIn.RunFrames(2);
         Assert.Equal(1, CountUnits("Wall1"));
     }
+
+    [Fact]
+    public void AnImportedPictureAndAnAnimationMadeFromItAreSavedInTheGameFiles()
+    {
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(3);
+        string png = Path.Combine(GameTest.NewFolder(), "pic.png");//4*2 的 PNG
+        File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAACCAYAAAB/qH1jAAAAEklEQVR4nGP4z8DwHxkzoAsAAA8hD/EEN8afAAAAAElFTkSuQmCC"));
+        string tree = "Canvas/UI_GameEditor/oe/osp/rootNodeRt(Clone)/UI_ButtonNode";
+        //图片：添加，单击后在图片编辑器中改名并导入（file:// 路径）
+        Run("click Canvas/UI_GameEditor/tool/sp/grid/数据编辑器/button", "click Canvas/UI_GameEditor/oe/sp/grid/图片/button", "frames 3",
+            "call " + tree + " OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/添加/button", "frames 10",
+            "call " + tree + "/array/UI_ButtonNode[1] OnClick", "type Canvas/UI_GameEditor/oe/se/nameIF 我的图片",
+            "call Canvas/UI_GameEditor/oe/se SetSprite", "type Canvas/UI_AddResourcePanel/URLInputField file://" + png,
+            "call Canvas/UI_AddResourcePanel URLLoad", "frames 2");
+        SpriteData sd = GameData.GetInstance().spda.GetAllDataArray<SpriteData>().Single(d => d.name == "我的图片");
+        Assert.Equal(4, sd.width);
+        //动画：添加，单击后在动画编辑器中添加一个动画，用图片面板选它的帧
+        Run("click Canvas/UI_GameEditor/oe/sp/grid/动画/button", "frames 3",
+            "call " + tree + " OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/添加/button", "frames 10",
+            "call " + tree + "/array/UI_ButtonNode[1] OnClick", "click Canvas/UI_GameEditor/oe/ae/addButton", "frames 2",
+            "click Canvas/UI_GameEditor/oe/ae/grid/UI_AnimationFrame/editPanel/UI_EditFrame/button", "frames 2");
+        UnityEngine.Object.FindObjectOfType<UI_SpritePanel>().GetComponentsInChildren<UI_SpriteFrame>().Single(f => f.sd == sd).OnClick();
+        Run("call Canvas/UI_GameEditor/canHideTransfrom/UI_SpritePanel AddSprite",
+            "call Canvas/UI_GameEditor/sgp Open", "type Canvas/UI_GameEditor/sgp/nameIF 图片世界", "click Canvas/UI_GameEditor/sgp/saveButton", "frames 3");
+        string dir = Data.GameFileSavePath + "/AG_图片世界/";
+        Assert.Contains("我的图片", File.ReadAllText(dir + "SpriteDataArray.AG"));
+        Assert.Contains("[\\\"" + sd.id + "\\\"]", File.ReadAllText(dir + "AnimationDataArray.AG"));//Idle 的帧
+    }
 }

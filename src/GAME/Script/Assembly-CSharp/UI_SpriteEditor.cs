@@ -48,6 +48,7 @@ public class UI_SpriteEditor : MonoBehaviour
         gameObject.SetActive(false);
     }
     public void SetSprite() {
+        UI_AddResourcePanel.Create(null, OnSetSpriteEnd);
     }
     private void OnSetSpriteEnd(Sprite sp) {
         Debug.Log("SetEnd");

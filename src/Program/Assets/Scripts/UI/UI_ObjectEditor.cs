@@ -28,6 +28,14 @@ public class UI_ObjectEditor : MonoBehaviour
     /// 数据类型选择
     /// </summary>
     public UI_SelectPanel sp;
+    /// <summary>
+    /// 图片编辑器
+    /// </summary>
+    public UI_SpriteEditor se;
+    /// <summary>
+    /// 动画编辑器
+    /// </summary>
+    public UI_AnimationEditor ae;
 
     void Start()
     {
@@ -37,6 +45,23 @@ public class UI_ObjectEditor : MonoBehaviour
         }
         sp.E_OnSelect += OnSelectType;
         sp.Select(0);
+        osp.De_Callback = OnSelectData;
+        OnSelectData(null);
+    }
+
+    //单击数据：图片和动画在各自的编辑器中编辑
+    void OnSelectData(object value)
+    {
+        se.gameObject.SetActive(false);
+        ae.gameObject.SetActive(false);
+        if (value is SpriteData)
+        {
+            se.Set((SpriteData)value);
+        }
+        else if (value is AnimationData)
+        {
+            ae.Set((AnimationData)value);
+        }
     }
 
     void OnSelectType(UI_SelectFrame sf)
