@@ -142,8 +142,7 @@ public static class Program
             object[] values = new object[args.Length];
             for (int i = 0; i < args.Length; i++)
                 values[i] = ps[i].ParameterType.IsEnum ? Enum.Parse(ps[i].ParameterType, args[i])
-                    : ps[i].ParameterType == typeof(GameObject) ? Find(args[i])  // 物体参数按路径找，如检视面板里拖进去的对象
-                    : typeof(Component).IsAssignableFrom(ps[i].ParameterType) ? Find(args[i]).GetComponent(ps[i].ParameterType)
+                    : typeof(Component).IsAssignableFrom(ps[i].ParameterType) ? Find(args[i]).GetComponent(ps[i].ParameterType)  // 组件参数按路径找，如检视面板里拖进去的对象
                     : Convert.ChangeType(args[i], ps[i].ParameterType);
             var result = method.Invoke(method.IsStatic ? null : mb, values);
             if (result != null) Console.WriteLine("[host] " + result);

@@ -1,7 +1,7 @@
 // Unity 替身 (stand-in): not the real engine.
 // 预制体来自 Resources/prefabs.txt（每行 "路径: 根物体上的组件类型, … | 列表字段=资源路径,…"；不带 '/' 的键是类型名：
-// 搭建时加上这个类型的地方都再带上列出的组件，"| 字段=…" 在补完字段后装上，值可以是同一组件的字段名）；
-// 图片、声音、字体等是以路径命名的空白占位资源；TextAsset 读 Resources/<路径>.txt 或 .json
+// 搭建时加上这个类型的地方都再带上列出的组件，"| 字段=…" 在补完字段后装上，值可以是同一组件的字段名；"类型名.字段" 的键：
+// 这个字段补上的子物体再带上列出的组件）；图片、声音、字体是以路径命名的空白占位资源
 #pragma warning disable SYSLIB0050 // NotSerialized 是 [NonSerialized] 的标记
 using System;
 using System.Collections.Generic;
@@ -55,36 +55,19 @@ namespace UnityEngine
         static Object Create(string path, Type type)
         {
             string name = path.Substring(path.LastIndexOf('/') + 1);
-            bool isPrefab = List.TryGetValue(path, out var typeNames);
-            if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+            if (type == typeof(GameObject))
             {
-                if (isPrefab)
-                {
-                    GameObject go;
-                    StandIn.s_Building++;
-                    try { go = Build(name, Array.ConvertAll(typeNames, FindType)); SetAssets(go, path); }
-                    finally { StandIn.s_Building--; }
-                    return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
-                }
-                if (type != typeof(Object)) return null;
-            }
-            if (type == typeof(TextAsset) || type == typeof(Object))
-            {
-                foreach (var ext in new[] { ".txt", ".json", ".bytes", ".xml", ".csv" })
-                {
-                    string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
-                    if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { m_Name = name };
-                }
-                return null;
+                if (!List.TryGetValue(path, out var typeNames)) return null;
+                GameObject go;
+                StandIn.s_Building++;
+                try { go = Build(name, Array.ConvertAll(typeNames, FindType)); SetAssets(go, path); }
+                finally { StandIn.s_Building--; }
+                return go;
             }
             Object asset;
             if (type == typeof(Sprite))
                 asset = Sprite.Create(new Texture2D(64, 64) { m_Name = name }, new Rect(0f, 0f, 64f, 64f), new Vector2(0.5f, 0.5f));
-            else if (type == typeof(Texture2D) || type == typeof(Texture)) asset = new Texture2D(64, 64);
-            else if (type == typeof(Material)) asset = new Material((Shader)null);
-            else if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                asset = (Object)Activator.CreateInstance(type, true);
-            else return null;
+            else asset = (Object)Activator.CreateInstance(type, true);
             asset.m_Name = name;
             return asset;
         }
@@ -155,7 +138,7 @@ namespace UnityEngine
                     Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                     var array = Array.CreateInstance(et, values.Length);
                     for (int i = 0; i < values.Length; i++)
-                        array.SetValue(typeof(Object).IsAssignableFrom(et) ? Ref(target, values[i], et) ?? Load(values[i], et) : et == typeof(string) ? values[i] : Activator.CreateInstance(et, values[i]), i);
+                        array.SetValue(typeof(Object).IsAssignableFrom(et) ? Ref(target, values[i], et) ?? Load(values[i], et) : Activator.CreateInstance(et, values[i]), i);
                     object value = ft.IsArray ? array : Activator.CreateInstance(ft, array);
                     if (f != null) f.SetValue(target, value); else p.SetValue(target, value);
                 }
@@ -163,10 +146,10 @@ namespace UnityEngine
         }
 
         /// <summary>值是组件上另一个字段名时指向那个字段的物体（如面板数组列出自己的子面板）</summary>
-        static Object Ref(object target, string name, Type et)
+        static GameObject Ref(object target, string name, Type et)
         {
-            var v = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(target);
-            return et == typeof(GameObject) && v is Component vc ? vc.gameObject : v as Object;
+            var v = et == typeof(GameObject) ? target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(target) : null;
+            return (v as Component)?.gameObject;
         }
 
         static void FillFields(GameObject go, int depth)
