@@ -15,11 +15,7 @@ public static class IO
     /// </summary>
     public static DirectoryInfo[] GetAllGameDirectory(string path)
     {
-        if (path == null || !Directory.Exists(path))
-        {
-            return new DirectoryInfo[0];
-        }
-        return new DirectoryInfo(path).GetDirectories();
+        return GameFile.GetAllDirectory(path);
     }
 
     /// <summary>

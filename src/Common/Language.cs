@@ -1,6 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
+using UnityEngine;
 
 /// <summary>
 /// 界面文字：按文字表（Resources/Language.txt，每行 原文=显示文字）替换，表中没有的原样返回
@@ -15,7 +14,7 @@ public static class Language
         {
             if (dic == null)
             {
-                dic = LoadTable("Language.txt");
+                dic = LoadTable("Language");
             }
             return dic;
         }
@@ -24,13 +23,13 @@ public static class Language
     /// <summary>
     /// 读取 Resources 中的文字表：每行 名称=文字（# 开头为注释，文字中的 \n 为换行）
     /// </summary>
-    public static Dictionary<string, string> LoadTable(string fileName)
+    public static Dictionary<string, string> LoadTable(string path)
     {
         Dictionary<string, string> table = new Dictionary<string, string>();
-        string path = Path.Combine(AppContext.BaseDirectory, "Resources", fileName);
-        if (File.Exists(path))
+        TextAsset ta = Resources.Load<TextAsset>(path);
+        if (ta != null)
         {
-            foreach (string line in File.ReadAllLines(path))
+            foreach (string line in ta.text.Split('\n'))
             {
                 int i = line.IndexOf('=');
                 if (i <= 0 || line.StartsWith("#"))

@@ -22,7 +22,7 @@ public static class TextData
         {
             if (textDic == null)
             {
-                textDic = Language.LoadTable("TextData.txt");
+                textDic = Language.LoadTable("TextData");
             }
             return textDic;
         }

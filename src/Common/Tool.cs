@@ -22,7 +22,7 @@ public static class Tool
     /// </summary>
     public static string GetID()
     {
-        return Guid.NewGuid().ToString("N");
+        return GetGuid("N");
     }
     #endregion
 

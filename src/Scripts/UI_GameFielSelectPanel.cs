@@ -735,9 +735,9 @@ public class UI_GameFielSelectPanel : MonoBehaviour {
         OnSelect(null);
         ClearSF();
 		if (serverPath.Replace("/", "\\") != serverDefPath && openReturnDir) {
-			var returnSF = AddDirectorySF("[ 返回上一级 ]", "ServerReturn"); returnSF.SetTextColor(returnTextColor);
+			AddDirectorySF("[ 返回上一级 ]", "ServerReturn").SetTextColor(returnTextColor);
 		} else if(openReturnToRootDir){
-			var returnSF = AddDirectorySF("[ 返回 ]", "ReturnToRoot"); returnSF.SetTextColor(returnTextColor);
+			AddDirectorySF("[ 返回 ]", "ReturnToRoot").SetTextColor(returnTextColor);
 		}
 
         SetLoadTextActive(true);

@@ -15,8 +15,6 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
 
         public static string dataPath { get; internal set; } = "GameData";
         public static string persistentDataPath { get; internal set; } = "GameData";
@@ -26,16 +24,14 @@ namespace UnityEngine
         public static string version => "1.0";
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        /// <summary>像播放器退出那样：脚本收到 OnApplicationQuit，然后 quitting 事件</summary>
+        /// <summary>像播放器退出那样：脚本收到 OnApplicationQuit</summary>
         public static void Quit() => StandIn.Quit();
-        internal static void RaiseQuitting() => quitting?.Invoke();
 
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
     }
 }

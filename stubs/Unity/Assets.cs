@@ -150,4 +150,10 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
     }
+
+    /// <summary>文字资源：Resources 下同名 .txt 文件的内容</summary>
+    public sealed class TextAsset : Object
+    {
+        public string text { get; internal set; }
+    }
 }

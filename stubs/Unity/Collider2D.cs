@@ -13,7 +13,7 @@ namespace UnityEngine
         public PhysicsMaterial2D(string name) { this.name = name; }
     }
 
-    /// <summary>刚体：保存速度、重力倍数和类型；Physics2D.Simulate 每步按速度移动它的物体（不解算接触）</summary>
+    /// <summary>刚体：保存速度、重力倍数和类型；Physics2D.Simulate 每步按速度移动它的物体，动态刚体被推出实体碰撞器</summary>
     public sealed class Rigidbody2D : Component
     {
         internal Vector2 m_Force;

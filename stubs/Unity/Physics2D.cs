@@ -41,7 +41,7 @@ namespace UnityEngine
 
     /// <summary>
     /// 2D 物理，朴素版：刚体按速度移动；碰撞器是轴对齐包围盒；包围盒开始、保持、停止重叠时发 OnCollision*2D / OnTrigger*2D；
-    /// 查询（射线、盒/圆投射、重叠）在指定层上检测这些包围盒。没有接触解算。
+    /// 动态刚体被推出碰到的实体碰撞器；查询（射线、盒/圆投射、重叠）在指定层上检测这些包围盒。
     /// </summary>
     public static class Physics2D
     {
@@ -70,15 +70,21 @@ namespace UnityEngine
             return amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y;
         }
 
-        /// <summary>走一步：移动刚体，再比较碰撞器对的重叠并发消息</summary>
+        // 推出后留下的嵌入厚度，保持接触；判断移动前是否已在某个轴上重叠的最小值
+        const float SKIN = 0.001f, MIN_OVERLAP = 0.01f;
+
+        /// <summary>走一步：移动刚体，把动态刚体推出实体，再比较碰撞器对的重叠并发消息</summary>
         public static bool Simulate(float step)
         {
+            var before = new Dictionary<Collider2D, Bounds>();
+            foreach (Collider2D c in LiveColliders()) before[c] = c.bounds;
             foreach (GameObject go in StandIn.s_Objects.ToArray())
             {
                 if (go.m_Destroyed || !go.activeInHierarchy) continue;
                 var rb = go.GetComponent<Rigidbody2D>();
                 if (rb != null && rb.simulated) Move(rb, step);
             }
+            Solve(before);
 
             // 包围盒和刚体每步只算一次；没有刚体的碰撞器之间不比较
             List<Collider2D> cols = LiveColliders();
@@ -133,6 +139,40 @@ namespace UnityEngine
             rb.velocity = v;
             if (rb.m_MoveTo != null) { rb.position = rb.m_MoveTo.Value; rb.m_MoveTo = null; }
             else if (v != Vector2.zero) rb.transform.position += new Vector3(v.x * step, v.y * step, 0);
+        }
+
+        /// <summary>
+        /// 动态刚体的实体碰撞器和别的实体碰撞器重叠时，沿一个轴把刚体推出去，并去掉朝向对方的速度。
+        /// 轴按移动前的位置选：移动前已在两个轴上重叠时取现在重叠较少的轴，否则取移动前没有重叠的轴（从角上碰到时取上下）。
+        /// </summary>
+        static void Solve(Dictionary<Collider2D, Bounds> before)
+        {
+            List<Collider2D> cols = LiveColliders();
+            foreach (Collider2D a in cols)
+            {
+                Rigidbody2D ra = a.attachedRigidbody;
+                if (a.isTrigger || !IsDynamic(ra) || !ra.simulated) continue;
+                foreach (Collider2D b in cols)
+                {
+                    Rigidbody2D rb = b.attachedRigidbody;
+                    if (b.isTrigger || b.gameObject == a.gameObject || rb == ra || (rb != null && !rb.simulated) || !Overlaps(a, b)) continue;
+                    Bounds ab = a.bounds, bb = b.bounds, a0;
+                    if (!before.TryGetValue(a, out a0)) a0 = ab;
+                    float ox = Mathf.Min(a0.max.x, bb.max.x) - Mathf.Max(a0.min.x, bb.min.x);
+                    float oy = Mathf.Min(a0.max.y, bb.max.y) - Mathf.Max(a0.min.y, bb.min.y);
+                    float cx = Mathf.Min(ab.max.x, bb.max.x) - Mathf.Max(ab.min.x, bb.min.x);
+                    float cy = Mathf.Min(ab.max.y, bb.max.y) - Mathf.Max(ab.min.y, bb.min.y);
+                    bool vertical = ox > MIN_OVERLAP && oy > MIN_OVERLAP ? cy <= cx : ox > MIN_OVERLAP || oy <= MIN_OVERLAP;
+                    Vector2 v = ra.velocity;
+                    Vector3 offset = Vector3.zero;
+                    if (vertical && bb.center.y > ab.center.y) { offset.y = -Mathf.Max(0, ab.max.y - bb.min.y - SKIN); v.y = Mathf.Min(v.y, 0); }
+                    else if (vertical) { offset.y = Mathf.Max(0, bb.max.y - ab.min.y - SKIN); v.y = Mathf.Max(v.y, 0); }
+                    else if (bb.center.x > ab.center.x) { offset.x = -Mathf.Max(0, ab.max.x - bb.min.x - SKIN); v.x = Mathf.Min(v.x, 0); }
+                    else { offset.x = Mathf.Max(0, bb.max.x - ab.min.x - SKIN); v.x = Mathf.Max(v.x, 0); }
+                    ra.velocity = v;
+                    ra.transform.position += offset;
+                }
+            }
         }
 
         /// <summary>Unity 的规则：至少一方有刚体；实体碰撞要有动态刚体（或运动学刚体开了 useFullKinematicContacts）</summary>

@@ -1,7 +1,8 @@
 // Unity 替身 (stand-in): not the real engine.
 // 预制体来自 Resources/prefabs.txt（每行 "路径: 根物体上的组件类型, … | 列表字段=资源路径,…"；不带 '/' 的键是类型名：
 // 搭建时加上这个类型的地方都再带上列出的组件，"| 字段=…" 在补完字段后装上，值可以是同一组件的字段名；"类型名.字段" 的键：
-// 这个字段补上的子物体再带上列出的组件）；图片、声音、字体是以路径命名的空白占位资源
+// 这个字段补上的子物体再带上列出的组件）；图片、声音、字体是以路径命名的空白占位资源，LoadAll 的图片按 Resources/sprites.txt
+// 的路径列表给出；文字资源读 Resources 下的 .txt 文件
 #pragma warning disable SYSLIB0050 // NotSerialized 是 [NonSerialized] 的标记
 using System;
 using System.Collections.Generic;
@@ -44,6 +45,13 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", "sprites.txt");
+            string[] lines = File.Exists(file) ? File.ReadAllLines(file) : new string[0];
+            return Array.ConvertAll(Array.FindAll(lines, l => l.StartsWith(path + "/")), l => Load<T>(l.Trim()));
+        }
+
         public static Object Load(string path, Type type)
         {
             if (s_Cache.TryGetValue((path, type), out var cached) && cached) return cached;
@@ -63,6 +71,11 @@ namespace UnityEngine
                 try { go = Build(name, Array.ConvertAll(typeNames, FindType)); SetAssets(go, path); }
                 finally { StandIn.s_Building--; }
                 return go;
+            }
+            if (type == typeof(TextAsset))
+            {
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+                return File.Exists(file) ? new TextAsset { m_Name = name, text = File.ReadAllText(file) } : null;
             }
             Object asset;
             if (type == typeof(Sprite))

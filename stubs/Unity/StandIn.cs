@@ -97,7 +97,6 @@ namespace UnityEngine
             if (s_Quit) return;
             s_Quit = true;
             foreach (var b in s_Behaviours.ToArray()) if (!b.m_Destroyed) Call(b, "OnApplicationQuit");
-            Application.RaiseQuitting();
         }
 
         public static IEnumerable<GameObject> RootObjects => s_Objects.FindAll(go => !go.m_Destroyed && ReferenceEquals(go.m_Transform.m_Parent, null));

@@ -1,10 +1,8 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// 图片管理：内部图片（Resources/Sprite 下，名单见 Resources/sprites.txt）与游戏自己的图片数据
+/// 图片管理：内部图片（Resources/Sprite 下）与游戏自己的图片数据
 /// </summary>
 public class SpriteManager
 {
@@ -36,24 +34,11 @@ public class SpriteManager
     /// </summary>
     void LoadInternalSprite()
     {
-        List<Sprite> list = new List<Sprite>();
-        string path = Path.Combine(AppContext.BaseDirectory, "Resources", "sprites.txt");
-        if (File.Exists(path))
+        internalSprites = Resources.LoadAll<Sprite>("Sprite");
+        foreach (Sprite sp in internalSprites)
         {
-            foreach (string line in File.ReadAllLines(path))
-            {
-                string name = line.Trim();
-                if (name.Length == 0 || name.StartsWith("#") || internalDic.ContainsKey(name))
-                    continue;
-                Sprite sp = Resources.Load<Sprite>("Sprite/" + name);
-                if (sp == null)
-                    continue;
-                sp.name = name;
-                internalDic.Add(name, sp);
-                list.Add(sp);
-            }
+            internalDic[sp.name] = sp;
         }
-        internalSprites = list.ToArray();
         internalDic.TryGetValue("Folder", out folder);
     }
 

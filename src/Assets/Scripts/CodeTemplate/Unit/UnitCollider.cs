@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// 单位碰撞器：记录碰撞到的单位与碰撞方向（上下左右），通知单位的技能（触发器只通知进入和离开单位），
-/// 并让带刚体的单位不穿过碰撞到的实体
+/// 单位碰撞器：记录碰撞到的单位与碰撞方向（上下左右），通知单位的技能（触发器只通知进入和离开单位）
 /// </summary>
 public class UnitCollider : MonoBehaviour
 {
@@ -34,8 +33,6 @@ public class UnitCollider : MonoBehaviour
         public bool isEntity;
     }
 
-    //嵌入的厚度，保持接触
-    const float SKIN = 0.001f;
     //判断上一帧是否已经在某个轴上重叠的最小值
     const float MIN_OVERLAP = 0.01f;
 
@@ -377,7 +374,7 @@ public class UnitCollider : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// 从上一帧的位置判断对方在哪一边，并处理实体碰撞
+    /// 从上一帧的位置判断对方在哪一边
     /// </summary>
     void UpdateCollisionInfo(CollisionInfo ci, Collider2D other)
     {
@@ -413,44 +410,5 @@ public class UnitCollider : MonoBehaviour
         ci.tcdv = new Vector2(Mathf.Round(t.x), Mathf.Round(t.y));
         ci.normal = ci.cdv;
         ci.isEntity = !c2d.isTrigger && !other.isTrigger;
-        if (ci.isEntity)
-        {
-            Separate(ci, a, b);
-        }
-    }
-
-    /// <summary>
-    /// 带动态刚体的单位把自己推出碰撞到的实体，并去掉朝向实体的速度
-    /// </summary>
-    void Separate(CollisionInfo ci, Bounds a, Bounds b)
-    {
-        Rigidbody2D r2d = unit.GetComponent<Rigidbody2D>();
-        if (r2d == null || !r2d.simulated || r2d.bodyType != RigidbodyType2D.Dynamic)
-        {
-            return;
-        }
-        Vector2 v = r2d.velocity;
-        Vector3 offset = Vector3.zero;
-        switch (ci.cd)
-        {
-            case CollisionInfo.CollisionDirection.Down:
-                offset.y = Mathf.Max(0, b.max.y - a.min.y - SKIN);
-                if (v.y < 0) v.y = 0;
-                break;
-            case CollisionInfo.CollisionDirection.Up:
-                offset.y = -Mathf.Max(0, a.max.y - b.min.y - SKIN);
-                if (v.y > 0) v.y = 0;
-                break;
-            case CollisionInfo.CollisionDirection.Left:
-                offset.x = Mathf.Max(0, b.max.x - a.min.x - SKIN);
-                if (v.x < 0) v.x = 0;
-                break;
-            case CollisionInfo.CollisionDirection.Right:
-                offset.x = -Mathf.Max(0, a.max.x - b.min.x - SKIN);
-                if (v.x > 0) v.x = 0;
-                break;
-        }
-        r2d.velocity = v;
-        unit.transform.position += offset;
     }
 }

@@ -172,18 +172,6 @@ public class GameResourceManager
     }
 
     /// <summary>
-    /// 资源的值（触发器）
-    /// </summary>
-    [FunctionInfo(Name = "游戏资源的值", Type = "R", Text = "游戏资源·的值")]
-    public static float TGetResource(string name)
-    {
-        GameResourceData grd = GetResourceData(name);
-        if (grd == null)
-            return 0;
-        return grd.value;
-    }
-
-    /// <summary>
     /// 设置资源的基础值
     /// </summary>
     public static void SetResourceBase(GameResourceData grd, float value)
