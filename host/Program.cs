@@ -99,8 +99,10 @@ public static class Program
                 return;
             case "select": Find(w[1]).GetComponent<Dropdown>().value = int.Parse(w[2]); StandIn.RunFrame(); return;
             case "call": Call(Find(w[1]), rest); StandIn.RunFrame(); return;
+            case "mouse": StandIn.SetMousePosition(new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0)); StandIn.RunFrame(); return;
+            case "link": ClickLink(Find(w[1]).GetComponent<Text>(), w[2]); StandIn.RunFrame(); return;
             case "show": Show(Console.Out); return;
-            default: Console.WriteLine("[host] commands: frames N, key|hold|release KEY, click PATH, call PATH METHOD [ARGS], type PATH TEXT, select PATH N, show, quit"); return;
+            default: Console.WriteLine("[host] commands: frames N, key|hold|release KEY, click PATH, call PATH METHOD [ARGS], type PATH TEXT, select PATH N, mouse X Y, link PATH HREF, show, quit"); return;
         }
     }
 
@@ -126,6 +128,18 @@ public static class Program
         var same = t.Cast<Transform>().Where(c => c.name == (m.Success ? m.Groups[1].Value : parts[i]));
         if (m.Success) same = same.Where(c => c.gameObject.activeSelf).Skip(int.Parse(m.Groups[2].Value)).Take(1);
         return same.SelectMany(c => Walk(c, parts, i + 1));
+    }
+
+    // 把鼠标放到超链接 <a href=HREF> 的第一个字上（文字按字号每字一格、自动换行排开）并点击
+    static void ClickLink(Text text, string href)
+    {
+        string before = text.text.Substring(0, text.text.IndexOf("<a href=" + href + ">"));
+        int at = System.Text.RegularExpressions.Regex.Replace(before, "<[^>]*>", "").Length;
+        Rect r = text.rectTransform.rect;
+        float size = text.fontSize > 0 ? text.fontSize : 14;
+        int perLine = Mathf.Max(1, (int)(r.width / size));
+        StandIn.SetMousePosition(text.transform.TransformPoint(new Vector3(r.xMin + (at % perLine + 0.5f) * size, r.yMax - (at / perLine + 0.5f) * size, 0)));
+        StandIn.Click(text.gameObject);
     }
 
     // 像预制体上的按钮那样调用脚本的公共方法

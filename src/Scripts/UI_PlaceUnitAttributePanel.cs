@@ -15,6 +15,21 @@ public class UI_PlaceUnitAttributePanel : MonoBehaviour
     public UI_ObjectAttributesEditor oae;
 
     /// <summary>
+    /// 编辑一个放置单位的属性：修改记录到它自己的属性数据中（创建单位时覆盖单位数据）
+    /// </summary>
+    public void Set(PlaceUnit pu)
+    {
+        if (pu.pud.oada == null)
+        {
+            pu.pud.oada = new ObjectAttributesDataArray();
+        }
+        UnitData ud = (UnitData)Tool.CopyOjbect(pu.UD);
+        pu.pud.oada.SetObjectAttributes(ud);
+        oae.valueSave = true;
+        oae.Set(ud, pu.pud.oada);
+    }
+
+    /// <summary>
     /// 旋转选中的单位，dir小于0逆时针
     /// </summary>
     public void ASRotate(int dir)

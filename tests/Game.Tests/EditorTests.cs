@@ -278,4 +278,106 @@ public class EditorTests
         Assert.Contains("我的图片", File.ReadAllText(dir + "SpriteDataArray.AG"));
         Assert.Contains("[\\\"" + sd.id + "\\\"]", File.ReadAllText(dir + "AnimationDataArray.AG"));//Idle 的帧
     }
+
+    //主机命令：在屏幕的一处按下鼠标，拖到另一处松开
+    static void Drag(int x, int y, int x2, int y2)
+    {
+        Run("mouse " + x + " " + y, "hold Mouse0", "mouse " + x2 + " " + y2, "frames 2", "release Mouse0");
+    }
+
+    const string PALETTE = "click Canvas/UI_GameEditor/pop/unitSP/grid/墙1/button";
+    const string PANEL = "Canvas/UI_GameEditor/canHideTransfrom/";
+    const string LEVELS = "Canvas/UI_GameEditor/lp/levelSelectPanel/UI_ButtonNode";
+
+    [Fact]
+    public void AfterALoadThroughTheFilePanelTheListsShowTheGameAndItsEditsAreSaved()
+    {
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(3);
+        GameData.GetInstance().egid.sdArray = new[] { new StarData() };//星级：编辑器中没有添加星级的地方
+        Run("call Canvas/UI_GameEditor SaveGame False", "frames 2");
+        string name = GameEditor.GetInstance().fileName;
+        Run("call Canvas/UI_GameEditor CreateGame", "frames 2", "click Canvas/UI_GameEditor/tool/sp/grid/游戏信息/button",
+            "call Canvas/UI_GameEditor LoadGame", "frames 3", "click Canvas/UI_GameFileSelectPanel/sp/grid/" + name + "/button",
+            "call Canvas/UI_GameFileSelectPanel OnClickSelectButton", "frames 3");
+        Assert.Equal("关卡1", UI_GameEditor.GetInstance().lp.GetComponentsInChildren<UI_ButtonNode>()[1].GetText());
+        Run("call " + LEVELS + " OnRightClick", "click Canvas/UI_MiniSelectPanel/grid/添加/button", "frames 10",
+            "type Canvas/UI_GameEditor/gi/starGrid/StarFrame/timeIF 60", "call Canvas/UI_GameEditor SaveGame False", "frames 2");
+        GameData gd = GameEditor.GameFileToGameData(Data.GameFileSavePath + "/" + name);
+        Assert.Equal(2, gd.lda.ldArray.Length);
+        Assert.Equal(60f, gd.egid.sdArray[0].time);
+    }
+
+    [Fact]
+    public void ARenamedLevelShowsItsNewNameInTheLevelList()
+    {
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(3);
+        Run("call " + LEVELS + "/array/UI_ButtonNode[0] OnRightClick", "click Canvas/UI_MiniSelectPanel/grid/设置关卡/button", "frames 10",
+            "type Canvas/UI_GameEditor/lap/nameInputField 第一关", "call Canvas/UI_GameEditor/lap InputEnd Canvas/UI_GameEditor/lap/nameInputField");
+        Assert.Equal("第一关", UI_GameEditor.GetInstance().lp.GetComponentsInChildren<UI_ButtonNode>()[1].GetText());
+    }
+
+    [Fact]
+    public void TheEraserRemovesTheUnitUnderIt()
+    {
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(3);
+        Run("click Canvas/UI_GameEditor/pop/classifySP/grid/障碍/button", PALETTE, "select Canvas/UI_GameEditor/pop/placeModeDD 0");
+        Drag(500, 360, 500, 360);
+        Assert.Equal(1, CountUnits("Wall1"));
+        Run("click Canvas/UI_GameEditor/pu/sp/grid/橡皮擦/button");
+        Drag(500, 360, 500, 360);
+        Assert.Equal(0, CountUnits("Wall1"));
+        Run(PALETTE);//取消选择
+    }
+
+    [Fact]
+    public void MarqueeSelectedUnitsAreEditedInTheAttributeWindowAndByItsKeys()
+    {
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(3);
+        Run("click Canvas/UI_GameEditor/pop/classifySP/grid/障碍/button", PALETTE, "select Canvas/UI_GameEditor/pop/placeModeDD 0");
+        Drag(500, 360, 500, 360);
+        Drag(580, 360, 580, 360);
+        Run(PALETTE);
+        Drag(400, 300, 900, 450);
+        //属性窗口：第一个单位的默认方向角度，只记在它自己的属性数据中
+        Run("click Canvas/UI_GameEditor/ap/puap/oae/grid/UI_VarFrame[12]/button", "type " + PANEL + "UI_VarValueSelectPanel/valueIF 90",
+            "click " + PANEL + "UI_VarValueSelectPanel/okButton");
+        var units = LevelManager.CurrentLevel.puList;
+        UnitData ud = (UnitData)Tool.CopyOjbect(units[0].UD);
+        units[0].pud.oada.SetObjectAttributes(ud);
+        Assert.Equal(90f, ud.defDirectionAngle);
+        Assert.Null(units[1].pud.oada);
+        //按键作用于同一个选择
+        Run("key B");
+        Assert.True(units[0].pus.sr.flipX && units[1].pus.sr.flipX);
+    }
+
+    [Fact]
+    public void YesRightAfterOpeningTheFunctionPickerAddsTheShownFunction()
+    {
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(3);
+        Run("click Canvas/UI_GameEditor/tool/sp/grid/数据编辑器/button", "click Canvas/UI_GameEditor/oe/sp/grid/触发器/button", "frames 3",
+            "call Canvas/UI_GameEditor/oe/osp/rootNodeRt(Clone)/UI_ButtonNode/array/UI_ButtonNode[0] OnClick",
+            "call Canvas/UI_GameEditor/tool/te/functionArrayNodeRt/FunctionArrayEditor/UI_ButtonNode/array/UI_ButtonNode[0] OnDoubleClick",
+            "call " + PANEL + "UI_FunctionEditor OnClickYesButton");
+        Assert.Equal("E_GameStart", GameData.GetInstance().tda.tdArray[0].eventData.fdArray[1].name);
+    }
+
+    [Fact]
+    public void AFunctionPickedForAParameterReturnsItsValue()
+    {
+        OpenEditor();
+        FunctionData c = new FunctionData(FunctionManager.GetFunctionInfo("C", "ConditionFunction", "IntegerComparison"));
+        c.varDataArray[0].Set();
+        Run("click " + PANEL + "UI_VarValueSelectPanel/functionButton", "frames 2",
+            "type " + PANEL + "UI_FunctionEditor/searchInputField 从变量中获取", "link " + PANEL + "UI_FunctionEditor/valueText 0",
+            "type " + PANEL + "UI_VarValueSelectPanel[1]/valueIF hp", "click " + PANEL + "UI_VarValueSelectPanel[1]/okButton",
+            "call " + PANEL + "UI_FunctionEditor OnClickYesButton");
+        VarManager.varDataDic["hp"] = 1;
+        Assert.Equal(1, c.varDataArray[0].Get(false));
+    }
 }

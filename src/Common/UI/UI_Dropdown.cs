@@ -9,6 +9,19 @@ public class UI_Dropdown : Dropdown
     /// <summary>选择了一项</summary>
     public event D_OnSelectEnd E_OnSelectEnd;
 
+    /// <summary>选择的项：设为当前的项时也发出 E_OnSelectEnd（如填好选项后选中第一项）</summary>
+    public new int value
+    {
+        get { return base.value; }
+        set
+        {
+            if (value == base.value)
+                OnSelectEnd(value);
+            else
+                base.value = value;
+        }
+    }
+
     void Awake()
     {
         onValueChanged.AddListener(OnSelectEnd);

@@ -132,6 +132,7 @@ public class GameEditor : MonoBehaviour
             UI_InfoBox.Create("无法加载游戏！", "游戏文件不完整！");
             return;
         }
+        GameData.SetInstance_ED(null);//读取的游戏成为唯一的当前游戏（不再使用游戏文件浏览器的临时游戏数据）
         GameData.SetInstance(gd);
         gd.LoadData(false);
 

@@ -105,7 +105,7 @@ public class UI_VarValueSelectPanel : MonoBehaviour
 
     public void OnClickFunctionSelect()
     {
-        UI_FunctionEditor.Create(OnSelectFunctionEnd, type);
+        UI_FunctionEditor.Create(OnSelectFunctionEnd, type).isReturnFunction = true;
     }
     void OnSelectFunctionEnd(FunctionData fd)
     {

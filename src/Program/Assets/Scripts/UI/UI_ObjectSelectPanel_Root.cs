@@ -41,6 +41,7 @@ public class UI_ObjectSelectPanel_Root : MonoBehaviour
     void Awake()
     {
         GameEditor.E_OnLoadGameEnd += OnLoadGame;
+        EventManager.E_OnUpdateData += OnUpdateData;
     }
     void Start()
     {
@@ -49,6 +50,16 @@ public class UI_ObjectSelectPanel_Root : MonoBehaviour
     void OnDestroy()
     {
         GameEditor.E_OnLoadGameEnd -= OnLoadGame;
+        EventManager.E_OnUpdateData -= OnUpdateData;
+    }
+    //数据更新（关卡改名、图片切割等）后更新它的节点
+    void OnUpdateData(object data)
+    {
+        UI_ButtonNode bn = rootNode.Find(data);
+        if (bn != null)
+        {
+            UpdateData(bn, data);
+        }
     }
     //新建或读取游戏后重新加载
     void OnLoadGame()

@@ -74,6 +74,7 @@ public class PlaceUnitControl : MonoBehaviour
     private void Awake()
     {
         UI_GameEditor.GetInstance().pop.E_OnSelectUnitData += SetPlaceUnitType;
+        pua = UI_GameEditor.GetInstance().ap.puap.pua;//选中的单位就是属性窗口的按钮和按键操作的单位
         rmt = GameEditor.GetInstance().rmt;
         rmt.E_OnSelectEnd += OnSelectFrameEnd;
     }
@@ -96,6 +97,13 @@ public class PlaceUnitControl : MonoBehaviour
             {
                 pua.AddPlaceUnit(pu);
             }
+        }
+        //在放置单位属性窗口中编辑选中的单位
+        if (pua.list.Count > 0)
+        {
+            UI_AttributePanel ap = UI_GameEditor.GetInstance().ap;
+            ap.OpenPanel(ap.puap.gameObject);
+            ap.puap.Set(pua.list[0]);
         }
     }
     void OnSelectPlaceUnitFrame(UI_PlaceUnitSelectFrame pusf)

@@ -48,12 +48,16 @@ public class UI_PlaceObjectPanel : MonoBehaviour
         }
     }
     /// <summary>
-    /// 当前放置方式
+    /// 当前放置方式（使用橡皮擦时没有放置方式）
     /// </summary>
     public PlaceMode CurrentPlaceMode
     {
         get
         {
+            if (UI_GameEditor.GetInstance().pu.currentEditorType == UI_PlaceUnit.ERASER)
+            {
+                return 0;
+            }
             return currentPlaceMode;
         }
     }
