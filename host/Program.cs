@@ -48,6 +48,10 @@ public static class Program
         Directory.CreateDirectory(dataPath);
         game = Assembly.Load("Assembly-CSharp");
         StandIn.Init(dataPath, 1280, 720);
+        // 像 Unity 的 PC 程序那样，随游戏发布的 StreamingAssets 在数据目录里
+        Directory.CreateDirectory(Application.streamingAssetsPath);
+        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "StreamingAssets")))
+            File.Copy(file, Path.Combine(Application.streamingAssetsPath, Path.GetFileName(file)), true);
         SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.sceneLoaded += OnSceneLoaded;
         SceneManager.LoadScene("MainMenu");
@@ -64,6 +68,7 @@ public static class Program
         var camera = StandIn.BuildObject("Main Camera", typeof(Camera));
         camera.tag = "MainCamera";
         var canvas = StandIn.BuildObject("Canvas", typeof(RectTransform), typeof(Canvas));
+        canvas.GetComponent<Canvas>().worldCamera = camera.GetComponent<Camera>(); // 场景里的画布用场景的相机
         string[] roots;
         if (!sceneRoots.TryGetValue(name, out roots)) return;
         foreach (string typeName in roots)

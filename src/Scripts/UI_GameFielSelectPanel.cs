@@ -2010,7 +2010,7 @@ public class UI_GameFielSelectPanel : MonoBehaviour {
         GetServerGameInfo();
     }
 
-    private static bool IsInsideFolder(string baseDir, string filePath) {
+    public static bool IsInsideFolder(string baseDir, string filePath) {
         string root = Path.GetFullPath(baseDir).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         string full = Path.GetFullPath(filePath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
         return full == root || full.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal);

@@ -49,6 +49,16 @@ public class UI_Over : MonoBehaviour {
         returnButton.onClick.AddListener(Return);
     }
 
+    void OnEnable()
+    {
+        Game.Pause_Force();
+    }
+
+    void OnDisable()
+    {
+        Game.Recovery();
+    }
+
     void OnDestroy()
     {
         isOver = false;

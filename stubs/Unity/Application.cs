@@ -20,7 +20,8 @@ namespace UnityEngine
 
         public static string dataPath { get; internal set; } = "GameData";
         public static string persistentDataPath { get; internal set; } = "GameData";
-        public static string streamingAssetsPath => AppContext.BaseDirectory + "StreamingAssets";
+        /// <summary>PC 播放器的 StreamingAssets 在数据目录里（启动程序把随游戏发布的那份放进去）</summary>
+        public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static bool isEditor => false;
         public static string version => "1.0";

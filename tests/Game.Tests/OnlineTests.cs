@@ -11,11 +11,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 联网：游戏服务器的替身（stubs/GameServer 进程）、ClientControl、文件浏览器的服务器列表、服务器下载面板、局域网联机
+/// 联网：游戏服务器的替身（stubs/GameServer 进程）、ClientControl、文件浏览器的服务器列表和排行榜、服务器下载面板、局域网联机
 /// </summary>
 public class OnlineTests : IDisposable
 {
     Process server;
+    TcpListener fake;
     readonly List<string> serverLog = new List<string>();
 
     static string Root([CallerFilePath] string file = "")
@@ -98,6 +99,7 @@ public class OnlineTests : IDisposable
         ClientControl.Close(false);
         ClientControl.serverInfo = null;
         if (server != null) server.Kill(true);
+        if (fake != null) fake.Stop();
     }
 
     [Fact]
@@ -114,6 +116,11 @@ public class OnlineTests : IDisposable
         Assert.Equal(new[] { "{\"type\":\"[UI]\",\"content\":\"Null\"}", "{\"type\":\"<UI>\",\"content\":\"Y\"}" }, Answers().Take(2));
         Assert.StartsWith("TA_", User.GetUserID());
         Assert.Equal("未命名的用户", panel.nameText.text);
+
+        // 没有载入游戏时，头像从内部图片中选
+        StandIn.Click(panel.iconButton_I.gameObject);
+        UnityEngine.Object.FindObjectsOfType(typeof(UI_SpriteFrame)).Cast<UI_SpriteFrame>().First(f => f.nameText.text == "Belvanex").OnClick();
+        Assert.Equal("Belvanex", User.GetUserInfo().iconID);
     }
 
     // 浏览器打开上次保存的服务器分类 "玩家创作"
@@ -132,6 +139,41 @@ public class OnlineTests : IDisposable
         Assert.True(RunUntil(() => browser.loadText.text == "没有找到游戏文件"));
         Assert.Contains("{\"type\":\"[GAGF]\",\"content\":\"Null\"}", Answers());
         Assert.Null(UI_InfoBox.lastCreatedInfoBox);
+    }
+
+    // 一个把每个请求都回复成 json 的服务器
+    void AnswerEveryRequest(string json)
+    {
+        fake = new TcpListener(IPAddress.Loopback, UseServer(false));
+        fake.Start();
+        new Thread(() =>
+        {
+            try
+            {
+                using (var sk = fake.AcceptSocket())
+                    while (sk.Receive(new byte[4096]) > 0)
+                        sk.Send(SocketReceive.GetSendBytes(json));
+            }
+            catch (SocketException) { }
+        }) { IsBackground = true }.Start();
+    }
+
+    [Fact]
+    public void FileBrowserRankingWithEntriesListsThemAndAnEntryOpensTheUserMenu()
+    {
+        AnswerEveryRequest("{\"type\":\"[GRL]\",\"rl\":{\"cis\":[{\"r\":1,\"n\":\"小明\",\"u\":\"U1\"},{\"r\":2,\"n\":\"小红\",\"u\":\"U2\"}],\"count\":2}}");
+        string game = Path.GetFileName(CreateGame());
+        UI_GameFielSelectPanel.Create(null);
+        StandIn.RunFrames(3);
+        Program.Run("click Canvas/UI_GameFileSelectPanel/sp_New/grid/本地游戏/button");
+        Program.Run("click Canvas/UI_GameFileSelectPanel/sp/grid/" + game + "/button");
+        Program.Run("click Canvas/UI_GameFileSelectPanel/rankingButton");
+
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<UI_RankingList>() != null));
+        var entries = UnityEngine.Object.FindObjectOfType<UI_RankingList>().gridRt.GetComponentsInChildren<UI_RankingListInfo>();
+        Assert.Equal(new[] { "小明", "小红", "平均死亡 - 0", "平均时间 - 0", "排行人数 - 2" }, entries.Select(e => e.nameText.text));
+        StandIn.Click(entries[0].gameObject);
+        Assert.Contains("查看信息", PlayTests.Texts<UI_SelectBox>());
     }
 
     [Fact]
@@ -186,6 +228,16 @@ public class OnlineTests : IDisposable
         Assert.True(RunUntil(() => sdp.scheduleText.text.Contains("下载失败")));
         Assert.False(called);
         Assert.False(Directory.Exists(Data.ServerDownloadPath + "/AG_G1"));
+    }
+
+    [Fact]
+    public void ServerDownPanelWritesNothingOutsideTheDownloadFolder()
+    {
+        AnswerEveryRequest("{\"type\":\"[GFT_DATA]\",\"fti\":{\"FullPath\":\"../x.txt\",\"value\":\"x\"}}");
+        var sdp = UI_ServerDownPanel.Create("G1", Data.ServerDownloadPath + "/AG_G1", null);
+
+        Assert.True(RunUntil(() => sdp.scheduleText.text.Contains("下载失败")));
+        Assert.False(File.Exists(Data.ServerDownloadPath_DCF + "/../x.txt"));
     }
 
     // 编辑器里新建并保存一个游戏，返回游戏文件夹

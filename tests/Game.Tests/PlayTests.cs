@@ -12,6 +12,7 @@ public class PlayTests : System.IDisposable
     {
         GameData.SetInstance(null);
         PlayerManager.gamePlayerInfoArray = null;
+        PlayerInfoManager.instance = null;
         GameEditor.useLevelId = null;
         Game.InitGameArchiveData = null;
         UI_Over.isOver = false;
@@ -29,7 +30,7 @@ public class PlayTests : System.IDisposable
     }
 
     //编辑器做的试玩游戏（我的游戏/AG_试玩）：地面、起点、两枚金币、指示牌、存档点、尖刺、出口，
-    //游戏开始时（新游戏的默认触发器）为玩家创建角色并弹出对话框；用存档槽，死三次失败，角色带一把手枪，下一关是 AG_试玩2
+    //游戏开始时（新游戏的默认触发器）为玩家创建角色并弹出对话框；用存档槽，死三次失败，角色带一把手枪，下一关是 AG_试玩2，游戏中可以添加玩家
     internal static void MakeGames()
     {
         typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
@@ -63,6 +64,7 @@ public class PlayTests : System.IDisposable
                 gd.Gatd.maxDeath = 3;
                 gd.Gatd.baseDeath = 1;
                 gd.Gatd.nextGame = "AG_试玩2";
+                gd.Gatd.canAddPlayersInTheGame = true;
                 //角色 Kid 带着物品"手枪"，使用时弹出对话框
                 gd.Gatd.playerRole = "Player_Kid";
                 ItemData pistol = new ItemData() { id = "Pistol", name = "手枪", useAction = new ActionDataArray() };
@@ -160,10 +162,30 @@ public class PlayTests : System.IDisposable
         Assert.Equal(0, Time.timeScale);
         Assert.Equal("返回到主菜单", UI_Menu.Instance.returnButton.GetComponentInChildren<UnityEngine.UI.Text>().text);
 
+        //菜单里打开设置，Esc 只关闭设置
+        Program.Run("call Canvas/UI_Menu Set");
+        StandIn.TapKey(KeyCode.Escape);
+        StandIn.RunFrames(2);
+        Assert.Null(Object.FindObjectOfType<UI_SetMenu>());
+        Assert.True(UI_Menu.Instance.gameObject.activeSelf);
+
         StandIn.TapKey(KeyCode.Escape);
         StandIn.RunFrames(2);
         Assert.False(UI_Menu.Instance.gameObject.activeSelf);
         Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void F2AddsASecondPlayerWithAFloatingNameAndF2AgainTakesItAway()
+    {
+        StartFromHall();
+        StandIn.TapKey(KeyCode.F2);
+        StandIn.RunFrames(5);
+        Assert.Contains("玩家2", Texts<UI_FloatingText>());
+
+        StandIn.TapKey(KeyCode.F2);
+        StandIn.RunFrames(30);
+        Assert.DoesNotContain("玩家2", Texts<UI_FloatingText>());
     }
 
     [Fact]
@@ -284,8 +306,9 @@ public class PlayTests : System.IDisposable
         UnitPlaybackManager upm = UnitPlaybackManager.Create(new[] { new UnitRECInfo() { uras = uras, playerName = "幽灵" } }, 0);
         UnitPlayback ghost = upm.GetCurrentUnitPlayback();
         float x = ghost.transform.position.x;
+        StandIn.RunFrame();
+        Assert.Contains("幽灵", Texts<UI_FloatingText>());
         StandIn.RunFrames(150);
         Assert.True(ghost.transform.position.x > x + 2);
-        Assert.Contains("幽灵", Texts<UI_FloatingText>());
     }
 }

@@ -44,6 +44,7 @@ public class SlipTests : System.IDisposable
         }
         Assert.True(UI_Over.isOver);
         Assert.Equal("游戏失败", Object.FindObjectOfType<UI_Over>().labelText.text);
+        Assert.Equal(0, Time.timeScale);
 
         //重新开始：清除存档
         Program.Run("click Canvas/UI_Over/reButton");

@@ -77,12 +77,12 @@ public class SpriteManager
     }
 
     /// <summary>
-    /// 当前游戏的所有图片数据
+    /// 当前游戏的所有图片数据（没有载入游戏时为内部图片）
     /// </summary>
     public static SpriteData[] GetAllSpriteData()
     {
         if (Spda == null)
-            return new SpriteData[0];
+            return new SpriteDataArray().GetAllSpriteData();
         return Spda.GetAllSpriteData();
     }
 

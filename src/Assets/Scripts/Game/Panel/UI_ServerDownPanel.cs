@@ -74,6 +74,10 @@ public class UI_ServerDownPanel : MonoBehaviour
             if (jti.fti != null)
             {
                 string savePath = Data.ServerDownloadPath_DCF + "/" + jti.fti.FullPath;
+                if (!UI_GameFielSelectPanel.IsInsideFolder(Data.ServerDownloadPath_DCF, savePath))
+                {
+                    throw new IOException("文件路径超出下载目录：" + jti.fti.FullPath);
+                }
                 if (jti.fti.isDirectory)
                 {
                     Directory.CreateDirectory(savePath);

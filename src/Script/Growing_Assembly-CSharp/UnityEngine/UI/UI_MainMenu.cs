@@ -190,7 +190,7 @@ public class UI_MainMenu : MonoBehaviour {
         }
         else
         {
-            www = new WWW("file://" + Application.streamingAssetsPath + "/GameFile.zip");
+            www = new WWW("file://" + Application.dataPath + "/StreamingAssets/GameFile.zip");
         }
 
         while (!www.isDone)
