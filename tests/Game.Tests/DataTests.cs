@@ -6,25 +6,13 @@ using Xunit;
 /// <summary>
 /// 游戏数据、游戏文件、游戏资源
 /// </summary>
-public class DataTests
+public class DataTests : GameTest
 {
-    //编辑器场景：摄像机 + 游戏编辑器
-    static GameEditor OpenEditor()
-    {
-        typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "GameEditor_");
-        GameData.SetInstance(null);
-        GameData.SetInstance_ED(null);
-        StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        GameEditor ge = GameEditor.GetInstance();
-        StandIn.RunFrames(2);
-        return ge;
-    }
-
     //新建游戏：两个关卡，初始关卡放一块砖和起点，然后保存
     static string CreateAndSaveGame()
     {
-        GameEditor ge = OpenEditor();
-        ge.CreateGame();
+        OpenEditor().CreateGame();
+        StandIn.RunFrames(2);
         GameData.GetInstance().gid.name = "数据测试";
         Level level2 = LevelManager.CreateLevel(new LevelData() { id = Tool.GetID(), name = "关卡2", x = 21, rightOffset = 4 });
         StandIn.RunFrames(2);
@@ -39,7 +27,6 @@ public class DataTests
     [Fact]
     public void EditorCreateThenSaveWritesTheGameFolder()
     {
-        GameTest.Start();
         string path = CreateAndSaveGame();
 
         string id = GameData.GetInstance().gid.id;
@@ -56,7 +43,6 @@ public class DataTests
     [Fact]
     public void LoadingTheFolderGivesBackNamesSizesAndPositions()
     {
-        GameTest.Start();
         string path = CreateAndSaveGame();
 
         GameEditor.GetInstance().CreateGame();
@@ -81,7 +67,6 @@ public class DataTests
     [Fact]
     public void CreateAndLoadDataOfASavedGameEndsLoading()
     {
-        GameTest.Start();
         string path = CreateAndSaveGame();
 
         GameData gd = GameData.Create(path);
@@ -98,7 +83,7 @@ public class DataTests
     [Fact]
     public void AddingGoldUpToItsMaxRaisesReachMaxOnce()
     {
-        GameTest.Start();
+        Start();
         GameResourceData gold = new GameResourceData() { name = "Gold", maxValue = 10 };
         GameResourceManager.AddResourceData(gold);
         int count = 0;
@@ -125,7 +110,7 @@ public class DataTests
     [Fact]
     public void GameFileOfAnotherTypeOrMissingFolderReadsAsNull()
     {
-        GameTest.Start();
+        Start();
         string path = Data.GameFilePath + "/AG_Broken";
         Directory.CreateDirectory(path);
         File.WriteAllText(path + "/GameInfoData.AG", XJson.ToJson(new JsonData() { type = "LevelData", json = "{}" }));
@@ -136,8 +121,7 @@ public class DataTests
     [Fact]
     public void OldUnitIdsAndTemporaryGameDataResolve()
     {
-        GameTest.Start();
-        GameData.SetInstance_ED(null);
+        Start();
         GameData gd = GameData.Create();
         GameData.SetInstance(gd);
         gd.LoadData(false);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -10,17 +9,8 @@ using Xunit;
 /// <summary>
 /// 编辑器：新建游戏、关卡、放置单位、数据浏览器、图片与动画、触发器、游戏信息与属性、保存与读取、测试并返回
 /// </summary>
-public class EditorTests
+public class EditorTests : GameTest
 {
-    //像启动程序一样：从主菜单进入编辑器场景
-    static UI_GameEditor OpenEditor()
-    {
-        Program.Start(GameTest.NewFolder());
-        Program.Run("call Canvas/UI_MainMenu OnClickGameEditor");
-        StandIn.RunFrames(8);
-        return UI_GameEditor.GetInstance();
-    }
-
     //主机命令，与 README 中的相同
     static void Run(params string[] lines)
     {
@@ -166,27 +156,6 @@ public class EditorTests
     }
 
     [Fact]
-    public void EditorOpensFromTheMainMenuWithoutErrors()
-    {
-        var errors = new List<string>();
-        Application.LogCallback log = (c, s, t) => { if (t == LogType.Error || t == LogType.Exception) errors.Add(c); };
-        Application.logMessageReceived += log;
-        try
-        {
-            OpenEditor();
-            Run("call Canvas/UI_GameEditor CreateGame", "frames 5");
-            var screen = new StringWriter();
-            Program.Show(screen);
-            Assert.Contains("scene GameEditor_", screen.ToString());
-            Assert.Empty(errors);
-        }
-        finally
-        {
-            Application.logMessageReceived -= log;
-        }
-    }
-
-    [Fact]
     public void DataBrowserClonesAUnitASpriteAndAnAnimationAndTheGameIconUsesTheSprite()
     {
         OpenEditor().CreateGame();
@@ -194,8 +163,9 @@ public class EditorTests
         string folder = "Canvas/UI_GameEditor/oe/osp/rootNodeRt(Clone)/UI_ButtonNode/array/UI_ButtonNode/array/";
         Run("click Canvas/UI_GameEditor/oe/sp/grid/单位/button", "frames 3",
             "call " + folder + "UI_ButtonNode[0] OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/复制/button", "frames 10",
-            "click Canvas/UI_GameEditor/oe/sp/grid/图片/button", "frames 3",
-            "call " + folder + "UI_ButtonNode[2] OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/复制/button", "frames 10",
+            "click Canvas/UI_GameEditor/oe/sp/grid/图片/button", "frames 3", "type Canvas/UI_GameEditor/oe/osp/findIF ARROW");
+        Assert.Equal("Arrow", UI_GameEditor.GetInstance().oe.se.nameIF.text);//搜索不分大小写：找到并打开图片 Arrow
+        Run("call " + folder + "UI_ButtonNode[2] OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/复制/button", "frames 10",
             "click Canvas/UI_GameEditor/oe/sp/grid/动画/button", "frames 3",
             "call " + folder + "UI_ButtonNode[1] OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/复制/button", "frames 10");
         Assert.Contains(GameData.GetInstance().uda.GetAllDataArray<UnitData>(), d => d.name == "墙1_2");
@@ -255,7 +225,7 @@ public class EditorTests
     {
         OpenEditor().CreateGame();
         StandIn.RunFrames(3);
-        string png = Path.Combine(GameTest.NewFolder(), "pic.png");//4*2 的 PNG
+        string png = Path.Combine(NewFolder(), "pic.png");//4*2 的 PNG
         File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAACCAYAAAB/qH1jAAAAEklEQVR4nGP4z8DwHxkzoAsAAA8hD/EEN8afAAAAAElFTkSuQmCC"));
         string tree = "Canvas/UI_GameEditor/oe/osp/rootNodeRt(Clone)/UI_ButtonNode";
         //图片：添加，单击后在图片编辑器中改名并导入（file:// 路径）

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -6,18 +7,8 @@ using Xunit;
 /// <summary>
 /// 主菜单：设置、官方世界、游戏大厅与本地游戏文件、带存档开始游戏（都像启动程序那样用命令驱动）
 /// </summary>
-public class MenuTests
+public class MenuTests : GameTest
 {
-    //启动到主菜单；官方游戏解压与否、文件面板临时的游戏数据是静态的，每次从头开始
-    static string StartMenu()
-    {
-        GameData.SetInstance_ED(null);
-        typeof(UI_MainMenu).GetField("loadGameFileEnd", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-        string path = GameTest.NewFolder();
-        Program.Start(path);
-        return path;
-    }
-
     static string Screen_()
     {
         var o = new StringWriter();
@@ -42,7 +33,7 @@ public class MenuTests
     [Fact]
     public void SettingsKeepVolumesAndResolution()
     {
-        StartMenu();
+        Program.Start(NewFolder());
         Program.Run("call Canvas/UI_MainMenu OnClickSetButton");
         Program.Run("call Canvas/UI_SetMenu/musicSlider set_value 0.3");
         Program.Run("call Canvas/UI_SetMenu SetMusicVolume");
@@ -59,7 +50,7 @@ public class MenuTests
     [Fact]
     public void KeySettingBindsThePressedKey()
     {
-        StartMenu();
+        Program.Start(NewFolder());
         Program.Run("call Canvas/UI_MainMenu OnClickSetButton");
         Program.Run("call Canvas/UI_SetMenu OnClickKeySet");
         Program.Run("click Canvas/UI_KeySetPanel/grid/UI_KeyCodeArraySetFrame/buttn");
@@ -72,7 +63,7 @@ public class MenuTests
     [Fact]
     public void ExtendedSettingsAreSaved()
     {
-        StartMenu();
+        Program.Start(NewFolder());
         Program.Run("call Canvas/UI_MainMenu OnClickSetButton");
         Program.Run("call Canvas/UI_SetMenu OnClickExtendedSet");
         Program.Run("click Canvas/UI_ObjectAttributesEditor/grid/UI_VarFrame/button");
@@ -86,7 +77,7 @@ public class MenuTests
     [Fact]
     public void OfficialWorldsAreUnzippedAndOpen()
     {
-        StartMenu();
+        Program.Start(NewFolder());
         Program.Run("call Canvas/UI_MainMenu ToGameWorld");
         StandIn.RunFrames(3);
 
@@ -108,7 +99,7 @@ public class MenuTests
     [Fact]
     public void GameHallBrowsesLocalFoldersShowsDetailsAndDeletes()
     {
-        StartMenu();
+        Program.Start(NewFolder());
         UnzipOfficialGames();
         Program.Run("call Canvas/UI_MainMenu OnClickStartGameButton");
         Program.Run("call Canvas/UI_MainMenu/gh SelectGameFile");
@@ -131,7 +122,7 @@ public class MenuTests
     [Fact]
     public void GameHallStartsAGameWithASaveSlot()
     {
-        StartMenu();
+        Program.Start(NewFolder());
         UnzipOfficialGames();
         Program.Run("call Canvas/UI_MainMenu OnClickStartGameButton");
         Program.Run("call Canvas/UI_MainMenu/gh SelectGameFile");
@@ -151,5 +142,21 @@ public class MenuTests
         Assert.Equal(0, GameData.GetInstance().gameArchiveIndex);
         Assert.NotNull(Unit.GetPlayerUnit());
         QuitGame();
+    }
+
+    [Fact]
+    public void SelectPanelPagesForwardToTheLastPage()
+    {
+        //选择框面板（如存档槽）一页十个：下一页翻到最后一页时显示最后十个
+        Program.Start(NewFolder());
+        UI_SelectBoxPanel panel = UI_SelectBoxPanel.Create("翻页");
+        var boxes = Enumerable.Range(0, 25).Select(i => panel.Add("选项" + i)).ToList();
+        StandIn.RunFrame();
+        UI_SelectBox next = panel.GetComponentsInChildren<UI_SelectBox>().First(b => b.GetText() == "下一页");
+        panel.OnSelect(next);
+        Assert.True(boxes[10].gameObject.activeSelf && !boxes[9].gameObject.activeSelf);
+        panel.OnSelect(next);
+        panel.OnSelect(next);
+        Assert.True(boxes[24].gameObject.activeSelf && !boxes[16].gameObject.activeSelf);
     }
 }

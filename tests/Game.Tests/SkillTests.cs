@@ -1,23 +1,17 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// 内置单位目录里只按名字出现的技能（传送带、禁止跳跃、氧气、通行检测……）
 /// </summary>
-public class SkillTests
+public class SkillTests : GameTest
 {
-    static T GetSkill<T>(string type) where T : Skill
-    {
-        return (T)UnitManager.GetInstance().UnitList.First(u => u && u.UD.type == type).GetSkill(typeof(T));
-    }
-
     //跳一下，返回升起的高度
     static float JumpHeight(CharacterUnit player)
     {
         float y = player.GetPos().y;
         float top = y;
-        StandIn.TapKey(UnitTests.Key(player, ControlKey.Jump));
+        StandIn.TapKey(KeyCode.J);
         for (int i = 0; i < 30; i++)
         {
             StandIn.RunFrame();
@@ -31,7 +25,7 @@ public class SkillTests
     public void ConveyerBeltMovesTheUnitStandingOnItAlongItsDirection()
     {
         //传送带在起点正下方，默认方向朝右：玩家落在上面后被送到右边
-        CharacterUnit player = UnitTests.StartGame(("ConveyerBelt", 0, 0.64f));
+        CharacterUnit player = StartGame(("ConveyerBelt", 0, 0.64f));
         StandIn.RunFrames(40);
 
         Assert.True(player.GetPos().x > 0.3f);
@@ -40,19 +34,19 @@ public class SkillTests
     [Fact]
     public void PlayerCannotJumpInsideTheNoJumpingRegionOnly()
     {
-        CharacterUnit player = UnitTests.StartGame(("NoJumping", 0, 0.64f));
+        CharacterUnit player = StartGame(("NoJumping", 0, 0.64f));
         StandIn.RunFrames(60);
         Assert.True(JumpHeight(player) < 0.05f);
 
         //走出区域后又可以跳
-        UnitTests.HoldUntil(UnitTests.Key(player, ControlKey.Right), () => false, 30);
+        HoldUntil(KeyCode.D, () => false, 30);
         Assert.True(JumpHeight(player) > 0.5f);
     }
 
     [Fact]
     public void PlayerDrownsInWaterWhenTheOxygenRunsOut()
     {
-        CharacterUnit player = UnitTests.StartGame(("Water", 0, 0.64f));
+        CharacterUnit player = StartGame(("Water", 0, 0.64f));
         GetSkill<SK_Oxygen>("Water").oxygenTime = 1;
         StandIn.RunFrames(40);
         Assert.False(player.IsDeath());
@@ -65,14 +59,14 @@ public class SkillTests
     public void PassInspectionBlocksThePlayerUntilAllGoldIsCollected()
     {
         //通行检测右边和起点左边各有一个金币：收集左边的之后仍被挡住，收集全部后可以通过
-        CharacterUnit player = UnitTests.StartGame(("PassInspection", 1.28f, 0.64f), ("Gold", 1.92f, 0.6f), ("Gold", -1.28f, 0.6f));
+        CharacterUnit player = StartGame(("PassInspection", 1.28f, 0.64f), ("Gold", 1.92f, 0.6f), ("Gold", -1.28f, 0.6f));
         StandIn.RunFrames(60);
-        UnitTests.HoldUntil(UnitTests.Key(player, ControlKey.Left), () => GameResourceManager.GetResourceData("Gold").value == 1, 100);
-        UnitTests.HoldUntil(UnitTests.Key(player, ControlKey.Right), () => false, 80);
+        HoldUntil(KeyCode.A, () => Resource("Gold") == 1, 100);
+        HoldUntil(KeyCode.D, () => false, 80);
         Assert.True(player.GetPos().x < 1.28f - 0.32f);
 
         GameResourceManager.AddResource("Gold", 1);
-        UnitTests.HoldUntil(UnitTests.Key(player, ControlKey.Right), () => player.GetPos().x > 1.5f, 60);
+        HoldUntil(KeyCode.D, () => player.GetPos().x > 1.5f, 60);
         Assert.True(player.GetPos().x > 1.5f);
     }
 }

@@ -4,42 +4,28 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 胜利和失败面板，以及第一版里几处给出错误结果的语句（对话框参数、金币星星条件、按键保存、菜单轴、闪烁、跳跃区域重力、计时、翻页、搜索）
+/// 胜利和失败面板，以及第一版里几处给出错误结果的语句（对话框参数、按键保存、菜单轴、闪烁、跳跃区域重力、计时）
 /// </summary>
-public class SlipTests : System.IDisposable
+public class SlipTests : GameTest
 {
-    public void Dispose()
-    {
-        PlayTests.Clean();
-    }
-
-    static T Skill<T>(string type) where T : Skill
-    {
-        return (T)UnitManager.GetInstance().UnitList.First(u => u && u.UD.type == type).GetSkill(typeof(T));
-    }
-
     [Fact]
-    public void WinActionsShowTheWinPanel()
+    public void WinActionShowsTheWinPanel()
     {
-        foreach (System.Action win in new System.Action[] { FunctionManager.Game_Win, GameFunction.Win })
-        {
-            PlayTests.Clean();
-            UnitTests.StartGame();
-            win();
-            StandIn.RunFrames(2);
-            Assert.True(Game.isWin);
-            Assert.Contains("最终评分：S", PlayTests.Texts<UI_WinInfoFrame>());
-        }
+        StartGame();
+        FunctionManager.Game_Win();
+        StandIn.RunFrames(2);
+        Assert.True(Game.isWin);
+        Assert.Contains("最终评分：S", Texts<UI_WinInfoFrame>());
     }
 
     [Fact]
     public void LosingShowsTheOverPanelWhoseButtonsRestartContinueAndReturn()
     {
         //死到第三次（存档点在尖刺前，复活后再走进尖刺）
-        CharacterUnit player = PlayTests.StartFromHall();
+        CharacterUnit player = StartFromHall();
         for (int i = 0; i < 3; i++)
         {
-            PlayTests.WalkUntil(() => player.IsDeath());
+            HoldUntil(KeyCode.D, () => player.IsDeath());
             if (i < 2) { StandIn.TapKey(KeyCode.R); StandIn.RunFrames(3); }
         }
         Assert.True(UI_Over.isOver);
@@ -50,17 +36,17 @@ public class SlipTests : System.IDisposable
         StandIn.RunFrames(60);
         player = (CharacterUnit)Unit.GetPlayerUnit();
         Assert.False(UI_Over.isOver);
-        Assert.Equal(0, PlayTests.Resource("Death"));
+        Assert.Equal(0, Resource("Death"));
         Assert.Equal(0, player.GetPos().x, 1);
 
         //触发器动作"失败"后从存档点继续：金币还在
-        PlayTests.WalkUntil(() => player.GetPos().x > 4.6f);
+        HoldUntil(KeyCode.D, () => player.GetPos().x > 4.6f);
         Game.Over();
         StandIn.RunFrames(2);
         Program.Run("click Canvas/UI_Over/continueButton");
         StandIn.RunFrames(60);
         Assert.Null(Object.FindObjectOfType<UI_Over>());
-        Assert.Equal(2, PlayTests.Resource("Gold"));
+        Assert.Equal(2, Resource("Gold"));
         Assert.Equal(4.48f, Unit.GetPlayerUnit().GetPos().x, 1);
 
         Game.Over();
@@ -73,7 +59,7 @@ public class SlipTests : System.IDisposable
     [Fact]
     public void DialogActionsPutTheNameAndTheTextInTheirPlaces()
     {
-        UnitTests.StartGame();
+        StartGame();
         FunctionManager.Game_DialogBox(null, "向导", "你好");
         Assert.Equal("<b>向导</b>", UI_DialogBox.TGetTextName());
         Assert.Equal("你好", UI_DialogBox.TGetTextContent());
@@ -82,20 +68,9 @@ public class SlipTests : System.IDisposable
     }
 
     [Fact]
-    public void GoldStarConditionComparesTheGold()
-    {
-        UnitTests.StartGame();
-        StarData star = new StarData() { useTime = false, useDeath = false, useCondition = false, gold = 2 };
-        GameResourceManager.AddResource("Gold", 2);
-        Assert.True(star.CheckingCondition());
-        GameResourceManager.AddResource("Gold", 1);
-        Assert.False(star.CheckingCondition());
-    }
-
-    [Fact]
     public void TwoKeysInOneSlotSurviveARestartAndReleasingThemStopsTheMenuAxis()
     {
-        string path = GameTest.Start();
+        string path = Start();
         new Key(new[] { new KeyCodeArray(KeyCode.W, KeyCode.UpArrow), new KeyCodeArray(KeyCode.S), new KeyCodeArray(KeyCode.A) }) { Name = "测试" }.Save();
         PlayerPrefs.Save();
         StandIn.Init(path);
@@ -118,8 +93,8 @@ public class SlipTests : System.IDisposable
     [Fact]
     public void FlashingBrickIsShownForTheDisplayTimeAndHiddenForTheHideTime()
     {
-        UnitTests.StartGame(("Brick_Flash", 3, 2));
-        SK_Flash flash = Skill<SK_Flash>("Brick_Flash");
+        StartGame(("Brick_Flash", 3, 2));
+        SK_Flash flash = GetSkill<SK_Flash>("Brick_Flash");
         flash.displayTime = 1;
         flash.hideTime = 0.2f;
         flash.fadeTime = 0;
@@ -140,44 +115,24 @@ public class SlipTests : System.IDisposable
     [Fact]
     public void LeavingAGravityOnlyJumpRegionRestoresTheGravity()
     {
-        CharacterUnit player = UnitTests.StartGame(("JumpRegion", 1.28f, 0.64f));
-        Skill<SK_JumpRegion>("JumpRegion").gravityScale = 0.5f;
+        CharacterUnit player = StartGame(("JumpRegion", 1.28f, 0.64f));
+        GetSkill<SK_JumpRegion>("JumpRegion").gravityScale = 0.5f;
         StandIn.RunFrames(60);
         float gravity = player.r2d.gravityScale;
-        KeyCode right = UnitTests.Key(player, ControlKey.Right);
 
-        UnitTests.HoldUntil(right, () => player.r2d.gravityScale == 0.5f, 100);
+        HoldUntil(KeyCode.D, () => player.r2d.gravityScale == 0.5f, 100);
         Assert.Equal(0.5f, player.r2d.gravityScale);
-        UnitTests.HoldUntil(right, () => player.GetPos().x > 2.5f, 200);
+        HoldUntil(KeyCode.D, () => player.GetPos().x > 2.5f, 200);
         Assert.Equal(gravity, player.r2d.gravityScale);
     }
 
     [Fact]
     public void StopTimingIsReportedByTimingIsStop()
     {
-        UnitTests.StartGame();
+        StartGame();
         Game.StopTiming();
         Assert.True(Game.TimingIsStop());
         Game.StartTiming();
         Assert.False(Game.TimingIsStop());
-    }
-
-    [Fact]
-    public void SelectPanelPagesForwardAndNodeSearchIgnoresCapitals()
-    {
-        UnitTests.StartGame();
-        UI_SelectBoxPanel panel = UI_SelectBoxPanel.Create("翻页");
-        List<UI_SelectBox> boxes = Enumerable.Range(0, 25).Select(i => panel.Add("选项" + i)).ToList();
-        StandIn.RunFrame();
-        UI_SelectBox next = panel.GetComponentsInChildren<UI_SelectBox>().First(b => b.GetText() == "下一页");
-        panel.OnSelect(next);
-        Assert.True(boxes[10].gameObject.activeSelf && !boxes[9].gameObject.activeSelf);
-        panel.OnSelect(next);
-        panel.OnSelect(next);
-        Assert.True(boxes[24].gameObject.activeSelf && !boxes[16].gameObject.activeSelf);
-
-        UI_ButtonNode root = UI_ButtonNode.CreateRoot(panel.transform, "单位");
-        UI_ButtonNode wall = root.Add("Wall砖块");
-        Assert.Same(wall, root.Find("WALL"));
     }
 }

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class StartTests
+public class StartTests : GameTest
 {
     [Fact]
     public void HostLoadsMainMenuAndRunsFramesWithoutError()
@@ -13,7 +13,7 @@ public class StartTests
         Application.logMessageReceived += log;
         try
         {
-            Program.Start(GameTest.NewFolder());
+            Program.Start(NewFolder());
             StandIn.RunFrames(10);
             var screen = new StringWriter();
             Program.Show(screen);

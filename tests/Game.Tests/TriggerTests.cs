@@ -1,13 +1,11 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// 触发器：函数目录、触发器的保存加载与运行
 /// </summary>
-public class TriggerTests
+public class TriggerTests : GameTest
 {
     //像函数编辑器一样创建函数数据：选择函数，设置类型
     static FunctionData Function(string type, string declaringType, string name)
@@ -33,28 +31,18 @@ public class TriggerTests
         return td;
     }
 
-    //和Game.GameStart_一样：清空变量，注册tda，发送游戏开始事件
+    //游戏开始（经载入场景进入游戏场景）：游戏注册它的触发器，发送游戏开始事件
     static void GameStart(TriggerData td)
     {
-        TriggerDataArray tda = new TriggerDataArray();
-        tda.Add(td);
-        VarManager.varDataDic.Clear();
-        tda.RegisterEvent();
-        try
-        {
-            Delegate e = (Delegate)typeof(Game).GetField("E_GameStart", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            if (e != null) e.DynamicInvoke();
-        }
-        finally
-        {
-            tda.Init();
-        }
+        GameData gd = GameData.Create();
+        gd.tda.Add(td);
+        Play(gd);
     }
 
     [Fact]
     public void FunctionManager_ListsActionEventAndReturnFunctions()
     {
-        GameTest.Start();
+        Start();
         List<string> errors = new List<string>();
         Application.LogCallback log = (condition, stackTrace, type) => { if (type == LogType.Error) errors.Add(condition); };
         Application.logMessageReceived += log;
@@ -86,7 +74,6 @@ public class TriggerTests
     [Fact]
     public void Trigger_SavedAndLoaded_SetsVariableWhenGameStarts()
     {
-        GameTest.Start();
         TriggerData td = XJson.ToObject<TriggerData>(XJson.ToJson(MakeTrigger(1)));
         Assert.Equal("设置整数hp = 5", td.actionData.GetValueText());
         GameStart(td);
@@ -96,7 +83,6 @@ public class TriggerTests
     [Fact]
     public void Trigger_ConditionFalse_DoesNotSetVariable()
     {
-        GameTest.Start();
         TriggerData td = XJson.ToObject<TriggerData>(XJson.ToJson(MakeTrigger(2)));
         GameStart(td);
         Assert.False(VarManager.varDataDic.ContainsKey("hp"));
@@ -105,7 +91,6 @@ public class TriggerTests
     [Fact]
     public void OldEventName_IsRegisteredOnGameStart()
     {
-        GameTest.Start();
         TriggerData td = MakeTrigger(1);
         td.eventData.Set(new FunctionData() { declaringType = "EventFunctionManager", name = "GameStart", type = "E" });
         GameStart(XJson.ToObject<TriggerData>(XJson.ToJson(td)));
@@ -115,7 +100,7 @@ public class TriggerTests
     [Fact]
     public void VarData_KeepsConstantsAndRunsReturnFunctions()
     {
-        GameTest.Start();
+        Start();
         VarData vd = new VarData();
         vd.SetType(typeof(Vector2));
         vd.Set(new Vector2(1.5f, -2f));
@@ -137,7 +122,7 @@ public class TriggerTests
     [Fact]
     public void VarData_Set_OpensValuePanelAndCallsBack()
     {
-        GameTest.Start();
+        Start();
         VarData vd = new VarData();
         vd.SetType(typeof(float));
         vd.Set();

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,87 +5,9 @@ using Xunit;
 /// <summary>
 /// 单位与技能：用内置单位在代码里做的游戏（一排砖块地面、玩家、弹簧、尖刺、金币、出口）
 /// </summary>
-public class UnitTests
+public class UnitTests : GameTest
 {
     const float FLOOR_TOP = 0.32f;
-
-    //像启动程序一样搭建游戏场景，用代码做一个只有一个关卡的游戏，开始游戏并为玩家创建角色
-    internal static CharacterUnit StartGame(params (string type, float x, float y)[] units)
-    {
-        GameTest.Start();
-        //别的测试留下的静态状态
-        GameData.SetInstance_ED(null);
-        PlayerManager.gamePlayerInfoArray = null;
-        Game.InitLevelID = null;
-        Game.InitPoint = Data.NullVector2;
-        GameEditor.useLevelId = null;
-        XInput.OpenControlInput();
-        GameData gd = GameData.Create();
-        gd.gid.name = "单位测试";
-        gd.od.originPos = VectorData.Create(new Vector3(0, 1.5f, 0));
-        LevelData ld = new LevelData();
-        ld.id = "Level0";
-        ld.isInit = true;
-        var puds = new List<PlaceUnitData>();
-        //地面：一排砖块
-        for (int i = -5; i <= 10; i++)
-        {
-            puds.Add(Place("Wall1", i * 0.64f, 0));
-        }
-        foreach (var u in units)
-        {
-            puds.Add(Place(u.type, u.x, u.y));
-        }
-        ld.puda.pudArray = puds.ToArray();
-        gd.lda.da = new ObjectData[] { ld };
-        //和载入场景一样先载入游戏数据，再进入游戏场景
-        GameData.SetInstance(gd);
-        gd.LoadData(false);
-
-        typeof(Scene).GetField("sceneName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "Game");
-        StandIn.BuildObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        var canvas = StandIn.BuildObject("Canvas", typeof(RectTransform), typeof(Canvas));
-        foreach (var type in new[] { typeof(Game), typeof(GameCamera), typeof(UI_Game), typeof(UI_InfoPanel), typeof(UI_InfoInputBox), typeof(UI_GameResourcePanel) })
-        {
-            bool ui = type.Name.StartsWith("UI_");
-            var go = ui ? StandIn.BuildObject(type.Name, typeof(RectTransform), type) : StandIn.BuildObject(type.Name, type);
-            go.tag = type.Name;
-            if (ui) go.transform.SetParent(canvas.transform, false);
-        }
-
-        StandIn.RunFrames(2);
-        Game.GetInstance().GameStart();
-        StandIn.RunFrames(2);
-        Game.GetInstance().CreatePlayerUnit();
-        StandIn.RunFrames(2);
-        return (CharacterUnit)Unit.GetPlayerUnit();
-    }
-
-    static PlaceUnitData Place(string type, float x, float y)
-    {
-        var pud = new PlaceUnitData();
-        pud.ID = type + "_" + x + "_" + y;
-        pud.type = type;
-        pud.pos = VectorData.Create(new Vector3(x, y, 0));
-        return pud;
-    }
-
-    internal static KeyCode Key(CharacterUnit player, ControlKey ck)
-    {
-        return player.GetPlayer().GetPlayerInput().GetKeyCode((int)ck);
-    }
-
-    //按住按键直到条件成立（最多 maxFrames 帧）
-    internal static void HoldUntil(KeyCode key, System.Func<bool> done, int maxFrames = 200)
-    {
-        StandIn.PressKey(key);
-        for (int i = 0; i < maxFrames && !done(); i++)
-        {
-            StandIn.RunFrame();
-        }
-        StandIn.ReleaseKey(key);
-        StandIn.RunFrame();
-    }
 
     [Fact]
     public void PlayerFallsOntoTheFloorAndStands()
@@ -111,13 +32,13 @@ public class UnitTests
         StandIn.RunFrames(60);
         Vector2 start = player.GetPos();
 
-        HoldUntil(Key(player, ControlKey.Right), () => false, 25);
+        HoldUntil(KeyCode.D, () => false, 25);
         Assert.True(player.GetPos().x > start.x + 0.5f);
         Assert.Equal(start.y, player.GetPos().y, 2);
 
         StandIn.RunFrames(10);
         float groundY = player.GetPos().y;
-        StandIn.TapKey(Key(player, ControlKey.Jump));
+        StandIn.TapKey(KeyCode.J);
         float top = groundY;
         for (int i = 0; i < 30; i++)
         {
@@ -137,10 +58,10 @@ public class UnitTests
         StandIn.RunFrames(60);
         Vector2 spawn = player.GetPlayer().GetSpawnPoint();
 
-        HoldUntil(Key(player, ControlKey.Right), () => player.IsDeath());
+        HoldUntil(KeyCode.D, () => player.IsDeath());
         Assert.True(player.IsDeath());
 
-        StandIn.TapKey(Key(player, ControlKey.Revive));
+        StandIn.TapKey(KeyCode.R);
         StandIn.RunFrames(3);
         Assert.False(player.IsDeath());
         Assert.True(player.gameObject.activeSelf);
@@ -152,12 +73,12 @@ public class UnitTests
     {
         CharacterUnit player = StartGame(("Gold", 1.28f, 0.6f));
         StandIn.RunFrames(60);
-        float gold = GameResourceManager.GetResourceData("Gold").value;
+        float gold = Resource("Gold");
 
-        HoldUntil(Key(player, ControlKey.Right), () => GameResourceManager.GetResourceData("Gold").value != gold);
+        HoldUntil(KeyCode.D, () => Resource("Gold") != gold);
         StandIn.RunFrames(2);
 
-        Assert.Equal(gold + 1, GameResourceManager.GetResourceData("Gold").value);
+        Assert.Equal(gold + 1, Resource("Gold"));
         Assert.DoesNotContain(UnitManager.GetInstance().UnitList, u => u && u.UD.type == "Gold");
     }
 
@@ -185,7 +106,7 @@ public class UnitTests
         StandIn.RunFrames(60);
         Assert.False(Game.isWin);
 
-        HoldUntil(Key(player, ControlKey.Right), () => Game.isWin || GameData.GetInstance().isClearance);
+        HoldUntil(KeyCode.D, () => Game.isWin || GameData.GetInstance().isClearance);
 
         Assert.True(GameData.GetInstance().isClearance);
     }
@@ -199,11 +120,11 @@ public class UnitTests
         Unit floor = player.uc.GetAllCollisionUnit().First();
         Assert.True(floor.GetPos().y < player.GetPos().y);
 
-        HoldUntil(Key(player, ControlKey.Right), () => player.IsCollisionRight(), 100);
+        HoldUntil(KeyCode.D, () => player.IsCollisionRight(), 100);
         Assert.True(player.IsCollisionRight());
         Assert.True(player.IsCollisionDown());
         float x = player.GetPos().x;
-        HoldUntil(Key(player, ControlKey.Right), () => false, 20);
+        HoldUntil(KeyCode.D, () => false, 20);
         Assert.True(player.uc.c2d.bounds.max.x <= 1.28f - 0.32f + 0.002f);
         Assert.Equal(x, player.GetPos().x, 2);
     }
@@ -213,10 +134,10 @@ public class UnitTests
     {
         CharacterUnit player = StartGame(("Sign", 0.64f, 0.64f));
         StandIn.RunFrames(60);
-        HoldUntil(Key(player, ControlKey.Right), () => player.uc.GetAllCollisionUnit().Any(u => u.UD.type == "Sign"), 60);
+        HoldUntil(KeyCode.D, () => player.uc.GetAllCollisionUnit().Any(u => u.UD.type == "Sign"), 60);
         Assert.False(UI_DialogBox.IsOpen());
 
-        StandIn.TapKey(Key(player, ControlKey.Interaction));
+        StandIn.TapKey(KeyCode.O);
         StandIn.RunFrames(2);
 
         Assert.True(UI_DialogBox.IsOpen());
@@ -225,7 +146,7 @@ public class UnitTests
     [Fact]
     public void SkillManagerAddsTheSkillsOfTheUnitDataWithTheirAttributes()
     {
-        GameTest.Start();
+        Start();
         GameData.SetInstance_ED(null);
         GameData gd = GameData.Create();
         GameData.SetInstance(gd);
