@@ -51,7 +51,8 @@ public static class Program
         // 像 Unity 的 PC 程序那样，随游戏发布的 StreamingAssets 在数据目录里
         Directory.CreateDirectory(Application.streamingAssetsPath);
         foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "StreamingAssets")))
-            File.Copy(file, Path.Combine(Application.streamingAssetsPath, Path.GetFileName(file)), true);
+            if (!File.Exists(Path.Combine(Application.streamingAssetsPath, Path.GetFileName(file))))
+                File.Copy(file, Path.Combine(Application.streamingAssetsPath, Path.GetFileName(file)));
         SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.sceneLoaded += OnSceneLoaded;
         SceneManager.LoadScene("MainMenu");

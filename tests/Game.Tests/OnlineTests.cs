@@ -183,6 +183,12 @@ public class OnlineTests : GameTest
         MakeGames();
         string a = Application.dataPath, b = NewFolder(), game = "/GameFile/我的游戏/AG_试玩2";
         CopyDirectory(a + game, b + game);
+        // 两个程序的服务器设置指向本机没有服务器的端口：登录失败，加入的玩家用自己的名字
+        foreach (string d in new[] { a, b })
+        {
+            Directory.CreateDirectory(d + "/StreamingAssets");
+            File.WriteAllText(d + "/StreamingAssets/ServerInfo.json", "{\"ip\":\"127.0.0.1\",\"port\":" + FreePort() + "}");
+        }
         var host = new Peer(a);
         var join = new Peer(b);
         // 两个程序一起运行帧，直到这个玩家的 show 里出现其中一段文字
@@ -198,11 +204,9 @@ public class OnlineTests : GameTest
         Until(host, "主机IP：");
         join.Do("call Canvas/UI_MainMenu OnClickNetButton");
         Until(join, "玩家1 的游戏  127.0.0.1");
-        // 加入的玩家同名时加 "_"；它登录了（本机有服务器）时用账号的名字
-        string name = Until(join, "nameText \"未命名的用户\"", "登录失败").Contains("登录失败") ? "玩家1_" : "未命名的用户";
         join.Do("type Canvas/UI_MainMenu/net/ipIF 127.0.0.1", "click Canvas/UI_MainMenu/net/joinButton");
         foreach (Peer p in new[] { host, join })
-            foreach (string t in new[] { "玩家1 (主机)", name }) Until(p, "text \"" + t + "\"");
+            foreach (string t in new[] { "玩家1 (主机)", "玩家1_" }) Until(p, "text \"" + t + "\""); // 同名时加 "_"
 
         // 主机在文件浏览器里选择游戏，加入的玩家找到自己的同名游戏；主机开始游戏
         host.Do("call Canvas/UI_MainMenu/gh SelectGameFile", "frames 10", "click Canvas/UI_GameFileSelectPanel/sp/grid/我的游戏/button", "frames 10",
