@@ -320,6 +320,7 @@ public class EditorTests : GameTest
         units[0].pud.oada.SetObjectAttributes(ud);
         Assert.Equal(90f, ud.defDirectionAngle);
         Assert.Null(units[1].pud.oada);
+        Assert.NotEqual(90f, GameData.GetInstance().uda.GetUnitData("Wall1").defDirectionAngle);//单位数据本身不变
         //按键作用于同一个选择
         Run("key B");
         Assert.True(units[0].pus.sr.flipX && units[1].pus.sr.flipX);
