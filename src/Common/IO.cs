@@ -39,7 +39,7 @@ public static class IO
     /// </summary>
     public static long GetDirectoryLength(string path)
     {
-        if (path == null || !Directory.Exists(path))
+        if (!Directory.Exists(path))
         {
             return 0;
         }
@@ -74,7 +74,7 @@ public static class IO
     /// </summary>
     public static GameInfoData GetSameGameInfoData(string path, string id, bool includeSub)
     {
-        if (path == null || id == null || !Directory.Exists(path))
+        if (id == null || !Directory.Exists(path))
         {
             return null;
         }

@@ -107,10 +107,6 @@ public static class Tool
     /// </summary>
     public static InfoAttribute GetInfoAttribute(object value, string name)
     {
-        if (value == null)
-        {
-            return null;
-        }
         return GetInfoAttribute(value.GetType(), name);
     }
     #endregion
@@ -280,7 +276,7 @@ public static class Tool
     /// </summary>
     public static void OpenFolder(string path)
     {
-        if (path == null || !System.IO.Directory.Exists(path))
+        if (!System.IO.Directory.Exists(path))
         {
             Debug.LogError("文件夹不存在：" + path);
             return;

@@ -26,7 +26,7 @@ public static class XInput
     #region 虚拟按键
     public static void AddVirtualKey(VirtualKey vk)
     {
-        if (vk == null || vkList.Contains(vk))
+        if (vkList.Contains(vk))
             return;
         vkList.Add(vk);
         vkDic[vk] = new VirtualKeyRecord() { lastState = vk.state, frame = Time.frameCount };
@@ -44,7 +44,7 @@ public static class XInput
     public static void SetVirtualKeyIndex(VirtualKey vk, int index)
     {
         VirtualKeyRecord r;
-        if (vk != null && vkDic.TryGetValue(vk, out r))
+        if (vkDic.TryGetValue(vk, out r))
         {
             r.frame = Time.frameCount - index;
         }

@@ -134,7 +134,7 @@ public class DataArray
     /// </summary>
     public ObjectData GetInitInternalData(ObjectData od)
     {
-        if (od == null || od.id == null || !initInternalDic.ContainsKey(od.id))
+        if (od.id == null || !initInternalDic.ContainsKey(od.id))
             return null;
         return initInternalDic[od.id];
     }

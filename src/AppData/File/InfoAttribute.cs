@@ -16,13 +16,4 @@ public class InfoAttribute : Attribute
     public Type SetType;
     /// <summary>是否序列化显示</summary>
     public bool Serialized = true;
-
-    public InfoAttribute()
-    {
-    }
-
-    public InfoAttribute(string name)
-    {
-        Name = name;
-    }
 }

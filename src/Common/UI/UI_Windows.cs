@@ -11,8 +11,6 @@ public class UI_Windows : MonoBehaviour
     /// <summary>窗口关闭</summary>
     public event Data.D_Void E_OnClose;
 
-    private Vector2 minSize = Vector2.zero;
-
     void Awake()
     {
         if (closeButton != null)
@@ -37,11 +35,10 @@ public class UI_Windows : MonoBehaviour
     /// </summary>
     public void SetWindowsMinSize(Vector2 size)
     {
-        minSize = size;
         RectTransform rt = GetComponent<RectTransform>();
         if (rt != null)
         {
-            rt.sizeDelta = new Vector2(Mathf.Max(rt.sizeDelta.x, minSize.x), Mathf.Max(rt.sizeDelta.y, minSize.y));
+            rt.sizeDelta = new Vector2(Mathf.Max(rt.sizeDelta.x, size.x), Mathf.Max(rt.sizeDelta.y, size.y));
         }
     }
 }
