@@ -192,24 +192,20 @@ public class ClientControl : MonoBehaviour
             s.Close();
         }
 
-        public List<SendInfo> Close()
+        public void Close()
         {
-            List<SendInfo> list;
             lock (sendQueue)
             {
                 isClose = true;
-                list = new List<SendInfo>(sendQueue);
                 sendQueue.Clear();
                 Monitor.Pulse(sendQueue);
             }
             lock (endList)
             {
-                list.AddRange(endList);
                 endList.Clear();
             }
             Socket s = sk;
             if (s != null) s.Close();
-            return list;
         }
     }
 
@@ -232,7 +228,7 @@ public class ClientControl : MonoBehaviour
         return instance;
     }
 
-    public static SendInfo Send(string type, string content, D_Callback_JTI callback = null)
+    public static SendInfo Send(string type, string content, D_Callback_JTI callback)
     {
         return Send(new JsonTI() { type = type, content = content }, callback);
     }
@@ -255,23 +251,15 @@ public class ClientControl : MonoBehaviour
     /// <summary>
     /// 关闭客户端，丢弃还没有回复的请求
     /// </summary>
-    /// <param name="isError">是否对丢弃的请求调用错误回调</param>
+    /// <param name="isError">调用处都传 false：丢弃的请求不调用回调</param>
     public static void Close(bool isError)
     {
         if (instance == null || instance.sc == null)
         {
             return;
         }
-        List<SendInfo> list = instance.sc.Close();
+        instance.sc.Close();
         instance.sc = null;
-        if (isError)
-        {
-            for (int i = 0; i < list.Count; i++)
-            {
-                list[i].error = new Exception("已断开与服务器的连接！");
-                list[i].RunCallback();
-            }
-        }
     }
 
     private void Update()

@@ -56,11 +56,11 @@ public class UnitCollider : MonoBehaviour
     {
         colliderData = cd;
         System.Type type = typeof(BoxCollider2D);
-        if (cd.colliderType == "Circle")
+        if (cd.colliderType == Data.C_CIRCLE)
         {
             type = typeof(CircleCollider2D);
         }
-        else if (cd.colliderType == "Polygon")
+        else if (cd.colliderType == Data.C_POLYGON)
         {
             type = typeof(PolygonCollider2D);
         }
