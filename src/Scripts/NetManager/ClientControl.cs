@@ -192,20 +192,24 @@ public class ClientControl : MonoBehaviour
             s.Close();
         }
 
-        public void Close()
+        public List<SendInfo> Close()
         {
+            List<SendInfo> list;
             lock (sendQueue)
             {
                 isClose = true;
+                list = new List<SendInfo>(sendQueue);
                 sendQueue.Clear();
                 Monitor.Pulse(sendQueue);
             }
             lock (endList)
             {
+                list.AddRange(endList);
                 endList.Clear();
             }
             Socket s = sk;
             if (s != null) s.Close();
+            return list;
         }
     }
 
@@ -251,15 +255,23 @@ public class ClientControl : MonoBehaviour
     /// <summary>
     /// 关闭客户端，丢弃还没有回复的请求
     /// </summary>
-    /// <param name="isError">调用处都传 false：丢弃的请求不调用回调</param>
+    /// <param name="isError">是否对丢弃的请求调用错误回调</param>
     public static void Close(bool isError)
     {
         if (instance == null || instance.sc == null)
         {
             return;
         }
-        instance.sc.Close();
+        List<SendInfo> list = instance.sc.Close();
         instance.sc = null;
+        if (isError)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                list[i].error = new Exception("已断开与服务器的连接！");
+                list[i].RunCallback();
+            }
+        }
     }
 
     private void Update()
