@@ -18,11 +18,9 @@ namespace UnityEngine
     {
         List<Keyframe> m_Keys = new List<Keyframe>();
 
-        public AnimationCurve(params Keyframe[] keys) { m_Keys.AddRange(keys); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
+        public int AddKey(float time, float value)
         {
+            var key = new Keyframe(time, value);
             if (m_Keys.Exists(k => k.time == key.time)) return -1;
             int i = 0;
             while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;

@@ -19,7 +19,7 @@ namespace UnityEngine
                     if (go.m_Destroyed || !go.activeInHierarchy) continue;
                     var cam = go.GetComponent<Camera>();
                     if (cam == null || !cam.enabled) continue;
-                    if (go.CompareTag("MainCamera")) return cam;
+                    if (go.tag == "MainCamera") return cam;
                     if (first == null) first = cam;
                 }
                 return first;

@@ -2,12 +2,9 @@
 
 namespace UnityEngine
 {
-    public enum RenderMode { WorldSpace }
-
     /// <summary>画布：只保存设置，不绘制</summary>
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
     }
 

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     internal static class Clone
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, (Vector3 pos, Quaternion rot)? at)
+        internal static Object Instantiate(Object original, Transform parent)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -33,10 +33,7 @@ namespace UnityEngine
             }
             finally { StandIn.s_Building--; }
             root.m_Name = src.m_Name + "(Clone)";
-            Transform rt = root.m_Transform;
-            if (parent != null) rt.SetParent(parent, false);
-            if (at != null) { rt.position = at.Value.pos; rt.rotation = at.Value.rot; }
-            else if (worldStays && parent != null) { rt.position = src.m_Transform.position; rt.rotation = src.m_Transform.rotation; }
+            if (parent != null) root.m_Transform.SetParent(parent, false);
             StandIn.MakeLive(root);
             return map[original];
         }

@@ -9,8 +9,6 @@ namespace UnityEngine
 
     public sealed class PhysicsMaterial2D : Object
     {
-        public PhysicsMaterial2D() { }
-        public PhysicsMaterial2D(string name) { this.name = name; }
     }
 
     /// <summary>刚体：保存速度、重力倍数和类型；Physics2D.Simulate 每步按速度移动它的物体，动态刚体被推出实体碰撞器</summary>
@@ -23,7 +21,6 @@ namespace UnityEngine
         public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
         public Vector2 velocity { get; set; }
         public float gravityScale { get; set; } = 1;
-        public float mass { get; set; } = 1;
         public float drag { get; set; }
         public RigidbodyConstraints2D constraints { get; set; }
         public bool freezeRotation
@@ -41,11 +38,11 @@ namespace UnityEngine
             set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
         }
 
-        /// <summary>Force 累加到下一步（按质量换成加速度），Impulse 立即改速度；只对动态刚体</summary>
+        /// <summary>Force 累加到下一步，Impulse 立即改速度；只对动态刚体</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             if (bodyType != RigidbodyType2D.Dynamic) return;
-            if (mode == ForceMode2D.Impulse) velocity += force / mass;
+            if (mode == ForceMode2D.Impulse) velocity += force;
             else m_Force += force;
         }
 

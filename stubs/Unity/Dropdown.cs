@@ -13,11 +13,8 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text { get; set; }
-            public Sprite image { get; set; }
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
 
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
@@ -28,7 +25,6 @@ namespace UnityEngine.UI
         GameObject m_List;
         DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        public Image captionImage { get; set; }
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
 
@@ -62,7 +58,6 @@ namespace UnityEngine.UI
         {
             OptionData data = m_Options.Count > 0 ? m_Options[Mathf.Clamp(m_Value, 0, m_Options.Count - 1)] : null;
             captionText.text = data != null && data.text != null ? data.text : "";
-            if (captionImage != null) captionImage.sprite = data != null ? data.image : null;
         }
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 

@@ -13,8 +13,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        protected EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
@@ -66,7 +65,7 @@ namespace UnityEngine.EventSystems
         public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
         {
             for (Transform t = root ? root.transform : null; t != null; t = t.parent)
-                foreach (var c in t.GetComponents<Component>())
+                foreach (var c in t.gameObject.GetComponents<Component>())
                     if (c is T && (!(c is Behaviour) || ((Behaviour)c).isActiveAndEnabled)) return t.gameObject;
             return null;
         }
@@ -98,7 +97,6 @@ namespace UnityEngine.EventSystems
                 }
                 return s_Current;
             }
-            set { s_Current = value; }
         }
 
         protected override void OnEnable() { if (s_Current == null) s_Current = this; }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> m_Components = new List<Component>();
@@ -16,7 +14,6 @@ namespace UnityEngine
         string m_Tag = "Untagged";
         int m_Layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {
@@ -38,7 +35,6 @@ namespace UnityEngine
         public Transform transform => m_Transform;
         public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
         public int layer { get => m_Layer; set => m_Layer = value; }
-        public bool CompareTag(string t) => m_Tag == t;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy
         {
@@ -73,9 +69,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var need in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (need != null && GetComponent(need) == null) AddComponent(need);
-            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null) return null;
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             if (typeof(Canvas).IsAssignableFrom(type)) StandIn.MakeRect(this);
             var c = (Component)Activator.CreateInstance(type, true);
             Clone.InitSerialized(c);
@@ -98,8 +92,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
+        public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) return null;
@@ -112,8 +105,7 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
+        public T[] GetComponentsInChildren<T>() => Array.ConvertAll(GetComponentsInChildren(typeof(T), false), c => (T)(object)c);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var list = new List<Component>();
@@ -127,8 +119,7 @@ namespace UnityEngine
             foreach (var child in m_Transform.m_Children.ToArray()) child.gameObject.CollectInChildren(type, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
+        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T), false);
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
             for (Transform t = m_Transform; !ReferenceEquals(t, null); t = t.m_Parent)
@@ -138,15 +129,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return null;
-        }
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            if (activeInHierarchy)
-                foreach (var c in m_Components.ToArray())
-                    if (c is MonoBehaviour mb && !mb.m_Destroyed && StandIn.Send(mb, methodName, value)) received = true;
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         // —— 查找 ——
@@ -165,16 +147,7 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            var all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return StandIn.s_Objects.FindAll(go => !go.m_Destroyed && go.activeInHierarchy && go.m_Tag == tag).ToArray();
-        }
+        public static GameObject FindWithTag(string tag) => StandIn.s_Objects.Find(go => !go.m_Destroyed && go.activeInHierarchy && go.m_Tag == tag);
     }
 
     public class MissingReferenceException : Exception

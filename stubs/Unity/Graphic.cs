@@ -45,7 +45,6 @@ namespace UnityEngine.UI
     {
         protected string m_Text = "";
         int m_FontSize = 14;
-        float m_LineSpacing = 1;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public Font font { get; set; }
@@ -54,8 +53,6 @@ namespace UnityEngine.UI
         public TextAnchor alignment { get; set; }
         public HorizontalWrapMode horizontalOverflow { get; set; }
         public VerticalWrapMode verticalOverflow { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
 
         /// <summary>最长一行的宽度（不换行）</summary>
         public virtual float preferredWidth
@@ -68,7 +65,7 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>行数 × 字号 × 行距；Wrap 时按 RectTransform 的宽度折行</summary>
+        /// <summary>行数 × 字号；Wrap 时按 RectTransform 的宽度折行</summary>
         public virtual float preferredHeight
         {
             get
@@ -81,11 +78,11 @@ namespace UnityEngine.UI
                     float w = LineWidth(line);
                     lines += width > 0 && w > width ? Mathf.CeilToInt(w / width) : 1;
                 }
-                return lines * fontSize * lineSpacing;
+                return lines * fontSize;
             }
         }
 
-        string ShownText() { return supportRichText ? Regex.Replace(text, "<[^>]*>", "") : text; }
+        string ShownText() { return Regex.Replace(text, "<[^>]*>", ""); }
 
         float LineWidth(string line)
         {

@@ -20,10 +20,8 @@ namespace UnityEngine.UI
         OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
         public ContentType contentType { get; set; }
         public LineType lineType { get; set; }
-        public int characterLimit { get; set; }
         public bool isFocused { get; private set; }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -53,17 +51,10 @@ namespace UnityEngine.UI
                         sb.Append(ch);
                 value = sb.ToString();
             }
-            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             m_Text = value;
             caretPosition = m_CaretPosition;
             if (sendCallback) m_OnValueChanged.Invoke(m_Text);
-            UpdateLabel();
-        }
-
-        void UpdateLabel()
-        {
             if (textComponent != null) textComponent.text = m_Text;
-            if (placeholder != null) placeholder.enabled = m_Text.Length == 0;
         }
 
         public void ActivateInputField()

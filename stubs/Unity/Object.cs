@@ -67,8 +67,8 @@ namespace UnityEngine
         }
 
         // —— 复制 ——
-        public static Object Instantiate(Object original) => Clone.Instantiate(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone.Instantiate(original, parent, false, null);
+        public static Object Instantiate(Object original) => Clone.Instantiate(original, null);
+        public static Object Instantiate(Object original, Transform parent) => Clone.Instantiate(original, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
     }

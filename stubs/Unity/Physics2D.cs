@@ -8,7 +8,6 @@ namespace UnityEngine
     [Serializable]
     public struct ContactFilter2D
     {
-        public bool useTriggers;
         public bool useLayerMask;
         public bool useDepth;
         public LayerMask layerMask;
@@ -17,7 +16,7 @@ namespace UnityEngine
 
         internal bool Accepts(Collider2D c)
         {
-            if (!useTriggers && c.isTrigger) return false;
+            if (c.isTrigger) return false;
             if (useLayerMask && (layerMask & (1 << c.gameObject.layer)) == 0) return false;
             float z = c.transform.position.z;
             return !useDepth || (z >= minDepth && z <= maxDepth);
@@ -74,7 +73,7 @@ namespace UnityEngine
         const float SKIN = 0.001f, MIN_OVERLAP = 0.01f;
 
         /// <summary>走一步：移动刚体，把动态刚体推出实体，再比较碰撞器对的重叠并发消息</summary>
-        public static bool Simulate(float step)
+        internal static void Simulate(float step)
         {
             var before = new Dictionary<Collider2D, Bounds>();
             foreach (Collider2D c in LiveColliders()) before[c] = c.bounds;
@@ -121,7 +120,6 @@ namespace UnityEngine
                 bool isNow;
                 if (!now.TryGetValue(pair.Key, out isNow) || isNow != pair.Value) Notify(pair.Key.Item1, pair.Key.Item2, pair.Value, "Exit");
             }
-            return true;
         }
 
         static void Move(Rigidbody2D rb, float step)
@@ -130,7 +128,7 @@ namespace UnityEngine
             Vector2 v = rb.velocity;
             if (rb.bodyType == RigidbodyType2D.Dynamic)
             {
-                v += (gravity * rb.gravityScale + rb.m_Force / rb.mass) * step;
+                v += (gravity * rb.gravityScale + rb.m_Force) * step;
                 v *= 1f / (1f + rb.drag * step);
             }
             rb.m_Force = Vector2.zero;
@@ -207,11 +205,13 @@ namespace UnityEngine
             GameObject go = self.gameObject;
             if (go == null || go.m_Destroyed) return;
             // 物体被隐藏时也发离开消息（Unity 的 Physics2D.callbacksOnDisable 默认开着）
-            if (!go.activeInHierarchy && message.EndsWith("Exit2D"))
-                foreach (var c in go.m_Components.ToArray()) { if (c is MonoBehaviour mb && !mb.m_Destroyed) StandIn.Send(mb, message, arg); }
-            else go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            if (go.activeInHierarchy || message.EndsWith("Exit2D")) SendTo(go, message, arg);
             Rigidbody2D rb = self.attachedRigidbody;
-            if (rb != null && rb.gameObject != go) rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            if (rb != null && rb.gameObject != go && rb.gameObject.activeInHierarchy) SendTo(rb.gameObject, message, arg);
+        }
+        static void SendTo(GameObject go, string message, object arg)
+        {
+            foreach (var c in go.m_Components.ToArray()) if (c is MonoBehaviour mb && !mb.m_Destroyed) StandIn.Send(mb, message, arg);
         }
 
         // —— 查询 ——

@@ -20,8 +20,6 @@ namespace UnityEngine
 
         Rect ParentRect() => m_Parent is RectTransform p ? p.rect : new Rect(0f, 0f, 0f, 0f);
 
-        /// <summary>最外层的屏幕画布：大小等于屏幕，中心在屏幕中央（UI 的世界坐标就是屏幕像素）</summary>
-        bool IsScreenCanvas => !(m_Parent is RectTransform) && m_GameObject != null && m_GameObject.GetComponent<Canvas>() is Canvas c && c.renderMode != RenderMode.WorldSpace;
         Vector2 AnchorReference()
         {
             Rect pr = ParentRect();
@@ -30,7 +28,6 @@ namespace UnityEngine
         }
         internal override Vector3 GetLocalPosition()
         {
-            if (IsScreenCanvas) return new Vector3(Screen.width / 2f, Screen.height / 2f, m_LocalPosition.z);
             Vector2 p = AnchorReference() + m_AnchoredPosition;
             return new Vector3(p.x, p.y, m_LocalPosition.z);
         }
@@ -44,7 +41,7 @@ namespace UnityEngine
         {
             get
             {
-                Vector2 size = IsScreenCanvas ? new Vector2(Screen.width, Screen.height) : Vector2.Scale(ParentRect().size, m_AnchorMax - m_AnchorMin) + m_SizeDelta;
+                Vector2 size = Vector2.Scale(ParentRect().size, m_AnchorMax - m_AnchorMin) + m_SizeDelta;
                 return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
             }
         }

@@ -11,16 +11,12 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_Name;
         public string name => m_Name;
-        public static bool operator ==(Scene a, Scene b) => a.m_Name == b.m_Name;
-        public static bool operator !=(Scene a, Scene b) => a.m_Name != b.m_Name;
-        public override bool Equals(object o) => o is Scene s && s == this;
-        public override int GetHashCode() => m_Name?.GetHashCode() ?? 0;
     }
 
     public static class SceneManager
     {
         static Scene s_Active = new Scene { m_Name = "" };
-        static (string name, LoadSceneMode mode)? s_Pending;
+        static string s_Pending;
         static event Action<Scene, LoadSceneMode> s_Loaded;
 
         /// <summary>每个订阅者单独调用，异常像 Unity 一样记日志</summary>
@@ -28,32 +24,30 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => s_Active;
 
         /// <summary>帧内调用时推迟到帧尾，帧外立即执行</summary>
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
-            if (StandIn.s_InFrame) s_Pending = (sceneName, mode);
-            else Load(sceneName, mode);
+            if (StandIn.s_InFrame) s_Pending = sceneName;
+            else Load(sceneName);
         }
 
         internal static void RunPending()
         {
             if (s_Pending == null) return;
-            var p = s_Pending.Value;
+            string name = s_Pending;
             s_Pending = null;
-            Load(p.name, p.mode);
+            Load(name);
         }
 
-        static void Load(string name, LoadSceneMode mode)
+        static void Load(string name)
         {
-            if (mode == LoadSceneMode.Single)
-                foreach (var go in StandIn.RootObjects)
-                    if (!go.m_DontDestroy) StandIn.DestroyNow(go);
+            foreach (var go in StandIn.RootObjects)
+                if (!go.m_DontDestroy) StandIn.DestroyNow(go);
             var scene = new Scene { m_Name = name };
-            if (mode == LoadSceneMode.Single) s_Active = scene;
+            s_Active = scene;
             if (s_Loaded == null) return;
             foreach (Action<Scene, LoadSceneMode> h in s_Loaded.GetInvocationList())
             {
-                try { h(scene, mode); }
+                try { h(scene, LoadSceneMode.Single); }
                 catch (Exception ex) { Debug.LogScriptException(ex); }
             }
         }

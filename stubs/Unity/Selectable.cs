@@ -11,7 +11,6 @@ namespace UnityEngine.UI
     {
         public Color normalColor;
         public Color highlightedColor;
-        public Color selectedColor;
 
         public static ColorBlock defaultColorBlock
         {
@@ -21,7 +20,6 @@ namespace UnityEngine.UI
                 {
                     normalColor = new Color(1, 1, 1, 1),
                     highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1),
-                    selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1),
                 };
             }
         }
@@ -46,17 +44,15 @@ namespace UnityEngine.UI
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
         public SpriteState spriteState { get; set; }
-        /// <summary>没有指定时用同一物体上的图形（编辑器建控件时就这样设）</summary>
-        public Graphic targetGraphic { get { return m_TargetGraphic != null ? m_TargetGraphic : GetComponent<Graphic>(); } set { m_TargetGraphic = value; } }
-        /// <summary>编辑器建的控件都带一个 Image；物体上一个图形都没有时补上它</summary>
+        /// <summary>同一物体上的图形（编辑器建控件时就这样设）；编辑器建的控件都带一个 Image，物体上一个图形都没有时补上它</summary>
         public Image image
         {
             get
             {
-                if (targetGraphic == null) m_TargetGraphic = gameObject.AddComponent<Image>();
-                return targetGraphic as Image;
+                Graphic g = m_TargetGraphic != null ? m_TargetGraphic : GetComponent<Graphic>();
+                if (g == null) g = m_TargetGraphic = gameObject.AddComponent<Image>();
+                return g as Image;
             }
-            set { targetGraphic = value; }
         }
 
         protected override void OnEnable() { s_Selectables.RemoveAll(s => s == null); s_Selectables.Add(this); }
@@ -145,18 +141,14 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        float m_MinValue = 0, m_MaxValue = 1, m_Value;
-        bool m_WholeNumbers;
+        float m_MaxValue = 1, m_Value;
         SliderEvent m_OnValueChanged = new SliderEvent();
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
         public float value { get { return m_Value; } set { Set(value, true); } }
 
         void Set(float input, bool sendCallback)
         {
-            float v = Mathf.Clamp(input, minValue, maxValue);
-            if (wholeNumbers) v = Mathf.Round(v);
+            float v = Mathf.Clamp(input, 0, maxValue);
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) m_OnValueChanged.Invoke(v);

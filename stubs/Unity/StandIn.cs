@@ -59,7 +59,6 @@ namespace UnityEngine
                     CallAll("FixedUpdate");
                     Physics2D.Simulate(Time.fixedDeltaTime);
                     Time.s_InFixed = false;
-                    RunCoroutines(typeof(WaitForFixedUpdate));
                 }
                 if (steps >= 5) s_FixedAccum = 0f;
                 StartPass();
@@ -259,7 +258,6 @@ namespace UnityEngine
                     case IEnumerator nested: co.stack.Push(nested); continue;
                     case WaitForSeconds ws: co.wait = ws; co.resumeAt = Time.time + ws.m_Seconds; return;
                     case WaitForEndOfFrame _:
-                    case WaitForFixedUpdate _:
                     case Coroutine _: co.wait = cur; return;
                     default: return;
                 }

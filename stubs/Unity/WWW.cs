@@ -45,8 +45,7 @@ namespace UnityEngine
                 return m_Texture;
             }
         }
-        public AudioClip GetAudioClip() => GetAudioClip(true, false);
-        public AudioClip GetAudioClip(bool threeD, bool stream) => new AudioClip { m_Name = Path.GetFileNameWithoutExtension(url) };
+        public AudioClip GetAudioClip() => new AudioClip { m_Name = Path.GetFileNameWithoutExtension(url) };
         public void Dispose() { }
     }
 }
