@@ -76,7 +76,6 @@ public static class Program
         {
             Type type = game.GetType(typeName);
             if (type == null) { Console.WriteLine("[host] " + typeName + " is not in the build"); continue; }
-            if (!typeof(Component).IsAssignableFrom(type)) continue;
             if (UnityEngine.Object.FindObjectOfType(type) != null) continue; // 已作为别的根对象的一部分搭好（如 UI_GameEditor.tool）
             bool ui = typeName.StartsWith("UI_");
             var go = ui ? StandIn.BuildObject(typeName, typeof(RectTransform), type) : StandIn.BuildObject(typeName, type);

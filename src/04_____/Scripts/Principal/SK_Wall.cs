@@ -19,6 +19,6 @@ public class SK_Wall : Skill
         }
         //边界墙也是障碍物
         unit.UD.AddTargetType(Data.TT_WALL);
-        unit.UD.AddTargetType("Obstacle");
+        unit.UD.AddTargetType(Data.TT_OBSTACLE);
     }
 }

@@ -41,7 +41,6 @@ public class UI_FunctionArrayEditor : MonoBehaviour
         if (fda == null)
         {
             fda = isCondition ? (FunctionDataArray)new ConditionDataArray() : new ActionDataArray();
-            fda.Set();
         }
         for (int i = 0; i < fda.fdArray.Length; i++)
         {

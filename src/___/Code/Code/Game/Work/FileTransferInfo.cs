@@ -1,15 +1,8 @@
-using UnityEngine;
-
 /// <summary>
 /// 文件传输信息：游戏文件夹中的一个目录或文件（上传、下载游戏时一次传输一个）
 /// </summary>
 public class FileTransferInfo
 {
-    public FileTransferInfo()
-    {
-
-    }
-
     /// <summary> 相对于游戏文件夹所在目录的路径（AG_id/...） </summary>
     public string FullPath;
     public bool isDirectory;
