@@ -18,6 +18,11 @@ public class PlaceUnitManager
     public static event D_PlaceUnit E_OnDeletePlaceUnit;
 
     /// <summary>
+    /// 在编辑器中手动放置了单位
+    /// </summary>
+    public static event D_PlaceUnit E_OnUseEditorCreate;
+
+    /// <summary>
     /// 创建新的放置单位
     /// </summary>
     /// <param name="type">单位类型</param>
@@ -122,10 +127,14 @@ public class PlaceUnitManager
     }
 
     /// <summary>
-    /// 在编辑器中手动放置了单位（没有需要通知的对象）
+    /// 在编辑器中手动放置了单位
     /// </summary>
     public static void OnUseEditorCreate(PlaceUnit pu)
     {
+        if (E_OnUseEditorCreate != null)
+        {
+            E_OnUseEditorCreate(pu);
+        }
     }
 
     /// <summary>
