@@ -652,7 +652,6 @@ public class MusicManager : MonoBehaviour
         AudioSource audioSource = null;
         for (int i = 0; i < GetInstance().bgMusicList.Count; i++)
         {
-            GetInstance().bgMusicList[i].Pause();
             if (GetInstance().bgMusicList[i].clip == ac)
             {
                 audioSource = GetInstance().bgMusicList[i];
@@ -1017,10 +1016,13 @@ public class MusicManager : MonoBehaviour
         for (int i = 0; i < musicList.Count; i++)
         {
             if ((!musicList[i].isPlaying) && (!musicList[i].loop))
+            {
+                bgMusicList.Remove(musicList[i]);
                 if (Delete(musicList[i], true))
                 {
                     i--;
                 }
+            }
         }
         for (int i = 0; i < soundList.Count; i++)
         {
