@@ -181,7 +181,9 @@ public class UI_GameInfoEditor : MonoBehaviour
         }
         else if (IF == maxPlayerNumberIF)
         {
-            GameData.GetInstance().egid.maxPlayerNumber = int.Parse(IF.text);
+            int maxPlayerNumber;
+            if (int.TryParse(IF.text, out maxPlayerNumber))
+                GameData.GetInstance().egid.maxPlayerNumber = maxPlayerNumber;
         }
     }
 
