@@ -95,7 +95,7 @@ public class UI_Node : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler
         image = GetComponent<Image>();
         rt = GetComponent<RectTransform>();
 
-        if (image)
+        if (image && image.sprite)
         {
             sizeScale = image.sprite.rect.size;
             sizeScale = new Vector2(rt.sizeDelta.x / sizeScale.x, rt.sizeDelta.y / sizeScale.y);
