@@ -250,7 +250,7 @@ public class GameTest : IDisposable
         UI_InfoBox.lastCreatedInfoBox = null;
         XInput.OpenControlInput();
         foreach (var (t, f, v) in new[] { (typeof(UI_GameHall), "lastSelectGameInfo", null), (typeof(UI_MainMenu), "loadGameFileEnd", (object)false),
-            (typeof(UI_NodeManager), "nodeManagerList", new List<UI_NodeManager>()) })
+            (typeof(UI_NodeManager), "nodeManagerList", new List<UI_NodeManager>()), (typeof(PlayerManager), "instance", null) })
             t.GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, v);
         foreach (var f in typeof(Game).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);

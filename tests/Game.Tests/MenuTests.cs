@@ -60,6 +60,24 @@ public class MenuTests : GameTest
         Assert.StartsWith("UpArrow|", PlayerPrefs.GetString("[Key]按键1"));
     }
 
+    //设置菜单在按键面板后面关闭：按一次交互键只点一次
+    [Fact]
+    public void KeyPanelConfirmsOnceAfterSettingsCloseBehindIt()
+    {
+        Program.Start(NewFolder());
+        Program.Run("call Canvas/UI_MainMenu OnClickSetButton");
+        Program.Run("call Canvas/UI_SetMenu OnClickKeySet");
+        Program.Run("call Canvas/UI_SetMenu Return");
+        UI_KeySetPanel ksp = Object.FindObjectOfType<UI_KeySetPanel>();
+        UI_Node node = ksp.GetComponentsInChildren<UI_Node>().First(n => n.name == "buttn");
+        ksp.nm.SetCurrentNode(node);
+        int clicks = 0;
+        node.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => clicks++);
+        Program.Run("key O");
+
+        Assert.Equal(1, clicks);
+    }
+
     [Fact]
     public void ExtendedSettingsAreSaved()
     {

@@ -183,6 +183,7 @@ public class UI_NodeManager : MonoBehaviour
 
     private void OnDisable()
     {
+        bool wasTop = nodeManagerList.Count > 0 && nodeManagerList[nodeManagerList.Count - 1] == this;
         nodeManagerList.Remove(this);
         lastNM = null;
         currentNM = null;
@@ -197,7 +198,7 @@ public class UI_NodeManager : MonoBehaviour
 
         if (lastNM)
         {
-            for (int i = 0; i < pis.Length; ++i)
+            for (int i = 0; wasTop && i < pis.Length; ++i)
             {
                 pis[i].E_InputAxis_IC += lastNM.Control_Move;
                 pis[i].E_Input_IC += lastNM.Control;
