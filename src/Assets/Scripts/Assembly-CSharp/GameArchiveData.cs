@@ -330,6 +330,9 @@ public class GameArchiveData
         if (autoCreate)
         {
             GameResourceData gad = new GameResourceData();
+            gad.name = id;
+            System.Array.Resize(ref grds, grds == null ? 1 : grds.Length + 1);
+            grds[grds.Length - 1] = gad;
             return gad;
 
         }
