@@ -131,6 +131,11 @@ public partial class Unit : MonoBehaviour
             List<D_Callback> list = unitEventDic[ue];
             for (int i = 0; i < list.Count; i++)
             {
+                triggerUnit = this;
+                if (this is CharacterUnit)
+                {
+                    CharacterUnit.triggetCU = (CharacterUnit)this;
+                }
                 list[i]();
             }
 
