@@ -143,6 +143,19 @@ public class UnitTests : GameTest
         Assert.True(UI_DialogBox.IsOpen());
     }
 
+    //移动到原点(0,0)：金币到达原点后停下（没有玩家，金币不会被收集）
+    [Fact]
+    public void MoveToTheOriginArrivesAndStops()
+    {
+        Play(GameData.Create());
+        Unit gold = Unit.Create("Gold", new Vector3(1, 1, 0));
+        gold.Move_SpeedPos(2, Vector2.zero);
+        StandIn.RunFrames(100);
+
+        Assert.Equal(Vector2.zero, gold.GetPos());
+        Assert.False(gold.TIsMove());
+    }
+
     [Fact]
     public void SkillManagerAddsTheSkillsOfTheUnitDataWithTheirAttributes()
     {

@@ -507,12 +507,12 @@ public partial class Unit : MonoBehaviour
                 currentMoveDis = maxMoveDis;
             }
 
-            if (moveTarget != new Vector2())
+            if (hasMoveTarget)
             {
                 SetPos(Vector2.MoveTowards(GetPos(), moveTarget, currentMoveDis), moveMode);
                 if (GetPos() == moveTarget)
                 {
-                    moveTarget = new Vector2(); moveSpeed = 0;
+                    moveTarget = new Vector2(); moveSpeed = 0; hasMoveTarget = false;
                     IsMove = false;
                 }
             }
@@ -629,6 +629,7 @@ public partial class Unit : MonoBehaviour
     public void Move_SpeedPos(float speed, Vector2 pos)
     {
         moveTarget = pos;
+        hasMoveTarget = true;
 
 
         moveSpeed = speed;
@@ -641,6 +642,7 @@ public partial class Unit : MonoBehaviour
     public void LastsMove_SpeedDir(float speed, Vector2 pos,float maxDis=0)
     {
         moveTarget = new Vector2();
+        hasMoveTarget = false;
         maxMoveDis = maxDis;
         moveSpeed = speed;
         moveDirection = pos - GetPos(moveMode);
@@ -705,6 +707,7 @@ public partial class Unit : MonoBehaviour
 
     float currentMoveDis;
     Vector2 moveTarget;
+    bool hasMoveTarget;
 
     Vector2 moveDirection;
 
@@ -1861,7 +1864,7 @@ public partial class Unit : MonoBehaviour
     {
 
         this.pivot = pivot;
-        UpdatePivot();
+        UpdatePivot(lockPos);
 
     }
 
