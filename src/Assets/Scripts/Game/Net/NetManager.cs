@@ -38,6 +38,8 @@ public class NetManager : MonoBehaviour
 
     private IPEndPoint serverIEP;
     private static bool isClose = false;
+    [ThreadStatic]
+    private static Socket readSocket;
     #region
     public void AddSocketID(Socket sk, string id)
     {
@@ -101,14 +103,17 @@ public class NetManager : MonoBehaviour
     }
     private void UpdateCallback()
     {
-        for (int i = 0; i < nciList.Count;i--, i++)
+        lock (nciList)
         {
-            if (nciList[i] != null)
+            for (int i = 0; i < nciList.Count;i--, i++)
             {
-                nciList[i].RunCallback();
+                if (nciList[i] != null)
+                {
+                    nciList[i].RunCallback();
+                }
+                
+                nciList.RemoveAt(i);
             }
-            
-            nciList.RemoveAt(i);
         }
     }
 
@@ -116,7 +121,7 @@ public class NetManager : MonoBehaviour
     {
         if(nci!=null)
         {
-            nciList.Add(nci);
+            lock (nciList) { nciList.Add(nci); }
         }
     }
 
@@ -232,7 +237,8 @@ public class NetManager : MonoBehaviour
 
             AddClientConnection(connection);
 
-            Thread threadReceivemin = new Thread(Read);
+            Socket client = connection;
+            Thread threadReceivemin = new Thread(() => { readSocket = client; Read(); });
             threadReceivemin.Start();
 
         }
@@ -241,14 +247,17 @@ public class NetManager : MonoBehaviour
    private Dictionary<Socket, SocketInfo> skiDic = new Dictionary<Socket, SocketInfo>();
     SocketInfo GetSocketInfo(Socket sk)
     {
-        if(skiDic.ContainsKey(sk))
+        lock (skiDic)
         {
-            return skiDic[sk];
+            if(skiDic.ContainsKey(sk))
+            {
+                return skiDic[sk];
+            }
+            SocketInfo si = new SocketInfo();
+            si.sk = sk;
+            skiDic.Add(sk, si);
+            return si;
         }
-        SocketInfo si = new SocketInfo();
-        si.sk = sk;
-        skiDic.Add(sk, si);
-        return si;
     }
     void InitReadInfo(SocketInfo si, int length, string str)
     {
@@ -284,7 +293,7 @@ public class NetManager : MonoBehaviour
     private void Read()
     {
         Debug.Log("读取数据开始");
-        Socket sk = connection;
+        Socket sk = readSocket ?? connection;
         if (sk == null)
         {
             return;
@@ -432,19 +441,22 @@ public class NetManager : MonoBehaviour
 
     public void SendAll(NetMessage nm, Socket shield=null)
     {
-        for (int i = 0; i < skList.Count; i++)
+        lock (skList)
         {
-            if(shield==null || shield != skList[i])
+            for (int i = 0; i < skList.Count; i++)
             {
-                 Send(skList[i], GetSendBytes(nm));
+                if(shield==null || shield != skList[i])
+                {
+                     Send(skList[i], GetSendBytes(nm));
+                }
+               
             }
-           
         }
     }
 
     private void AddClientConnection(Socket sk)
     {
-        skList.Add(sk);
+        lock (skList) { skList.Add(sk); }
 
         NetCallbackInfo nci = new NetCallbackInfo();
         nci.sk = sk;
@@ -462,7 +474,7 @@ public class NetManager : MonoBehaviour
             AddCallback(nci);
             return;
         }
-        skList.Remove(sk);
+        lock (skList) { skList.Remove(sk); }
         AddCallback(nci);
     }
     public void Close()
@@ -472,9 +484,12 @@ public class NetManager : MonoBehaviour
         {
             sk.Close();
         }
-        for (int i = 0; i < skList.Count; i++)
+        lock (skList)
         {
-            skList[i].Close();
+            for (int i = 0; i < skList.Count; i++)
+            {
+                skList[i].Close();
+            }
         }
         instance = null;
         Destroy(gameObject);
