@@ -36,6 +36,7 @@ public class PathNode : MonoBehaviour
     public static PathNode Create(Vector2 pos)
     {
         PathNode pn = OBJ.Create("Tool/PathNode").GetComponent<PathNode>();
+        pn.transform.position = new Vector3(pos.x, pos.y, pn.transform.position.z);
         return pn;
     }
 }
