@@ -218,6 +218,10 @@ public class EditorTests : GameTest
         LevelManager.SelectLevel(LevelManager.GetLevel_Name("关卡2"));
         StandIn.RunFrames(2);
         Assert.Equal(1, CountUnits("Wall1"));
+
+        //从上次存档测试：不算作上传前的通关
+        Run("call Canvas/UI_GameEditor TestGame_CT", "frames 30");
+        Assert.Null(UI_GameEditor.uploadGameID);
     }
 
     [Fact]

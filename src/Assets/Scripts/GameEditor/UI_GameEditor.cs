@@ -432,7 +432,7 @@ public class UI_GameEditor : MonoBehaviour
             uploadGameVer = 0;
             uploadGameID = null;
         }
-        else
+        else if (!useCT)
         {
             uploadGameVer = GameData.GetInstance().gid.ver;
             uploadGameID = GameData.GetInstance().gid.id;
