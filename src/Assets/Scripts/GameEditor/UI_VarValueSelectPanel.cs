@@ -80,6 +80,7 @@ public class UI_VarValueSelectPanel : MonoBehaviour
                     optionDD.value = optionDD.options.Count - 1;
                 }
             }
+            optionDD.RefreshShownValue();
         }
         if (type == typeof(int) || type == typeof(long))
         {
