@@ -452,8 +452,8 @@ public class Level : MonoBehaviour
         }
         for( int i = 0; i < units.Length; i++ )
         {
-            bool bb = false;
             Unit u = units[i];
+            bool bb = !u.isTriggerCreator || u.Level != this;
             for( int j = 0; j < unitList.Count; j++ )
             {
                 if( !u.isTriggerCreator || u.Level != this.unitList[j].Level || u == this.unitList[j] )
