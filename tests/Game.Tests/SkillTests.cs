@@ -69,4 +69,20 @@ public class SkillTests : GameTest
         HoldUntil(KeyCode.D, () => player.GetPos().x > 1.5f, 60);
         Assert.True(player.GetPos().x > 1.5f);
     }
+
+    //竞技模式：玩家的子弹打中存档点(IW)，保存这个玩家的重生点
+    [Fact]
+    public void InCompetitiveModeThePlayersBulletSavesThePlayersSpawnPoint()
+    {
+        CharacterUnit player = StartGame(("IW_Save", 1.28f, 0.64f));
+        Game.GetInstance().gameMode = GameMode.Competitive;
+        StandIn.RunFrames(60);
+
+        Unit bullet = Unit.Create("PlayerBullet", new Vector3(0.5f, 0.64f, 0));
+        bullet.SetAssUnit(player);
+        bullet.LastsMove_SpeedDir(8, new Vector2(2, 0.64f));
+        StandIn.RunFrames(60);
+
+        Assert.Equal(1.28f, player.GetPlayer().GetSpawnPoint().x, 2);
+    }
 }

@@ -30,8 +30,10 @@ public class SK_SaveSpawnPoint : InteractiveSkill, IPointing {
 
         if (CSTT != null) {
             if (TargetDetection(targetUnit, CSTT)) {
+                interactionTarget = targetUnit.GetAssUnit() != null ? targetUnit.GetAssUnit() : targetUnit;
                 SetSaveUnit(targetUnit);
                 OnRun();
+                interactionTarget = null;
             }
         }
     }
