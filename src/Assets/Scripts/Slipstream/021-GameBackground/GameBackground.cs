@@ -522,7 +522,10 @@ public class GameBackground : MonoBehaviour
     /// <summary>更新背景</summary>
     void UpdateBG()
     {
-        transform.position = level.GetCenter();
+        if (level != null)
+        {
+            transform.position = level.GetCenter();
+        }
         if (bgSr)
         {
             Vector2 levelSize = GetBGSize();
@@ -549,7 +552,10 @@ public class GameBackground : MonoBehaviour
     /// <summary>更新底部图片</summary>
     void UpdateBottom()
     {
-        transform.position = level.GetCenter();
+        if (level != null)
+        {
+            transform.position = level.GetCenter();
+        }
         if (bottomSr)
         {
             Vector2 levelSize = GetBGSize();
