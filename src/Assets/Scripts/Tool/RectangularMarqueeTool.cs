@@ -196,14 +196,15 @@ public class RectangularMarqueeTool : MonoBehaviour
 
                     for (int h = 0; h < hitArray.Length; ++h)
                     {
+                        if (hitArray[h].collider == c2d)
+                        {
+                            list.Add(hitArray[h]);
+                            hitArray[h] = hit;
+                            continue;
+                        }
+
                         for (int k = 0; k < num; ++k)
                         {
-                            if (hitArray[h].collider == c2d)
-                            {
-                                list.Add(hitArray[h]);
-                                continue;
-                            }
-
                             if (hitArray[h].collider == c2ds[k])
                             {
                                 hitArray[h] = hit;
