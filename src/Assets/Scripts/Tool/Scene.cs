@@ -51,6 +51,7 @@ public class Scene : MonoBehaviour
         // 如果goTime小于0且数据加载结束, 跳转场景
         if (goToTime <= 0 && isLoadAllDataEnd)
         {
+            isLoadAllDataEnd = false;
             LoadScene();
         }
     }
