@@ -59,7 +59,7 @@ public class UI_ScaleControl : MonoBehaviour, IDragHandler, IPointerDownHandler 
         if (relativePosition.x < 0) {
             pivotOffset.x = 1f - pivotOffset.x;
         }
-        if (relativePosition.y > 0) {
+        if (relativePosition.y < 0) {
             pivotOffset.y = 1f - pivotOffset.y;
         }
         target.anchoredPosition += new Vector2((target.sizeDelta.x - oldSize.x) * relativePosition.x * pivotOffset.x, (target.sizeDelta.y - oldSize.y) * relativePosition.y * pivotOffset.y);
