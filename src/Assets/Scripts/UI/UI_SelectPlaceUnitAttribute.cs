@@ -80,12 +80,18 @@ public class UI_SelectPlaceUnitAttribute : MonoBehaviour {
         {
             return;
         }
-        Vector3 local = new Vector3(float.Parse(posXInputField.text), float.Parse(posYInputField.text), float.Parse(posZInputField.text));
-        Vector3 scale = new Vector3(float.Parse(scaleXInputField.text), float.Parse(scaleYInputField.text), float.Parse(scaleZInputField.text));
-        Vector3 rotate = new Vector3(placeUnit.transform.eulerAngles.x, placeUnit.transform.eulerAngles.y, float.Parse(rotateInputField.text));
+        Vector3 local = new Vector3(ParseOr(posXInputField.text, placeUnit.transform.localPosition.x), ParseOr(posYInputField.text, placeUnit.transform.localPosition.y), ParseOr(posZInputField.text, placeUnit.transform.localPosition.z));
+        Vector3 scale = new Vector3(ParseOr(scaleXInputField.text, placeUnit.transform.localScale.x), ParseOr(scaleYInputField.text, placeUnit.transform.localScale.y), ParseOr(scaleZInputField.text, placeUnit.transform.localScale.z));
+        Vector3 rotate = new Vector3(placeUnit.transform.eulerAngles.x, placeUnit.transform.eulerAngles.y, ParseOr(rotateInputField.text, placeUnit.transform.eulerAngles.z));
         placeUnit.transform.localPosition = local;
         placeUnit.transform.localScale = scale;
         placeUnit.transform.eulerAngles = rotate;
+    }
+
+    private float ParseOr(string text, float fallback)
+    {
+        float value;
+        return float.TryParse(text, out value) ? value : fallback;
     }
 
     void OnSwitchMoveButton(bool be)
