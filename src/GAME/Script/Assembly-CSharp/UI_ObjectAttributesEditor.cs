@@ -135,8 +135,8 @@ public class UI_ObjectAttributesEditor : MonoBehaviour
         for (int i = 0; i < fiList.Count; i++)
         {
             object value = fiList[i].GetValue(initObj);
-            fiList[i].SetValue(obj, value);
             vfList[i].vd.Set(fiList[i].Name, fiList[i].FieldType, value);
+            fiList[i].SetValue(obj, vfList[i].vd.Get(false));
             vfList[i].Set(vfList[i].vd);
         }
     }

@@ -35,7 +35,7 @@ public class VirtualKeyInfo_Single {
 
     public void Copy(VirtualKeyInfo_Single vki) {
         if (vki != null) {
-            pos = vki.pos;
+            pos = vki.pos == null ? null : VectorData.Create(vki.pos.ToVector3());
             size = vki.size;
             defAlpha = vki.defAlpha;
             clickAlpha = vki.clickAlpha;
