@@ -97,6 +97,27 @@ public class TriggerTests : GameTest
         Assert.Equal(5, VarManager.varDataDic["hp"]);
     }
 
+    //玩家单位事件"移动结束"：金币移动时不运行，玩家单位移动时运行
+    [Fact]
+    public void PlayerUnitEvent_RunsForThePlayerUnitOnly()
+    {
+        FunctionData e = Function("E", "Unit", "RegisteredPlayerUnitEvent");
+        e.varDataArray[0].Set(UnitEvent.MoveEnd);
+        TriggerData td = MakeTrigger(1);
+        td.eventData.Set(e);
+        GameData gd = GameData.Create();
+        gd.tda.Add(td);
+        gd.lda.da = new ObjectData[] { new LevelData() { id = "Level0", isInit = true } };
+        Play(gd);
+        Unit.Create("Gold", new Vector3(1, 1, 0)).Move(new Vector2(2, 1));
+        Assert.False(VarManager.varDataDic.ContainsKey("hp"));
+
+        Game.GetInstance().CreatePlayerUnit();
+        StandIn.RunFrames(2);
+        Unit.GetPlayerUnit().Move(new Vector2(0, 2));
+        Assert.Equal(5, VarManager.varDataDic["hp"]);
+    }
+
     [Fact]
     public void VarData_KeepsConstantsAndRunsReturnFunctions()
     {

@@ -54,6 +54,7 @@ public partial class Unit : MonoBehaviour
         get { return isPlayerUnit; }
         set
         {
+            if (value && !isPlayerUnit) UnitManager.GetInstance().AddPlayerUnit(this);
             isPlayerUnit = value;
             UD.AddTargetType("Player");
         }

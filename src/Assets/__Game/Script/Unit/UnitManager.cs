@@ -57,6 +57,9 @@ public class UnitManager : MonoBehaviour
         unitList.Add(unit);
         for (int i = 0; i < registeredUnitEventInfoList.Count; i++)
             unit.RegisteredUnitEvent(registeredUnitEventInfoList[i].td, registeredUnitEventInfoList[i].ue);
+    }
+
+    public void AddPlayerUnit(Unit unit) {
         for (int i = 0; i < registeredPlayerUnitEventInfoList.Count; i++)
             unit.RegisteredUnitEvent(registeredPlayerUnitEventInfoList[i].td, registeredPlayerUnitEventInfoList[i].ue);
     }
