@@ -104,6 +104,9 @@ public class SK_Button : Skill, IPointing {
             Unit.triggerUnit = triggerUnit;
             Unit.thisUnit = unit;
             ada.Run(null);
+            if (GameWorld.IsWorldMode || saveState) {
+                unit.AddArchiveData(GetType().Name, true);
+            }
             return;
         }
         else {
