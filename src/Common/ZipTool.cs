@@ -66,7 +66,10 @@ public static class ZipTool
                 if (_unzipCallback != null && !_unzipCallback.OnPreUnzip(entry))
                     continue;
 
-                string filePathName = Path.Combine(_outputPath, entry.Name);
+                string filePathName = Path.GetFullPath(Path.Combine(_outputPath, entry.Name));
+                string rootPath = Path.GetFullPath(_outputPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                if (!filePathName.StartsWith(rootPath, System.StringComparison.Ordinal) && filePathName + Path.DirectorySeparatorChar != rootPath)
+                    continue;
                 if (entry.IsDirectory)
                 {
                     Directory.CreateDirectory(filePathName);
