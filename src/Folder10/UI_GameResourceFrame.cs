@@ -21,6 +21,7 @@ public class UI_GameResourceFrame : UnityEngine.MonoBehaviour{
 		}
 		if (!grd.useAnimation || isInit) {
 			SetText ();
+			isInit = false;
 			return;
 		}
 		if (acTime_ < 1.0f) {
