@@ -67,7 +67,7 @@ public class UnitFunction : FunctionRoot_Action
         {
             return;
         }
-        unit.transform.position = pos;
+        unit.transform.position = new Vector3(pos.x, pos.y, unit.transform.position.z);
     }
 
     [FunctionInfo(Name = "设置单位深度", Text = "设置·的深度为·")]
@@ -85,6 +85,10 @@ public class UnitFunction : FunctionRoot_Action
     [FunctionInfo(Name = "设置单位旋转_固定值", Text = "设置·的旋转角度为·")]
     public static void SetRotate_Z(Unit unit, float angle)
     {
+        if (!unit)
+        {
+            return;
+        }
         Vector3 v = unit.transform.eulerAngles;
         v.z = angle;
         unit.transform.eulerAngles = v;
@@ -93,6 +97,10 @@ public class UnitFunction : FunctionRoot_Action
     [FunctionInfo(Name = "设置单位旋转_增加", Text = "为·增加·旋转角度")]
     public static void SetRotate_Z_Add(Unit unit, float angle)
     {
+        if (!unit)
+        {
+            return;
+        }
         SetRotate_Z(unit, unit.transform.eulerAngles.z + angle);
     }
 
