@@ -240,6 +240,8 @@ public class EditorTests : GameTest
             "call Canvas/UI_AddResourcePanel URLLoad", "frames 2");
         SpriteData sd = GameData.GetInstance().spda.GetAllDataArray<SpriteData>().Single(d => d.name == "我的图片");
         Assert.Equal(4, sd.width);
+        Run("call Canvas/UI_GameEditor/gi OnClickIconImage", "frames 2");//先用图片面板选游戏图标
+        UnityEngine.Object.FindObjectOfType<UI_SpritePanel>().GetComponentsInChildren<UI_SpriteFrame>().Single(f => f.sd == sd).OnClick();
         //动画：添加，单击后在动画编辑器中添加一个动画，用图片面板选它的帧
         Run("click Canvas/UI_GameEditor/oe/sp/grid/动画/button", "frames 3",
             "call " + tree + " OnRightClick", "frames 2", "click Canvas/UI_MiniSelectPanel/grid/添加/button", "frames 10",

@@ -55,6 +55,7 @@ public class UI_SpritePanel : MonoBehaviour
     public static UI_SpritePanel Create(D_OnSelect_Array callback)
     {
         UI_SpritePanel sp = Create();
+        sp.E_OnSelect = null;
         sp.E_OnSelect_Array = callback;
         return sp;
     }
