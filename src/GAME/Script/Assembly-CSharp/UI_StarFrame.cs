@@ -72,15 +72,18 @@ public class UI_StarFrame : MonoBehaviour
 
     }
     public void OnSetTime(string str) {
-        sd.time= int.Parse(timeIF.text.ToString());
+        int v;
+        if (int.TryParse(timeIF.text, out v)) sd.time = v;
     }
     public void OnSetDeathNumber(string str)
     {
-        sd.death = int.Parse(deathIF.text.ToString());
+        int v;
+        if (int.TryParse(deathIF.text, out v)) sd.death = v;
     }
     public void OnSetGoldNumber(string str)
     {
-        sd.gold = int.Parse(goldIF.text.ToString());
+        int v;
+        if (int.TryParse(goldIF.text, out v)) sd.gold = v;
     }
     public void OnSelectCondition() {
         UI_FunctionArrayEditor.Create(OnSelectConditionEnd, sd.condition).isCondition = true;
