@@ -160,7 +160,11 @@ public class FunctionData
         if (fi.fieldInfo != null)
         {
             if (!fi.fieldInfo.IsStatic)
+            {
                 obj = varDataArray[n++].Get(true);
+                if (obj == null)
+                    return null;
+            }
             return fi.fieldInfo.GetValue(obj);
         }
         if (!fi.methodInfo.IsStatic)
