@@ -208,28 +208,29 @@ public class UI_ButtonNode : MonoBehaviour , IPointerDownHandler, IPointerClickH
     //获取所有与节点值相同的节点
     public T[] GetAllValue<T>()
     {
-        if (this==root)
+        if (root.allList==null)
         {
-            if (root.allList==null)
-            {
-                root.allList = new List<UI_ButtonNode>();
-            }
-            root.allList.Clear();
+            root.allList = new List<UI_ButtonNode>();
         }
-        if (value!=null&& value is T)
-        {
-            root.allList.Add(this);
-        }
-        for (int a=0;a<list.Count;a++)
-        {
-            list[a].GetAllValue<T>();
-        }
+        root.allList.Clear();
+        AddAllValue<T>();
         T [] result = new T[root.allList.Count];
         for (int a=0;a<root.allList.Count;a++)
         {
             result[a]=(T)root.allList[a].value;
         }
         return result;
+    }
+    private void AddAllValue<T>()
+    {
+        if (value!=null&& value is T)
+        {
+            root.allList.Add(this);
+        }
+        for (int a=0;a<list.Count;a++)
+        {
+            list[a].AddAllValue<T>();
+        }
     }
     /// <summary>
     /// 判断是否是分类节点
@@ -245,11 +246,7 @@ public class UI_ButtonNode : MonoBehaviour , IPointerDownHandler, IPointerClickH
     //根据值查找里面值类型等于type的节点
     public UI_ButtonNode Find(System.Type type)
     {
-        if (value==null)
-        {
-            return null;
-        }
-        if (value.GetType()==type)
+        if (value!=null&&value.GetType()==type)
         {
             return this;
         }
@@ -579,6 +576,9 @@ public class UI_ButtonNode : MonoBehaviour , IPointerDownHandler, IPointerClickH
             bn.gameObject.SetActive(true);
             bn.SetIconActive(false);
             bn.SetText(null, string.Empty);
+            bn.value = null;
+            bn.classify = null;
+            bn.SetTextInitColor(new Color(0, 0, 0, 1));
             bn.ClearArray(true);
             bn.IsArray = false;
             DestroyList.RemoveAt(0);
