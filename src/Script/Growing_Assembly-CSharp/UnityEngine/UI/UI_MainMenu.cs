@@ -264,6 +264,7 @@ public class UI_MainMenu : MonoBehaviour {
     {
         if (nci.type == "[OKJoin]")
         {
+            reJoinGame = false;
             NetManager.GetInstance().InitCallback();
             if (reJoinIB != null)
             {
