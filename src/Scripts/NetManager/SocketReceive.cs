@@ -72,6 +72,7 @@ public class SocketReceive
                 byte[] nextByte = null;
                 if (diff > 0 && bl > 0)
                 {
+                    if (diff >= bytes.Length) return;
                     nextByte = new byte[diff];
                     Buffer.BlockCopy(bytes, bytes.Length - diff, nextByte, 0, diff);
                 }
