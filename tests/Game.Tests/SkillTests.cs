@@ -85,4 +85,16 @@ public class SkillTests : GameTest
 
         Assert.Equal(1.28f, player.GetPlayer().GetSpawnPoint().x, 2);
     }
+
+    //下落：掉落开始后单位往下掉，不往上升
+    [Fact]
+    public void DropSkillMakesTheUnitFall()
+    {
+        StartGame();
+        Unit gold = Unit.Create("Gold", new Vector3(1.28f, 3, 0));
+        ((SK_Drop)gold.AddSkill(typeof(SK_Drop))).dropStartTime = 0.1f;
+        StandIn.RunFrames(20);
+
+        Assert.True(gold.GetPos().y < 2.5f);
+    }
 }

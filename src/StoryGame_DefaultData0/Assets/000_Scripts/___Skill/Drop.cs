@@ -82,7 +82,7 @@ public class SK_Drop : Skill
 
         if (isDrop)
         {
-            transform.Translate(0, dropSpeed * UnityEngine.Time.fixedDeltaTime, 0);
+            transform.Translate(0, -dropSpeed * UnityEngine.Time.fixedDeltaTime, 0);
         }
 
         if (isCollision)
