@@ -85,6 +85,7 @@ public class SK_Flash : Skill
         if (delay > 0)
         {
             delay -= UnityEngine.Time.deltaTime;
+            return;
         }
 
         if (isFade)
