@@ -54,6 +54,7 @@ public class SK_InductiveDrop : InductiveSkill
 
     void PlayerReviveRe()
     {
+        dropDis = 0;
         unit.SetPos(initPos);
         SetActive(true);
         isCollision = false;
@@ -65,6 +66,7 @@ public class SK_InductiveDrop : InductiveSkill
         base.OnReGame();
         if (Game.isAllPlayerDeath)
         {
+            dropDis = 0;
             unit.SetPos(initPos);
             SetActive(true);
             isCollision = false;
@@ -131,6 +133,8 @@ public class SK_InductiveDrop : InductiveSkill
         }
 
         base.OnEnter_Unit(targetUnit);
+
+        dropDis = 0;
 
         isCollision = true;
         isDrop = false;
