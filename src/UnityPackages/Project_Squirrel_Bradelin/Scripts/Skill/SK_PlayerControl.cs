@@ -195,7 +195,7 @@ public class SK_PlayerControl : BehaviorSkill
 			} 
 			else 
 			{
-				r2d.gravityScale = 1;
+				r2d.gravityScale = gravityScale;
 			}
 		}
 		SetCurrentJumpCount (0);
