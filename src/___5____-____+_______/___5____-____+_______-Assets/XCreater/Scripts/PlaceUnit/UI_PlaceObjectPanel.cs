@@ -132,6 +132,7 @@ public class UI_PlaceObjectPanel : MonoBehaviour
             }
             currentPlaceMode = ud.initPlaceMode;
             placeModeDD.value = Mathf.Max(0, placeModeList.IndexOf(currentPlaceMode));
+            placeModeDD.RefreshShownValue();
         }
         if (E_OnSelectUnitData != null)
         {
