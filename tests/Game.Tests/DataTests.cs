@@ -38,6 +38,10 @@ public class DataTests : GameTest
         Assert.Equal(new[] { "Wall1", "Origin" }, lds[0].puda.pudArray.Select(p => p.type));
         Assert.Equal("Wall2", lds[1].puda.pudArray.Single().type);
         Assert.Equal(new Vector2(-1.92f, 0), GameEditor.GameFileToData<OriginData>(path).originPos.ToVector2());
+
+        //没有信息文件的游戏文件夹是错误，不抛异常
+        File.Delete(path + "/GameInfoData.AG");
+        Assert.True(GameInfo.Create(path).IsError());
     }
 
     [Fact]

@@ -29,7 +29,10 @@ public class GameInfo
         GameInfo gof = new GameInfo();
         //加载游戏信息
         gof.gid = GameEditor.GameFileToData<GameInfoData>(gamePath, null);
-        gof.gid.SetFileFullPath_New(gamePath);
+        if (gof.gid != null)
+        {
+            gof.gid.SetFileFullPath_New(gamePath);
+        }
         //加载额外游戏信息
         gof.egid = GameEditor.GameFileToData<ExtendedGameInfoData>(gamePath, null);
         //加载游戏属性
