@@ -233,7 +233,9 @@ public class UI_LevelAttributePanel : MonoBehaviour
         }
         else if (inputField == xInputField || inputField == yInputField)
         {
-            int value = int.Parse(inputField.text);
+            int value;
+            if (!int.TryParse(inputField.text, out value))
+                value = inputField == xInputField ? currentLevel.ld.x : currentLevel.ld.y;
 
             value = Mathf.Clamp(value, 1, 99);
 
