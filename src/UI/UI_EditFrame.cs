@@ -47,11 +47,13 @@ public class UI_EditFrame : MonoBehaviour {
         }
         else if(inputField.contentType== InputField.ContentType.IntegerNumber)
         {
-            editValue = int.Parse(value);
+            int i;
+            if (int.TryParse(value, out i)) editValue = i;
         }
         else if (inputField.contentType == InputField.ContentType.DecimalNumber)
         {
-            editValue = float.Parse(value); 
+            float f;
+            if (float.TryParse(value, out f)) editValue = f;
         }
         SaveValue();
     }
