@@ -1449,10 +1449,10 @@ public class UI_GameFielSelectPanel : MonoBehaviour {
                         if (n) {
                             n.enabled = false;
                         }
-                        ((UI_GameFileSelectFrame)sf).gameNameText.text = "未解锁";
-                        ((UI_GameFileSelectFrame)sf).button.enabled = false;
-                        ((UI_GameFileSelectFrame)sf).SetColor(new Color(0.5f, 0.5f, 0.5f));
-                        ((UI_GameFileSelectFrame)sf).gameNameText.color = Color.red;
+                        sf.gameNameText.text = "未解锁";
+                        sf.button.enabled = false;
+                        sf.SetColor(new Color(0.5f, 0.5f, 0.5f));
+                        sf.gameNameText.color = Color.red;
                     }
                 }
                 if (gid.GetFileName() == currentSelectGameFileName) {

@@ -56,7 +56,7 @@ public class GameResourceData
         {
             if (sprite==null&&iconID != null)
             {
-                sprite = (Sprite)SpriteManager.GetSprite(iconID);
+                sprite = SpriteManager.GetSprite(iconID);
             }
             return sprite; 
         }

@@ -40,7 +40,7 @@ public class UI_FunctionArrayEditor : MonoBehaviour
         cancelButton.onClick.AddListener(Close);
         if (fda == null)
         {
-            fda = isCondition ? (FunctionDataArray)new ConditionDataArray() : new ActionDataArray();
+            fda = isCondition ? new ConditionDataArray() : new ActionDataArray();
         }
         for (int i = 0; i < fda.fdArray.Length; i++)
         {

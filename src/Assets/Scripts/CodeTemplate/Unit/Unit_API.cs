@@ -1882,7 +1882,7 @@ public partial class Unit : MonoBehaviour
         {
             //移动精灵到实际中心点，并且反向偏移原点
             Vector3 offset = GetSize_Scale(new Vector2(0.5f * pivot.x, 0.5f * pivot.y));
-            Vector3 offset2 = ((Vector3)us.transform.localPosition) + offset;
+            Vector3 offset2 = us.transform.localPosition + offset;
             us.transform.localPosition = -offset;
             if (!lockPos)
             {

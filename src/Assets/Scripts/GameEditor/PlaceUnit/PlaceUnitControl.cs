@@ -222,7 +222,7 @@ public class PlaceUnitControl : MonoBehaviour
         pusXCount = Mathf.Abs(x);
         pusYCount = Mathf.Abs(y);
 
-        Vector2 offset = new Vector2((float)x * useSize.x * 0.5f, (float)y * useSize.y * 0.5f);
+        Vector2 offset = new Vector2(x * useSize.x * 0.5f, y * useSize.y * 0.5f);
         if (offset.x < 0)
         {
             offset.x += (useSize.x * 0.5f);

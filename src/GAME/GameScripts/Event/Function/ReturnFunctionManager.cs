@@ -48,7 +48,7 @@ public class ReturnFunctionManager
     [FunctionInfo(Name = "转换整数到实数", Text = "转换·到实数")]
     public static float ConvertIntegerToReal(int integer)
     {
-        return (float)integer;
+        return integer;
     }
 
     [FunctionInfo(Name = "算数运算", Text = "计算···", Explain = "%为取余符号(详细信息请看百度)")]

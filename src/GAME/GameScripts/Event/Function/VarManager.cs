@@ -256,7 +256,7 @@ public class VarManager
     [FunctionInfo(Name = "变量自身运算 - [整数]", Text = "设置···", Explain = "注意：不要使用 [整数] 以外的变量类型", Type = "A")]
     public static void varSO_Int(object value, ArithmeticOperator ao, int v)
     {
-        if (!(value is int) || value as object != vi.value)
+        if (!(value is int) || value != vi.value)
         {
             return;
         }
@@ -268,7 +268,7 @@ public class VarManager
     [FunctionInfo(Name = "变量自身运算 - [实数]", Text = "设置···", Explain = "注意：不要使用 [实数] 以外的变量类型", Type = "A")]
     public static void varSO_Float(object value, ArithmeticOperator ao, float v)
     {
-        if (!(value is float) || value as object != vi.value)
+        if (!(value is float) || value != vi.value)
         {
             return;
         }
@@ -280,7 +280,7 @@ public class VarManager
     [FunctionInfo(Name = "变量自身运算 - [二维向量]", Text = "设置···", Explain = "注意：不要使用 [二维向量] 以外的变量类型", Type = "A")]
     public static void varSO_Vector2(object value, ArithmeticOperator_Vector ao, Vector2 v)
     {
-        if (!(value is Vector2) || value as object != vi.value)
+        if (!(value is Vector2) || value != vi.value)
         {
             return;
         }
@@ -292,7 +292,7 @@ public class VarManager
     [FunctionInfo(Name = "变量自身运算2 - [二维向量]", Text = "设置···", Explain = "注意：不要使用 [二维向量] 以外的变量类型", Type = "A")]
     public static void varSO2_Vector2(object value, ArithmeticOperator_Vector2 ao, float v)
     {
-        if (!(value is Vector2) || value as object != vi.value)
+        if (!(value is Vector2) || value != vi.value)
         {
             return;
         }
@@ -304,7 +304,7 @@ public class VarManager
     [FunctionInfo(Name = "变量自身运算 - [字符串]", Text = "设置···", Explain = "注意：不要使用 [字符串] 以外的变量类型", Type = "A")]
     public static void varSO_Str(object value, AO_String ao, string v)
     {
-        if (!(value is string) || value as object != vi.value)
+        if (!(value is string) || value != vi.value)
         {
             return;
         }
