@@ -495,7 +495,7 @@ public class Game : MonoBehaviour
                 UI_InfoPanel.AddInfo("——————————\n[ 关卡信息 ]\n名字：" + gd.gid.name + "\n作者：" + gd.gid.author + "\n通关率：" + (int)(gd.GetServerGameInfo().GetCR() * 100) + "%", 10);
             }
         }
-        if (CacheGameArchiveData.time < 360 && openUnitPlayback && ExtendedSetInfoData.GetInstance().openPlayback && gd.Gatd.unUnitPlayback == false)
+        if (CacheGameArchiveData.time < UnitREC.MAXRECTIME && openUnitPlayback && ExtendedSetInfoData.GetInstance().openPlayback && gd.Gatd.unUnitPlayback == false)
         {
             gd.LoadUnitRECInfo(OnUnitRECLoadEnd, gli.uRecArray);
         }
@@ -547,7 +547,7 @@ public class Game : MonoBehaviour
         openREC = true;
         if (openREC && ExtendedSetInfoData.GetInstance().openREC && gd.Gatd.unUnitREC == false && Unit.GetPlayerUnit()!=null  )
         {
-            if (urec == null && GetGameTime() < 360)
+            if (urec == null && GetGameTime() < UnitREC.MAXRECTIME)
             {
                 UnitREC.Create(Unit.GetPlayerUnit(), gd.gid.id);
             }
@@ -563,7 +563,7 @@ public class Game : MonoBehaviour
     {
         get
         {
-            if (GetGameTime() >= 360)
+            if (GetGameTime() >= UnitREC.MAXRECTIME)
             {
                 CacheGameArchiveData.uri = null;
                 return null;
