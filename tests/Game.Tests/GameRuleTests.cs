@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// 胜利和失败面板，以及第一版里几处给出错误结果的语句（对话框参数、按键保存、菜单轴、闪烁、跳跃区域重力、计时）
+/// 胜利和失败面板，以及对话框参数、按键保存、菜单轴、闪烁、跳跃区域重力、计时的规则
 /// </summary>
-public class SlipTests : GameTest
+public class GameRuleTests : GameTest
 {
     [Fact]
     public void WinActionShowsTheWinPanel()
