@@ -79,7 +79,7 @@ public class GameRuleTests : GameTest
 
         //"下"槽里两个键：先按 S 再按下箭头，先松 S 再松下箭头，菜单轴回到零
         PlayerInput pi = PlayerInput.Create(0);
-        pi.K.kcaArray[1] = new KeyCodeArray(KeyCode.S, KeyCode.DownArrow);
+        pi.K.kcaArray[(int)ControlKey.Down] = new KeyCodeArray(KeyCode.S, KeyCode.DownArrow);
         Vector2 axis = Vector2.zero;
         pi.E_InputAxis_IC += v => axis = v;
         foreach (var (key, down) in new[] { (KeyCode.S, true), (KeyCode.DownArrow, true), (KeyCode.S, false), (KeyCode.DownArrow, false), (KeyCode.None, false), (KeyCode.None, false) })
