@@ -47,6 +47,8 @@ public class NetTests : GameTest
 
         Assert.True(RunUntil(() => UI_InfoBox.lastCreatedInfoBox.GetLabel() == "上传完成！"));
         int entries = Directory.GetFileSystemEntries(gid.GetFileFullPath(), "*", SearchOption.AllDirectories).Length;
+        //服务器的输出是异步读到的：等到最后一条请求也记下
+        RunUntil(() => Requests(log).Count(r => r == "<GFT_DATA>") == 1 + entries + 1, 5);
         Assert.Equal(1 + entries + 1, Requests(log).Count(r => r == "<GFT_DATA>"));
     }
 }
