@@ -154,6 +154,14 @@ public class UnitTests : GameTest
 
         Assert.Equal(Vector2.zero, gold.GetPos());
         Assert.False(gold.TIsMove());
+
+        //局部坐标模式：移动到父单位里的原点
+        Unit child = Unit.Create("Gold", new Vector3(3, 1, 0));
+        child.SetParent(Unit.Create("Gold", new Vector3(2, 2, 0)));
+        child.SetMoveMode(1);
+        child.Move_SpeedPos(2, Vector2.zero);
+        StandIn.RunFrames(100);
+        Assert.Equal(Vector2.zero, child.GetPos(1));
     }
 
     [Fact]

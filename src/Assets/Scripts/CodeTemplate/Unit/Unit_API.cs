@@ -510,8 +510,8 @@ public partial class Unit : MonoBehaviour
 
             if (hasMoveTarget)
             {
-                SetPos(Vector2.MoveTowards(GetPos(), moveTarget, currentMoveDis), moveMode);
-                if (GetPos() == moveTarget)
+                SetPos(Vector2.MoveTowards(GetPos(moveMode), moveTarget, currentMoveDis), moveMode);
+                if (GetPos(moveMode) == moveTarget)
                 {
                     moveTarget = new Vector2(); moveSpeed = 0; hasMoveTarget = false;
                     IsMove = false;
@@ -519,7 +519,7 @@ public partial class Unit : MonoBehaviour
             }
             else
             {
-                SetPos(GetPos() + moveDirection * currentMoveDis, moveMode);
+                SetPos(GetPos(moveMode) + moveDirection * currentMoveDis, moveMode);
             }
 
             if (maxMoveDis > 0)
@@ -584,7 +584,6 @@ public partial class Unit : MonoBehaviour
             if (isMove)
             {
                 RunUnitEvnet(UnitEvent.MoveStart);
-                moveMode = 0;
 
             }
             else
@@ -655,7 +654,7 @@ public partial class Unit : MonoBehaviour
     [VarDataDefaultValue(Index = 0, Value = 2)]
     public void LastsMove_SpeedAngle(float speed, float angle, float maxDis = 0)
     {
-        LastsMove_SpeedDir(speed, GetPos() + Tool.AngleToVector_New(angle), maxDis);
+        LastsMove_SpeedDir(speed, GetPos(moveMode) + Tool.AngleToVector_New(angle), maxDis);
     }
 
 
