@@ -86,6 +86,20 @@ public class SkillTests : GameTest
         Assert.Equal(1.28f, player.GetPlayer().GetSpawnPoint().x, 2);
     }
 
+    //碰撞交互：子弹先碰到存档点不算次数，玩家碰到时替玩家交互，保存重生点
+    [Fact]
+    public void CollisionInteractionInteractsForThePlayerOnly()
+    {
+        CharacterUnit player = StartGame(("IW_Save", 1.28f, 0.64f));
+        GetSkill<SK_SaveSpawnPoint>("IW_Save").unit.AddSkill(typeof(SK_CollisionInteraction));
+        Unit.Create("Bullet", new Vector3(1.28f, 2, 0)).LastsMove_SpeedDir(8, new Vector2(1.28f, 0));
+        StandIn.RunFrames(60);
+        HoldUntil(KeyCode.D, () => player.GetPos().x > 1.28f, 100);
+        StandIn.RunFrames(2);
+
+        Assert.Equal(1.28f, player.GetPlayer().GetSpawnPoint().x, 2);
+    }
+
     //下落：掉落开始后单位往下掉，不往上升
     [Fact]
     public void DropSkillMakesTheUnitFall()
